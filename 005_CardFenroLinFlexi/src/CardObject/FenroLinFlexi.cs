@@ -1,0 +1,49 @@
+using System;
+using CommunityToolkit.Mvvm.ComponentModel;
+using DataLibrary.Pelroro;
+using BrilaLia.Base.Interfaces;
+
+namespace CardFenroLinFlexi.CardObject
+{
+    public class FenroLinFlexi : ObservableObject, ICardMetaData
+    {
+
+
+        /// <summary>
+        /// Properties stay unset until this runs; callers must call it before reading CardNumber or
+        /// ClubId.
+        /// </summary>
+        public void Initialize(string cardNumber, int clubId)
+        {
+            CardNumber = cardNumber;
+            ClubId = clubId;
+
+        }
+
+        public string CardNumber
+        {
+            get;
+            private set;
+        }
+
+        public int ClubId
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// Booking and Sell always throw NotImplementedException, so callers must not invoke them
+        /// on this card.
+        /// </summary>
+        public bool Booking(EnumDataType dataType)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool Sell()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

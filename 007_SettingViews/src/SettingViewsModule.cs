@@ -1,0 +1,29 @@
+using Prism.Ioc;
+using Prism.Modularity;
+using SettingViews.ViewModels;
+using SettingViews.Views;
+using BrilaLia.Base.Interfaces;
+
+namespace SettingViews
+{
+    /// <summary>
+    /// Prism module that registers the settings view and its view model.
+    /// </summary>
+    public class SettingViewsModule : IModule
+    {
+        /// <summary>
+        /// Both registrations are transient, so each resolve yields a new view and a new view
+        /// model.
+        /// </summary>
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.Register<ISettingViewModel, SettingViewModel>();
+
+            containerRegistry.Register<ISettingView, SettingView>();
+        }
+
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
+        }
+    }
+}

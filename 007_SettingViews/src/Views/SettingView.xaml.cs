@@ -1,0 +1,25 @@
+using System.Windows.Controls;
+using BrilaLia.Base.Interfaces;
+using BrilaLia.Base.Regions;
+
+namespace SettingViews.Views
+{
+    /// <summary>
+    /// Interaktionslogik für SettingView.xaml
+    /// </summary>
+    public partial class SettingView : UserControl, ISettingView
+    {
+        public SettingView()
+        {
+            InitializeComponent();
+        }
+
+        public IViewModelFirst ViewModel
+        {
+            // Returns null while DataContext is unset. Throws InvalidCastException if DataContext
+            // holds something other than an ISettingViewModel.
+            get { return (ISettingViewModel)DataContext; }
+            set { DataContext = value; }
+        }
+    }
+}

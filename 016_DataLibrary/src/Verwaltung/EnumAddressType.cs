@@ -1,0 +1,8 @@
+namespace DataLibrary.Verwaltung;
+
+public enum EnumAddressType
+{
+	Original,
+	Bill,
+	Delivery
+}

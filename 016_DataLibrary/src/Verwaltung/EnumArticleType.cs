@@ -1,0 +1,10 @@
+namespace DataLibrary.Verwaltung;
+
+public enum EnumArticleType
+{
+	Card,
+	DigitalCard,
+	GiftEnvelope,
+	CardReader,
+	Miscellaneous
+}
