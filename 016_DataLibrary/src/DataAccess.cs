@@ -36,7 +36,7 @@ namespace DataLibrary
         /// Creates a disabled state record for the club on first call, so that call always reports
         /// no update.
         /// </summary>
-        public async Task<(bool updateRequest, SoftwareState? softwareState)> CheckUpdate(int clubId, int instancdId)
+        public async Task<(bool, SoftwareState?)> CheckUpdate(int clubId, int instancdId)
         {
             var softwareState = await DB.Find<SoftwareState>().Match<SoftwareState>(t => t.ClubId == clubId && t.SoftwareName == Software).ExecuteSingleAsync();
             if (softwareState == null)

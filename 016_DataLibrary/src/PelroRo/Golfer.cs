@@ -6,7 +6,7 @@ namespace DataLibrary.Pelroro
     /// <summary>
     /// Common shape for golfer records; DateAdded is read back as local time.
     /// </summary>
-    public interface IGolfer
+    public partial interface IGolfer
     {
         public string Country { get; set; }
         public DateTime CreatedOn { get; set; }

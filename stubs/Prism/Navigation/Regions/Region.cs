@@ -1,0 +1,170 @@
+// Stand-in for the Prism library (only the members this program calls).
+using System.Collections.Specialized;
+
+namespace Prism.Navigation.Regions;
+
+/// <summary>
+/// A region whose views can be active in any number. Holds no UI itself: a region adapter
+/// (for WPF, the one behind RegionManager.RegionName) shows the active views.
+/// </summary>
+public class Region : IRegion
+{
+    private readonly object _gate = new();
+    private readonly ViewsCollection _views = new();
+    private readonly ViewsCollection _activeViews = new();
+    private readonly Dictionary<object, string> _viewNames = new(ReferenceEqualityComparer.Instance);
+    private string _name;
+
+    /// <summary>A region without name; set <see cref="Name"/> before adding it to a region manager.</summary>
+    public Region()
+    {
+    }
+
+    /// <summary>A region named <paramref name="name"/>.</summary>
+    public Region(string name)
+    {
+        _name = name;
+    }
+
+    /// <inheritdoc />
+    public string Name
+    {
+        get => _name;
+        set
+        {
+            if (_name != null && _name != value)
+                throw new InvalidOperationException($"The region is already named '{_name}'.");
+            _name = value;
+        }
+    }
+
+    /// <inheritdoc />
+    public IViewsCollection Views => _views;
+
+    /// <inheritdoc />
+    public IViewsCollection ActiveViews => _activeViews;
+
+    /// <inheritdoc />
+    public IRegionManager RegionManager { get; set; }
+
+    /// <inheritdoc />
+    public IRegionManager Add(object view) => Add(view, null, false);
+
+    /// <inheritdoc />
+    public IRegionManager Add(object view, string viewName) => Add(view, viewName, false);
+
+    /// <inheritdoc />
+    public virtual IRegionManager Add(object view, string viewName, bool createRegionManagerScope)
+    {
+        if (view == null) throw new ArgumentNullException(nameof(view));
+
+        NotifyCollectionChangedEventArgs? added;
+        lock (_gate)
+        {
+            if (_views.Contains(view))
+                throw new InvalidOperationException($"The view is already in region '{Name}'.");
+            if (!string.IsNullOrEmpty(viewName) && _viewNames.ContainsValue(viewName))
+                throw new InvalidOperationException($"Region '{Name}' already has a view named '{viewName}'.");
+            if (!string.IsNullOrEmpty(viewName)) _viewNames[view] = viewName;
+            added = _views.AddItem(view);
+        }
+
+        IRegionManager manager = RegionManager;
+        if (createRegionManagerScope)
+        {
+            manager = RegionManager?.CreateRegionManager() ?? new RegionManager();
+            // Under WPF this attaches the scoped manager to the view, so regions inside it register there.
+            RegionHooks.AttachRegionManager?.Invoke(view, manager);
+        }
+
+        _views.Raise(added);
+        return manager;
+    }
+
+    /// <inheritdoc />
+    public virtual void Remove(object view)
+    {
+        if (view == null) throw new ArgumentNullException(nameof(view));
+        NotifyCollectionChangedEventArgs? deactivated, removed;
+        lock (_gate)
+        {
+            if (!_views.Contains(view))
+                throw new ArgumentException($"The view is not in region '{Name}'.", nameof(view));
+            deactivated = _activeViews.RemoveItem(view);
+            removed = _views.RemoveItem(view);
+            _viewNames.Remove(view);
+        }
+        _activeViews.Raise(deactivated);
+        _views.Raise(removed);
+    }
+
+    /// <inheritdoc />
+    public void RemoveAll()
+    {
+        foreach (var view in Views) Remove(view);
+    }
+
+    /// <inheritdoc />
+    public virtual void Activate(object view)
+    {
+        if (view == null) throw new ArgumentNullException(nameof(view));
+        NotifyCollectionChangedEventArgs? activated;
+        lock (_gate)
+        {
+            if (!_views.Contains(view))
+                throw new ArgumentException($"The view is not in region '{Name}'; add it before activating it.", nameof(view));
+            activated = _activeViews.AddItem(view);
+        }
+        _activeViews.Raise(activated);
+    }
+
+    /// <inheritdoc />
+    public virtual void Deactivate(object view)
+    {
+        if (view == null) throw new ArgumentNullException(nameof(view));
+        NotifyCollectionChangedEventArgs? deactivated;
+        lock (_gate)
+        {
+            deactivated = _activeViews.RemoveItem(view);
+        }
+        _activeViews.Raise(deactivated);
+    }
+
+    /// <inheritdoc />
+    public object GetView(string viewName)
+    {
+        lock (_gate)
+        {
+            foreach (var pair in _viewNames)
+                if (pair.Value == viewName) return pair.Key;
+            return null;
+        }
+    }
+}
+
+/// <summary>A region with at most one active view: activating a view deactivates the others (as a ContentControl shows one).</summary>
+public class SingleActiveRegion : Region
+{
+    /// <summary>A region without name.</summary>
+    public SingleActiveRegion()
+    {
+    }
+
+    /// <summary>A region named <paramref name="name"/>.</summary>
+    public SingleActiveRegion(string name) : base(name)
+    {
+    }
+
+    /// <inheritdoc />
+    public override void Activate(object view)
+    {
+        if (view == null) throw new ArgumentNullException(nameof(view));
+        if (!Views.Contains(view))
+            throw new ArgumentException($"The view is not in region '{Name}'; add it before activating it.", nameof(view));
+        foreach (var active in ActiveViews)
+        {
+            if (!ReferenceEquals(active, view)) Deactivate(active);
+        }
+        base.Activate(view);
+    }
+}
