@@ -52,10 +52,18 @@ namespace Terminal.Services
         }
 
 
-        public bool IntializeReader(string portName)
+        public bool IntializeReader(string portName, string baudrate = "115200")
         {
            
             return true;
+        }
+
+        /// <summary>
+        /// true when one of the readers this service can work with is in the list
+        /// </summary>
+        public bool ContainsValidReader(List<string> readers)
+        {
+            return validReaders.Any(readers.Contains);
         }
 
         /// <summary>

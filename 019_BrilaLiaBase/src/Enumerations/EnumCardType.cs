@@ -8,5 +8,6 @@ namespace BrilaLia.Base.Enumerations;
 public enum EnumCardType
 {
     Contacted,
-    Contactless
+    Contactless,
+    Mifare
 }
