@@ -65,13 +65,13 @@ public partial class DataListViewModel
                                 {
                                     RoundType = RoundType.Normal,
                                     Price = 45.00m,
-                                    Discounts = [_priceService.CreateSeniorDiscount()]
+                                    Discounts = [_priceService.CreateSeniorDiscount(18)]
                                 },
                                 new RoundPrice
                                 {
                                     RoundType = RoundType.Playoff,
                                     Price = 65.00m,
-                                    Discounts = [_priceService.CreateSeniorDiscount()]
+                                    Discounts = [_priceService.CreateSeniorDiscount(18)]
                                 }
                             ]
                         }
@@ -93,13 +93,13 @@ public partial class DataListViewModel
                                 {
                                     RoundType = RoundType.Normal,
                                     Price = 45.00m,
-                                    Discounts = [_priceService.CreateSeniorDiscount()]
+                                    Discounts = [_priceService.CreateSeniorDiscount(18)]
                                 },
                                 new RoundPrice
                                 {
                                     RoundType = RoundType.Playoff,
                                     Price = 65.00m,
-                                    Discounts = [_priceService.CreateSeniorDiscount()]
+                                    Discounts = [_priceService.CreateSeniorDiscount(18)]
                                 }
                             ]
                         },
@@ -113,13 +113,13 @@ public partial class DataListViewModel
                                 {
                                     RoundType = RoundType.Normal,
                                     Price = 45.00m,
-                                    Discounts = [_priceService.CreateSeniorDiscount()]
+                                    Discounts = [_priceService.CreateSeniorDiscount(18)]
                                 },
                                 new RoundPrice
                                 {
                                     RoundType = RoundType.Playoff,
                                     Price = 65.00m,
-                                    Discounts = [_priceService.CreateSeniorDiscount()]
+                                    Discounts = [_priceService.CreateSeniorDiscount(18)]
                                 }
                             ]
                         }
@@ -162,13 +162,13 @@ public partial class DataListViewModel
                                 {
                                     RoundType = RoundType.Normal,
                                     Price = 45.00m,
-                                    Discounts = [_priceService.CreateSeniorDiscount()]
+                                    Discounts = [_priceService.CreateSeniorDiscount(18)]
                                 },
                                 new RoundPrice
                                 {
                                     RoundType = RoundType.Playoff,
                                     Price = 65.00m,
-                                    Discounts = [_priceService.CreateSeniorDiscount()]
+                                    Discounts = [_priceService.CreateSeniorDiscount(18)]
                                 }
                             ]
                         }

@@ -21,7 +21,7 @@ public class MessageControlViewModel : ViewModelBase, IMessageControlViewModel
     private IRegionManager? _scopedRegionManager;
     private DialogMessageParameter? _parameter;
     private Visibility _okButtonVisibility;
-    private List<Data>? _filterData;
+    private List<IData>? _filterData;
     private Visibility _gridVisibility;
 
     public Visibility GridVisibility
@@ -47,12 +47,13 @@ public class MessageControlViewModel : ViewModelBase, IMessageControlViewModel
         int auswahlMandant = Acceptance;
         int cardNumber = CardNumber;
 
-        // The card number is passed as both bounds of the range, so only that one card's records
-        // are requested.
-        FilterData = await _dataService.GetListData(EnumDataType.DataFilter, auswahlMandant, cardNumber, cardNumber);
+        // The card number is passed as both bounds of the range and the dates are left open, so
+        // all of that one card's records are requested; an empty type keeps every type.
+        FilterData = await Task.Run(() => _dataService.GetListData(string.Empty, auswahlMandant, cardNumber, cardNumber,
+            DateTime.MinValue, DateTime.MaxValue, null, null));
     }
 
-    public List<Data>? FilterData
+    public List<IData>? FilterData
     {
         get { return _filterData; }
         set { SetProperty(ref _filterData, value); }

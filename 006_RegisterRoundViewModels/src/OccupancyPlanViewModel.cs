@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using DataLibrary.CheckinTerminals.Models;
 using System;
 using System.Collections.ObjectModel;
+using Range = DataLibrary.CheckinTerminals.Models.Range;
 
 namespace RegisterRound.ViewModels
 {

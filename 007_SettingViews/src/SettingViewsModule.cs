@@ -1,5 +1,8 @@
+using System.Windows;
+using Prism.Events;
 using Prism.Ioc;
 using Prism.Modularity;
+using SettingViews.Messages;
 using SettingViews.ViewModels;
 using SettingViews.Views;
 using BrilaLia.Base.Interfaces;
@@ -22,8 +25,16 @@ namespace SettingViews
             containerRegistry.Register<ISettingView, SettingView>();
         }
 
+        /// <summary>
+        /// Shows the message that EnterNewCardEvent carries, such as the completion of a settings
+        /// save.
+        /// </summary>
         public void OnInitialized(IContainerProvider containerProvider)
         {
+            var navigationController = containerProvider.Resolve<INavigationController>();
+            containerProvider.Resolve<IEventAggregator>().GetEvent<EnterNewCardEvent>().Subscribe(p =>
+                navigationController.ShowMessage(p.DialogMessage, "", MessageBoxButton.OK, MessageBoxImage.Information),
+                ThreadOption.UIThread, true);
         }
     }
 }

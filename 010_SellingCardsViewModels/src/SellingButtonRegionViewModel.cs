@@ -35,7 +35,7 @@ namespace SellingCards.ViewModels
         /// </summary>
         public async Task InitializeAsync(string acceptance, int clubId)
         {
-            _itemsSource = new ObservableCollection<ButtonSelling>();
+            ItemsSource = new ObservableCollection<ButtonSelling>();
 
             // int.Parse throws on a non-numeric or out-of-range acceptance code. The club id is
             // passed only for acceptance "43636301"; every other code queries with null.
@@ -45,9 +45,9 @@ namespace SellingCards.ViewModels
             {
                 var button = new ButtonSelling
                 {
-                    Text1 = meta.headName,
-                    Text2 = meta.subName,
-                    Text3 = meta.hoURL,
+                    Text1 = meta.soft,
+                    Text2 = meta.hard,
+                    Text3 = meta.cardType,
                     Margin = new Thickness(0, 8, 0, 0),
                     Tag = meta
                 };
@@ -56,15 +56,16 @@ namespace SellingCards.ViewModels
                 // sales.
                 button.PreviewMouseUp += async (s, e) =>
                 {
-                    // Acceptance is taken from the meta's defKey, not from the code passed to
-                    // InitializeAsync. RoundPrice comes from greenFee9.
+                    // Acceptance is taken from the meta's acceptance, not from the code passed to
+                    // InitializeAsync. RoundPrice comes from maxAmount (the 18-hole price), MaxRounds
+                    // from the tuple's mandant field, which carries the price's MaxRounds.
                     var tag = new MetaTag()
                     {
-                        Acceptance = meta.defKey,
-                        RoundPrice = meta.greenFee9,
-                        MaxRounds = meta.MaxRounds,
-                        SellPrice = meta.salePrice,
-                        DiscountedPrice = meta.reducedPrice
+                        Acceptance = meta.acceptance,
+                        RoundPrice = meta.maxAmount,
+                        MaxRounds = meta.mandant,
+                        SellPrice = meta.sellingAmount,
+                        DiscountedPrice = meta.restAmount
                     };
                     _eventAggregator.GetEvent<SellMandantCardEvent>().Publish(tag);
                 };

@@ -1,3 +1,4 @@
+using BuchungsbelegLibrary.Classes;
 using BuchungsbelegLibrary.Selling;
 using Prism.Ioc;
 using Prism.Modularity;
@@ -16,6 +17,7 @@ namespace BuchungsbelegLibrary
             // Register without a lifetime gives a new SellingBookingReceipt on every resolve of
             // ISellingBookingReceipt.
             containerRegistry.Register<ISellingBookingReceipt, SellingBookingReceipt>();
+            containerRegistry.Register<IEan13, Ean13>();
         }
 
         public void OnInitialized(IContainerProvider containerProvider)

@@ -24,5 +24,13 @@ namespace BaseLibrary.Extensions
                 if (errorCallBack != null) errorCallBack(e);
             }
         }
+
+        /// <summary>
+        /// Blocks until the task has finished; its failure is thrown here.
+        /// </summary>
+        public static void Await(this Task task)
+        {
+            task.GetAwaiter().GetResult();
+        }
     }
 }

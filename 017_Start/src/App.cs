@@ -35,7 +35,11 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Linq;
 using BrilaLia.Base.Interfaces;
-using Terminal.Terminal;
+using Terminal.Services;
+using Data = PelroRo.Models.Data;
+using PrinoLin = CardPrinoLin.CardObject.PrinoLin;
+using DataListViewModel = CheckinLibrary.ViewModels.DataListViewModel;
+using DataLibrary.Pelroro.DataTypes;
 using CardPrinoLin.CardObject;
 using CardFenroLin.CardObject;
 using CardFenroLinFlexi.CardObject;
@@ -116,6 +120,7 @@ public partial class App : PrismApplication
         // Registers the database for the static DB calls of MongoDB.Entities; later DB calls use
         // this connection.
         await DB.InitAsync(conn.Database, MongoClientSettings.FromConnectionString(conn.ConnectionString));
+        await DataTypeRegistry.Instance.InitializeAsync();
     }
 
     private SplashScreen ShowSplashScreen()
@@ -136,7 +141,7 @@ public partial class App : PrismApplication
         var settings = new MongoClientSettings
         {
             ConnectTimeout = TimeSpan.FromSeconds(30),
-            Server = new MongoServerAddress("203.0.113.10", MONGO_PORT),
+            Server = new MongoServerAddress(Configuration["Mongo:Host"], MONGO_PORT),
             AllowInsecureTls = false,
             LoadBalanced = false,
             RetryWrites = true,
@@ -234,7 +239,7 @@ public partial class App : PrismApplication
         // The factory runs on first resolve, and that one database instance is then shared.
         containerRegistry.RegisterSingleton<IMongoDatabase>(sp =>
         {
-            var client = new MongoClient("mongodb+srv://<db-user>:<db-password>@cluster.example/BrilaLia?retryWrites=true&w=majority");
+            var client = new MongoClient(Configuration.GetConnectionString("Mongo"));
             return client.GetDatabase("zenroto");
         });
     
@@ -255,8 +260,8 @@ public partial class App : PrismApplication
         containerRegistry.Register<ISellingButtonRegionViewModel, SellingButtonRegionViewModel>();
         containerRegistry.Register<ISettingViewModel, SettingViewModel>();
         containerRegistry.Register<ICardNumberControlViewModel, CardNumberControlViewModel>();
-        containerRegistry.Register<IMandatViewModel, MandatViewModel>();
-        containerRegistry.Register<ISingleMandatViewModel, SingleMandatViewModel>();
+        containerRegistry.Register<IMandatViewModel, MandantenViewModel>();
+        containerRegistry.Register<ISingleMandatViewModel, SingleMandantViewModel>();
         containerRegistry.Register<DataListViewModel>();
 
     }
@@ -275,8 +280,8 @@ public partial class App : PrismApplication
         containerRegistry.Register<ISellingButtonRegionView, SellingButtonRegionView>();
         containerRegistry.Register<ISettingView, SettingView>();
         containerRegistry.Register<ICardNumberControlView, CardNumberControlView>();
-        containerRegistry.Register<IMandatView, MandatView>();
-        containerRegistry.Register<ISingleMandatView, SingleMandatView>();
+        containerRegistry.Register<IMandatView, MandantenView>();
+        containerRegistry.Register<ISingleMandatView, SingleMandantView>();
         RegisterCardTypes(containerRegistry);
     }
     private void RegisterCardTypes(IContainerRegistry containerRegistry)
@@ -314,7 +319,7 @@ public partial class App : PrismApplication
         // registration, so resolving one for them fails.
         if (_navigationController.ClubId >= MIN_CLUB_ID && _navigationController.ClubId <= MAX_CLUB_ID)
         {
-            containerRegistry.Register<ITerminalReader, TerminalCherry>();
+            containerRegistry.Register<ITerminalReader, Terminal.Services.TerminalService>();
         }
     }
     protected override IModuleCatalog CreateModuleCatalog()

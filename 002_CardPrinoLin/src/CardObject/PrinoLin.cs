@@ -12,8 +12,7 @@ namespace CardPrinoLin.CardObject
     {
 
         /// <summary>
-        /// Properties stay null and zero until this runs; setters are private, so this is the only
-        /// way to set them.
+        /// Properties stay null and zero until this runs or they are set.
         /// </summary>
         public void Initialize(string cardNumber, int clubId)
         {
@@ -21,8 +20,22 @@ namespace CardPrinoLin.CardObject
             ClubId = clubId;
         }
 
-        public string CardNumber { get; private set; }
+        public string CountryCode { get; set; }
 
-        public int ClubId { get; private set; }
+        public string Acceptance { get; set; }
+
+        public string CardNumber { get; set; }
+
+        public int ClubId { get; set; }
+
+        public bool Booking(string dataType)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool Sell()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -14,7 +14,6 @@ using BrilaLia.Base.Enumerations;
 using BrilaLia.Base.Helpers;
 using BrilaLia.Base.Interfaces;
 using BrilaLia.Base.Regions;
-using BrilaLia.Base.Shared.Events;
 using IView = BrilaLia.Base.Regions.IView;
 
 namespace GroupBooking.ViewModels
@@ -62,7 +61,7 @@ namespace GroupBooking.ViewModels
                 Commissioner = "Hotel",
             });
             var grpCont = await GetCommissionGroups();
-            Groups.AddRange(grpCont);
+            foreach (var grp in grpCont) Groups.Add(grp);
         }
 
         private ICommand _cancelCommand;
@@ -144,7 +143,7 @@ namespace GroupBooking.ViewModels
                     // Stays null for acceptance codes outside the switch, which leaves CardLabel
                     // null.
                     var mandant = default(MandantType);
-                    var restRounds = await _dataService.GetRestRounds(card.CardNumber, card.Acceptance);
+                    var restRounds = await _dataService.GetRestRounds(card.CardNumber, card.Acceptance.GetValueOrDefault());
                     // Cards with no rounds left are skipped before the customer lookup.
                     if (restRounds == 0)
                     {

@@ -19,7 +19,7 @@ namespace MandantenViews.ViewModels
     /// Lists the current club's mandates as tiles and stores the chosen one in the navigation
     /// controller.
     /// </summary>
-    public class MandantenViewModel : ViewModelBase, IMandantenViewModel
+    public class MandantenViewModel : ViewModelBase, IMandantenViewModel, IMandatViewModel
     {
         private readonly IRegionManager _parentRegionManager;
         private readonly INavigationController _navigationController;

@@ -7,10 +7,12 @@ using MandantenViews.Views;
 
 namespace MandantenViews.ViewModels
 {
-    public class SingleMandantViewModel : ViewModelBase, ISingleMandantViewModel
+    public class SingleMandantViewModel : ViewModelBase, ISingleMandantViewModel, ISingleMandatViewModel
     {
         private readonly IEventAggregator _eventAggregator;
         private string _path;
+        private string _name;
+        private string _acceptance;
         /// <summary>
         /// Publishes this tile as an active Mandate. Title is filled from Name, not Path.
         /// MandantenViewModel maps Acceptance to the mandant type.
@@ -42,9 +44,17 @@ namespace MandantenViews.ViewModels
             set => SetProperty(ref _path, value);
         }
 
-        public string Name { get; set; }
+        public string Name
+        {
+            get => _name;
+            set => SetProperty(ref _name, value);
+        }
 
-        public string Acceptance { get; set; }
+        public string Acceptance
+        {
+            get => _acceptance;
+            set => SetProperty(ref _acceptance, value);
+        }
 
         #endregion
         #region IViewModelFirst Members

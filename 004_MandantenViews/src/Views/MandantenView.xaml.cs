@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using BrilaLia.Base.Interfaces;
@@ -8,7 +9,7 @@ namespace MandantenViews.Views
     /// <summary>
     /// Interaction logic for MandantenView.xaml
     /// </summary>
-    public partial class MandantenView : IMandantenView
+    public partial class MandantenView : IMandantenView, IMandatView
     {
         public MandantenView()
         {
@@ -34,6 +35,11 @@ namespace MandantenViews.Views
         private void UIElement_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
 
+        }
+
+        private void MandantenView_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.MandantenViewModel)DataContext).LoadedCommand.Execute(null);
         }
     }
 }

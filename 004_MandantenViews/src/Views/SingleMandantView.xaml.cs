@@ -8,7 +8,7 @@ namespace MandantenViews.Views
     /// <summary>
     /// Interaction logic for SingleMandantView.xaml
     /// </summary>
-    public partial class SingleMandantView : ISingleMandantView
+    public partial class SingleMandantView : ISingleMandantView, ISingleMandatView
     {
         public SingleMandantView()
         {

@@ -20,23 +20,27 @@ namespace CardFenroLinFlexi.CardObject
 
         }
 
+        public string CountryCode { get; set; }
+
+        public string Acceptance { get; set; }
+
         public string CardNumber
         {
             get;
-            private set;
+            set;
         }
 
         public int ClubId
         {
             get;
-            private set;
+            set;
         }
 
         /// <summary>
         /// Booking and Sell always throw NotImplementedException, so callers must not invoke them
         /// on this card.
         /// </summary>
-        public bool Booking(EnumDataType dataType)
+        public bool Booking(string dataType)
         {
             throw new NotImplementedException();
         }

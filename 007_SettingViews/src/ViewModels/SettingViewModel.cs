@@ -1,12 +1,13 @@
 using Prism.Commands;
 using Prism.Events;
 using Prism.Navigation.Regions;
+using SettingViews.Messages;
 using SettingViews.Views;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using BrilaLia.Base.Attributes;
-using BrilaLia.Base.Enums;
+using BrilaLia.Base.Enumerations;
 using BrilaLia.Base.Events;
 using BrilaLia.Base.Interfaces;
 using BrilaLia.Base.Regions;
@@ -137,9 +138,8 @@ namespace SettingViews.ViewModels
         /// </summary>
         private void SaveProxyExecute()
         {
-            // The stored reader choice is cleared on every save, whatever reader is selected.
-            _activeReader = string.Empty;
             _navigationController.ConfigurationRoot["Terminal:Auswahl"] = _activeReader;
+            _station.NinerRounds = NinerRounds;
             _dataService.UpdateStation(_station);
             // Subscribers of EnterNewCardEvent receive the completion message.
             _eventAggregator.GetEvent<EnterNewCardEvent>().Publish(new DialogMessageParameter

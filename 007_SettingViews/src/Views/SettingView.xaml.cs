@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 using BrilaLia.Base.Interfaces;
 using BrilaLia.Base.Regions;
@@ -20,6 +21,11 @@ namespace SettingViews.Views
             // holds something other than an ISettingViewModel.
             get { return (ISettingViewModel)DataContext; }
             set { DataContext = value; }
+        }
+
+        private void SettingView_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.SettingViewModel)DataContext).LoadedCommand.Execute(null);
         }
     }
 }

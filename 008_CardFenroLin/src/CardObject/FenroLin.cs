@@ -17,9 +17,11 @@ namespace CardFenroLin.CardObject
             CardNumber = cardNumber;
             ClubId = clubId;
         }
-        public string CardNumber { get; private set; }
-        public int ClubId { get; private set; }
-        public bool Booking(EnumDataType dataType)
+        public string CountryCode { get; set; }
+        public string Acceptance { get; set; }
+        public string CardNumber { get; set; }
+        public int ClubId { get; set; }
+        public bool Booking(string dataType)
         {
             // Booking and Sell always throw, so callers must not invoke them.
             throw new NotImplementedException();

@@ -9,7 +9,7 @@ namespace PelroRo.Models;
 /// <summary>
 /// Card row in the relational database; it is separate from the document-store Card.
 /// </summary>
-public class Card : ICard
+public class Card : BrilaLia.Base.Interfaces.ICard
 {
     public int CardNumber { get; set; }
 

@@ -14,6 +14,8 @@ using BrilaLia.Base.Enumerations;
 using BrilaLia.Base.Helpers;
 using BrilaLia.Base.Interfaces;
 using Card = PelroRo.Models.Card;
+using ICard = BrilaLia.Base.Interfaces.ICard;
+using EnumCardType = PelroRo.MongoModels.EnumCardType;
 using Data = PelroRo.Models.Data;
 using Mandate = BrilaLia.Base.Classes.Mandate;
 
@@ -777,7 +779,7 @@ public class DataService : IDataService
     /// The Mini sale is fixed at 3 rounds and 11900 cents. If any record for the card exists, the
     /// newest one is turned into the sale record instead of a new one being added.
     /// </summary>
-    public async Task<(bool isSold, string kundenPin)> SellFenroLinMini(string cardNumber, ICustomer currentCustomer)
+    public async Task<(bool, string)> SellFenroLinMini(string cardNumber, ICustomer currentCustomer)
     {
         int cost = 11900;
         await using BrilaLiaContext context = new();
@@ -867,7 +869,7 @@ public class DataService : IDataService
     /// The Flexi sale gives 5 rounds for 9900 cents. An existing record for the card is rewritten
     /// instead, keeping its rounds and price.
     /// </summary>
-    public async Task<(bool isSold, string kundenPin)> SellFenroLinFlexi(string cardNumber, ICustomer currentCustomer)
+    public async Task<(bool, string)> SellFenroLinFlexi(string cardNumber, ICustomer currentCustomer)
     {
         await using BrilaLiaContext context = new();
         try
@@ -1064,7 +1066,7 @@ public class DataService : IDataService
     /// The Maxi sale is stored under 23701002 with 5 rounds for 18500 cents. An existing record
     /// keeps its own rounds and price.
     /// </summary>
-    public async Task<(bool isSold, string kundenPin)> SellFenroLinMaxi(string cardNumber, ICustomer currentCustomer)
+    public async Task<(bool, string)> SellFenroLinMaxi(string cardNumber, ICustomer currentCustomer)
     {
         await using BrilaLiaContext context = new();
         try
@@ -1416,6 +1418,12 @@ public class DataService : IDataService
         }
     }
 
+    public ICustomer GetCustomer(int customerNr)
+    {
+        using BrilaLiaContext context = new();
+        return context.Customers.FirstOrDefault(t => t.Id == customerNr);
+    }
+
     public async Task<ICard?> GetCard(string cardNumber, MandantType mandant)
     {
         int card = int.Parse(cardNumber);
@@ -1431,7 +1439,7 @@ public class DataService : IDataService
         }
     }
 
-    public async Task<(int NbrOfRounds, decimal price)> UpdateCardState(string cardNumber, int acceptance, int anzahl)
+    public async Task<(int, decimal)> UpdateCardState(string cardNumber, int acceptance, int anzahl)
     {
         return (anzahl, anzahl);
     }
@@ -1465,7 +1473,7 @@ public class DataService : IDataService
     /// This Flexi overload takes rounds from the caller and always adds a new sale record. It
     /// extends an existing card by one year and does not touch the document store.
     /// </summary>
-    public async Task<(bool isSold, string kundenPin)> SellFenroLinFlexi(string cardNumber, ICustomer currentCustomer,
+    public async Task<(bool, string)> SellFenroLinFlexi(string cardNumber, ICustomer currentCustomer,
         int maxRounds, decimal restRounds)
     {
         await using BrilaLiaContext context = new();
@@ -1626,7 +1634,7 @@ public class DataService : IDataService
             Inactive = false,
             Price = d.Price.Value,
             ClubName = d.ClubLabel,
-            DataType = d.DataType == "3"?EnumDataType.HalfRound:EnumDataType.FullRound,
+            DataType = d.DataType == "3"?EnumDataType.FullRound:EnumDataType.HalfRound,
             DiscountPrice = d.Discount,
             FirstName = d.FirstName,
             LastName = d.LastName,
@@ -1706,7 +1714,7 @@ public class DataService : IDataService
     /// Caller-supplied rounds. An existing record for the card is rewritten instead of a new one
     /// being added.
     /// </summary>
-    public async Task<(bool isSold, string kundenPin)> SellHeideGolfCard(string cardNumber, ICustomer currentCustomer,
+    public async Task<(bool isSold, string kundenPin)> SellWeltaBexCard(string cardNumber, ICustomer currentCustomer,
         int maxRounds, decimal restRounds)
     {
         await using BrilaLiaContext context = new();
@@ -1779,7 +1787,7 @@ public class DataService : IDataService
     /// The Heide-Golf-Card sale gives 4 rounds for 13900 cents, unless an existing record is
     /// rewritten.
     /// </summary>
-    public async Task<(bool isSold, string kundenPin)> SellHeideGolfCard(string cardNumber, ICustomer currentCustomer)
+    public async Task<(bool, string)> SellWeltaBexCard(string cardNumber, ICustomer currentCustomer)
     {
         await using BrilaLiaContext context = new();
         try
@@ -1848,7 +1856,7 @@ public class DataService : IDataService
     /// 43636301 is sold with 120 rounds. Any "K" record for the card is deleted before the new "V"
     /// record is added.
     /// </summary>
-    public async Task<(bool isSold, string kundenPin)> SellGardeVexCard(string cardNumber, ICustomer currentCustomer, decimal metaTagSellPrice, decimal discountedPrice = 0.00m)
+    public async Task<(bool, string)> SellGardeVexCard(string cardNumber, ICustomer currentCustomer, decimal metaTagSellPrice, decimal discountedPrice = 0.00m)
     {
         await using BrilaLiaContext context = new();
         try
@@ -1882,7 +1890,7 @@ public class DataService : IDataService
                 KundenPin = KundenPin(43636301, int.Parse(cardNumber)),
                 MaxRounds = 120,
                 NewPriceValue = discountedPrice,
-                Price = (int)metaTagSellPrice*100,
+                Price = (int)(metaTagSellPrice*100),
                 RestRounds = 120.00m
             };
             ChangeOrAddCardEntry(cardNumber, currentCustomer, 43636301, context);
@@ -1926,6 +1934,8 @@ public class DataService : IDataService
         }
     }
 
+    public string GetKundenPin(int? cardNumber, int acceptance) => KundenPin(acceptance, cardNumber ?? 0);
+
     /// <summary>
     /// The club id is read from the navigation controller; the parameter is not used.
     /// </summary>
@@ -1935,17 +1945,17 @@ public class DataService : IDataService
         _getStationLabel = await _subDataService.GetStationLabel(_clubId);
     }
 
-    public Mandate[] GetMandates(int clubId)
+    public async Task<Mandate[]> GetMandates(int clubId)
     {
         using (GolfverwaltungContext context = new())
         {
-            var mandants = context.Mandants.Where(t => t.Dgv == clubId)
+            var mandants = await context.Mandants.Where(t => t.Dgv == clubId)
                 .Select(t => new Mandate
                 {
                     Acceptance = t.Acceptance.ToString(),
                     Name = t.Name,
                     IsActive = true
-                }).ToArray();
+                }).ToArrayAsync();
             foreach (var t in mandants)
             {
                 t.Title = t.Acceptance switch
@@ -2034,7 +2044,7 @@ public class DataService : IDataService
             Key = key,
             Value = defaultValue
         };
-        if (defaultValue != null && keyObj.Value != null) return defaultValue;
+        if (defaultValue != null && keyObj.Value == null) return defaultValue;
         return keyObj.Value;
     }
     public async Task<object?> GetKey(string key, int kasse, object? defaultValue = null)
@@ -2046,7 +2056,7 @@ public class DataService : IDataService
             Key = key,
             Value = defaultValue
         };
-        if (defaultValue != null && keyObj.Value != null) return defaultValue;
+        if (defaultValue != null && keyObj.Value == null) return defaultValue;
         return keyObj.Value;
     }
     
@@ -2054,11 +2064,11 @@ public class DataService : IDataService
     /// Rows for 43636301 are added only when a discount exists for dgvNr, and that discount becomes
     /// DiscountPrice. Other acceptances use SellingPrice as DiscountPrice.
     /// </summary>
-    public async Task<List<(string DisplayRow1, string DisplayRow2, string DisplayRow3, decimal SellingPrice,decimal SellingPrice18Loch, int Acceptance, int? MaxRounds, decimal DiscountPrice)>> 
+    public async Task<List<(string soft, string hard, string cardType, decimal sellingAmount, decimal maxAmount, int acceptance, int? mandant, decimal restAmount)>> 
         GetMeta(int acceptance, bool digital, int? dgvNr = null)
     {
         var metas = await DB.Find<Price>().Match(t => t.Acceptance == acceptance ).ExecuteAsync();
-        List<(string DisplayRow1, string DisplayRow2, string DisplayRow3, decimal SellingPrice, decimal SellingPrice18Loch, int Acceptance, int? MaxRounds, decimal DiscountPrice)> lst = new();
+        List<(string soft, string hard, string cardType, decimal sellingAmount, decimal maxAmount, int acceptance, int? mandant, decimal restAmount)> lst = new();
         foreach (var meta in metas)
         {
             if (acceptance != 43636301)
@@ -2081,7 +2091,7 @@ public class DataService : IDataService
     /// The first call for a club stores a disabled state, so it returns false. True requires an
     /// available, not-installed, enabled update for this instance with a non-blank URL.
     /// </summary>
-    public async Task<(bool isSuccess, SoftwareState? softwareState)> CheckUpdate(int clubId, int instancdId)
+    public async Task<(bool, SoftwareState?)> CheckUpdate(int clubId, int instancdId)
     {
         var softwareState = await DB.Find<SoftwareState>().Match(t => t.ClubId == clubId && t.SoftwareName == "BrilaLia Pelroro").ExecuteSingleAsync();
         if (softwareState == null)

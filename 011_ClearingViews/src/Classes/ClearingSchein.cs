@@ -31,7 +31,7 @@ public class ClearingSchein : IClearingSchein
     private const double PaperSizeHeight = 1152;
     private const double SideMargin = 18.24;
     private const double TopMargin = 0;
-    private List<Data> FilterData;
+    private List<IData> FilterData;
 
 
     public ClearingSchein(INavigationController navigationController, IDataService dataService)
@@ -45,7 +45,7 @@ public class ClearingSchein : IClearingSchein
         return mandant.ToString();
     }
 
-    public async Task<FixedDocument> CreateDocument(IClearingViewModel model)
+    public FixedDocument CreateDocument(IClearingViewModel model)
     {
         // The numeric value of the chosen settlement type is passed on to GetData as the filter
         // option.
@@ -66,7 +66,7 @@ public class ClearingSchein : IClearingSchein
         }
 
         // Each page view gets the whole list plus its page index and the page size of 35.
-        FilterData = await _dataService.GetData(model.CurrentStation.ClubId, auswahlMandant, false, option, model.DateStart, model.DateEnd);
+        FilterData = _dataService.GetData(model.CurrentStation.ClubId, auswahlMandant, model.IsMwSt, option, model.DateStart, model.DateEnd);
         FixedDocument doc = new FixedDocument();
 
         // Set the paper size. We use our constant here as a simplified 

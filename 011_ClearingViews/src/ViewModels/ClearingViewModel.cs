@@ -14,7 +14,7 @@ using BrilaLia.Base.Enumerations;
 using BrilaLia.Base.Helpers;
 using BrilaLia.Base.Interfaces;
 using BrilaLia.Base.Regions;
-using BrilaLia.Base.Services;
+using DataLibrary.Helpers;
 using BrilaLia.Base.Utilities;
 
 namespace ClearingViews.ViewModels;
@@ -58,7 +58,7 @@ public class ClearingViewModel : ViewModelBase, IClearingViewModel
         View.ViewModel = this;
         // The range defaults to today, with DateStart at today's midnight.
         DateStart = DateTime.Now.Date;
-        DateEnd = DateTime.Today.GetEndOfDay();
+        DateEnd = DateTime.Today.EndOfDay();
         InitializeMandanten();
     }
 
@@ -152,7 +152,7 @@ public class ClearingViewModel : ViewModelBase, IClearingViewModel
     {
         CurrentStation =
             await _dataService.GetStation(_navigationController.ClubId,
-                (int)_navigationController.Mandant);
+                int.Parse(_navigationController.Mandant.Acceptance));
     }
 
     /// <summary>
@@ -195,7 +195,7 @@ public class ClearingViewModel : ViewModelBase, IClearingViewModel
         // This uses the navigation controller's current business unit, not the drop-down
         // selection.
         CurrentStation = await _dataService.GetStation(_navigationController.ClubId,
-            (int)_navigationController.Mandant);
+            int.Parse(_navigationController.Mandant.Acceptance));
         // The settlement type is reset to All on every load.
         AbrechnungsType = ClearingType.All;
     }

@@ -20,12 +20,12 @@ namespace ClearingViews.Views
         /// Builds one page of the report. page is zero-based, and the totals footer appears only on
         /// the last page.
         /// </summary>
-        public ClearingPrintView(IClearingViewModel model, int page, int numberPerPage, List<Data> filterData)
+        public ClearingPrintView(IClearingViewModel model, int page, int numberPerPage, List<IData> filterData)
         {
             InitializeComponent();
             if (filterData == null)
             {
-                filterData = new List<Data>();
+                filterData = new List<IData>();
             }
 
             // The page count rounds up and is at least 1, so an empty list still gives "Seite 1
@@ -49,7 +49,7 @@ namespace ClearingViews.Views
             // Row numbers continue across pages: with 20 per page, page index 1 starts at 21.
             int counter = page * numberPerPage + 1;
             ClearingRow clearingRow;
-            foreach (Data data in filterData.Skip(page * numberPerPage).Take(numberPerPage))
+            foreach (IData data in filterData.Skip(page * numberPerPage).Take(numberPerPage))
             {
                 // Card numbers are padded to eight digits. Price is in cents and shown divided by
                 // 100, so 1250 shows as 12,50 in the current culture's format.
@@ -59,8 +59,8 @@ namespace ClearingViews.Views
                     tbDataType = { Text = data.DataType.ToString() },
                     tbLastName = { Text = data.LastName },
                     tbFirstName = { Text = data.FirstName },
-                    tbDate = { Text = $"{data.Access:dd.MM.yyyy HH:mm:ss}" },
-                    tbAbgerechnet = { Text = data.Clearing != null ? "J" : "N" },
+                    tbDate = { Text = $"{data.AccessDate:dd.MM.yyyy HH:mm:ss}" },
+                    tbAbgerechnet = { Text = data.BillId > 0 ? "J" : "N" },
                     tbPreis = { Text = $"{data.Price / 100m:#,##0.00}" },
                     tbID = { Text = counter.ToString() }
                 };
@@ -71,21 +71,20 @@ namespace ClearingViews.Views
             if (page + 1 == pages)
             {
                 tbFooter.Visibility = Visibility.Visible;
-                // Net count: Round and Practice entries with Price >= 0 minus those with negative
+                // Net count: 18- and 9-hole rounds ("3", "9") with Price >= 0 minus those with negative
                 // Price. For example, 10 entries and 2 cancellations give 8. The price sum already
                 // includes the negatives.
-                tbRundenAnzahl.Text = (filterData.Count(em => (em.DataType == EnumDataType.Round || em.DataType == EnumDataType.Practice) && em.Price >= 0) - filterData.Count(em => (em.DataType == EnumDataType.Round || em.DataType == EnumDataType.Practice) && em.Price < 0)).ToString();
-                tbRundenpreis.Text = $"{filterData.Where(em => em.DataType == EnumDataType.Round || em.DataType == EnumDataType.Practice).Sum(em => em.Price) / 100m:#,##0.00}";
-                // Only negative Round and Practice entries count as cancellations; negative sales
+                tbRundenAnzahl.Text = (filterData.Count(em => (em.DataType == "3" || em.DataType == "9") && em.Price >= 0) - filterData.Count(em => (em.DataType == "3" || em.DataType == "9") && em.Price < 0)).ToString();
+                tbRundenpreis.Text = $"{filterData.Where(em => em.DataType == "3" || em.DataType == "9").Sum(em => em.Price) / 100m:#,##0.00}";
+                // Only negative rounds count as cancellations; negative sales
                 // and deposits are not included.
-                tbStornoAnzahl.Text = filterData.Count(em => em.Price < 0 && (em.DataType == EnumDataType.Practice || em.DataType == EnumDataType.Round)).ToString();
-                tbStornopreis.Text = $"{filterData.Where(em => em.Price < 0 && (em.DataType == EnumDataType.Practice || em.DataType == EnumDataType.Round)).Sum(em => em.Price) / 100m:#,##0.00}";
-                tbVerkauftAnzahl.Text = (filterData.Count(em => em.DataType == EnumDataType.Sale && em.Price >= 0) - filterData.Count(em => em.DataType == EnumDataType.Sale && em.Price < 0)).ToString();
-                tbVerkaufspreis.Text = $"{filterData.Where(em => em.DataType == EnumDataType.Sale).Sum(em => em.Price) / 100m:#,##0.00}";
-                // Deposits with Price 0 count neither way, whereas a Sale or Round with Price 0
-                // counts as positive.
-                tbPfandAnzahl.Text = (filterData.Count(em => em.DataType == EnumDataType.Caution && em.Price > 0) - filterData.Count(em => em.DataType == EnumDataType.Caution && em.Price < 0)).ToString();
-                tbPfandpreis.Text = $"{filterData.Where(em => em.DataType == EnumDataType.Caution).Sum(em => em.Price) / 100m:#,##0.00}";
+                tbStornoAnzahl.Text = filterData.Count(em => em.Price < 0 && (em.DataType == "9" || em.DataType == "3")).ToString();
+                tbStornopreis.Text = $"{filterData.Where(em => em.Price < 0 && (em.DataType == "9" || em.DataType == "3")).Sum(em => em.Price) / 100m:#,##0.00}";
+                tbVerkauftAnzahl.Text = (filterData.Count(em => em.DataType == "V" && em.Price >= 0) - filterData.Count(em => em.DataType == "V" && em.Price < 0)).ToString();
+                tbVerkaufspreis.Text = $"{filterData.Where(em => em.DataType == "V").Sum(em => em.Price) / 100m:#,##0.00}";
+                // GetData returns rounds ("3", "9") and sales ("V") only, so there are no deposits.
+                tbPfandAnzahl.Text = "0";
+                tbPfandpreis.Text = $"{0m:#,##0.00}";
                 // rabatt only enters the formulas for "26122001", where it is an amount per net
                 // sale. The other branches compute their deductions directly.
                 float rabatt = 0;

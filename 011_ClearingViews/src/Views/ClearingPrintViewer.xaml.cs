@@ -29,15 +29,11 @@ namespace ClearingViews.Views
             _containerProvider = containerProvider;
         }
 
-        /// <summary>
-        /// This is an async void event handler. The document is assigned only after CreateDocument
-        /// completes, so Document stays unset until then.
-        /// </summary>
-        private async void WindowLoaded(object sender, RoutedEventArgs e)
+        private void WindowLoaded(object sender, RoutedEventArgs e)
         {
             IClearingSchein schein = _containerProvider.Resolve<IClearingSchein>();
 
-            documentViewer1.Document = (await schein.CreateDocument(model)).DocumentPaginator.Source;
+            documentViewer1.Document = schein.CreateDocument(model).DocumentPaginator.Source;
             textBlock1.Text = $"Clearing vom {DateTime.Now:dd.MM.yyyy}";
         }
 

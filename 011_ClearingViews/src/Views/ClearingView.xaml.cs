@@ -17,6 +17,11 @@ namespace ClearingViews.Views
         {
 
         }
+
+        private void ClearingView_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.ClearingViewModel)DataContext).LoadedCommand.Execute(null);
+        }
         /// <summary>
         /// The view model is stored as DataContext, so the view's bindings resolve against it. The
         /// getter casts to IClearingViewModel.

@@ -19,7 +19,7 @@ namespace StatisticViews.ViewModels
                 { nameof(IData.DataType), "SA" },
                 { nameof(IData.LastName), "Name" },
                 { nameof(IData.FirstName), "Vorname" },
-                { "ClubID", "DGV" },
+                { nameof(IData.ClubId), "DGV" },
                 { nameof(IData.AccessDate), "Datum" },
                 { nameof(IData.Price), "Preis" }
             };

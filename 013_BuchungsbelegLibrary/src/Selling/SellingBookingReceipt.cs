@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Configuration;
 using System.Diagnostics;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using System.Windows.Media.Imaging;
-using System.Windows.Threading;
 using BuchungsbelegLibrary.Classes;
+using Microsoft.Extensions.Configuration;
 using PdfSharp;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
@@ -33,7 +29,6 @@ namespace BuchungsbelegLibrary.Selling
         #region Private fields
 
         private const double LeftPageBorder = 72;
-        private const string CDatenbankTemp2 = @"C:\Datenbank\Temp2";
         private PdfDocument _pdf;
         private int _maxCounter;
         private IEan13 _ean13;
@@ -93,7 +88,7 @@ namespace BuchungsbelegLibrary.Selling
             if (File.Exists(@"S:\Templates\Heide-Golf-Card-Fuss.jpg"))
             {
                 var mitteRect = (rc.Width / 2) - 10;
-                var font = new XFont("Times New Roman", 9, XFontStyle.Regular);
+                var font = new XFont("Times New Roman", 9, XFontStyleEx.Regular);
                 var yStart = rc.Height - 90;
                 const string s1 = "Die Musterkarte ist ein Produkt der";
                 // Each line is centred on mitteRect by shifting it left by half its measured
@@ -136,81 +131,15 @@ namespace BuchungsbelegLibrary.Selling
         private string CreateEan(string eanCode, out string pz)
         {
             var eanString = eanCode.AsSpan();
-            pz = string.Empty;
 
             _ean13 = _containerProvider.Resolve<IEan13>();
-            // Requires at least 12 characters: positions 0–1, 2–6 and 7–11.
-            _ean13.Create(eanString.Slice(0, 2), eanString.Slice(2, 5), eanString.Slice(7, 5));
-            var currentDispatcher = Dispatcher.CurrentDispatcher;
-            var thread = currentDispatcher.Thread;
-            var bmp = _ean13.CreateBitmap(thread);
-            // The check digit comes back through pz and is also part of the file name t.
+            // Requires at least 12 characters: positions 0–1, 2–6 and 7–11. Create returns the bar
+            // pattern, which DrawKarten draws.
+            var bars = (string)_ean13.Create(eanString.Slice(0, 2), eanString.Slice(2, 5), eanString.Slice(7, 5));
+            // The check digit comes back through pz.
             pz = _ean13.ChecksumDigit;
-            var t = _ean13.CountryCode + _ean13.ManufacturerCode + _ean13.ProductCode + _ean13.ChecksumDigit;
 
-            var file = GetFirstTryFileName(t);
-
-            // If the first path already holds a file, the second folder is tried. If that file
-            // also exists, no new bitmap is written and the existing PNG is returned.
-            if (File.Exists(file))
-            {
-                file = GetSecondTryFileName(t);
-            }
-
-            var bitmapImage = new BitmapImage();
-
-            if (!Directory.Exists(@"C:\Datenbank\Temp1"))
-                Directory.CreateDirectory(@"C:\Datenbank\Temp1");
-
-            // A bitmap is only written to a path that does not exist yet, so an existing PNG under
-            // the same name is reused as is.
-            if (!File.Exists(file))
-            {
-                CreateEanBitmap(file, bmp, bitmapImage);
-            }
-
-            bmp.Dispose();
-
-            return file;
-        }
-
-        private static string GetSecondTryFileName(string t)
-        {
-            var datenbankTemp = @"C:\Datenbank\Temp2\";
-            return datenbankTemp + t + ".png";
-        }
-
-        private static string GetFirstTryFileName(string t)
-        {
-            // Only the second folder is created here. The first folder is created in CreateEan
-            // before any file is written.
-            if (!Directory.Exists(CDatenbankTemp2))
-                Directory.CreateDirectory(CDatenbankTemp2);
-            var datenbankTemp = @"C:\Datenbank\Temp1\";
-            return datenbankTemp + t + ".png";
-        }
-
-        private static void CreateEanBitmap(string file, Bitmap? bmp, BitmapImage bitmapImage)
-        {
-            // OpenOrCreate is used, and this method is only reached when the file is absent, so
-            // the PNG is written fresh.
-            using (var streamBitmap = new FileStream(file, FileMode.OpenOrCreate))
-            {
-                // write EAN to PNG file
-                bmp.Save(streamBitmap, ImageFormat.Png);
-
-                streamBitmap.Position = 0;
-                bitmapImage.BeginInit();
-                streamBitmap.Seek(0, SeekOrigin.Begin);
-                bitmapImage.StreamSource = streamBitmap;
-                // OnLoad reads the whole image during EndInit, so the stream can be closed right
-                // after.
-                bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
-                bitmapImage.EndInit();
-                bitmapImage.Freeze();
-                streamBitmap.Close();
-                streamBitmap.Dispose();
-            }
+            return bars;
         }
 
         /// <summary>
@@ -221,8 +150,8 @@ namespace BuchungsbelegLibrary.Selling
             var i = 0;
             var p = GetBookingReceiptPath();
             var newFile = string.Empty;
-            var footerLiefer = new StreamReader(GetTemplatePath() + @"\FooterLiefer.rtf");
-            var footerLieferAboPlus = new StreamReader(GetTemplatePath() + @"\FooterLieferABOplus.rtf");
+            var footerLiefer = new StreamReader(Path.Combine((string)GetTemplatePath(), "FooterLiefer.rtf"));
+            var footerLieferAboPlus = new StreamReader(Path.Combine((string)GetTemplatePath(), "FooterLieferABOplus.rtf"));
             var sFooterLiefer = footerLiefer.ReadToEnd();
             var sFooterLieferPlus = footerLieferAboPlus.ReadToEnd();
             var vorname = string.Empty;
@@ -268,9 +197,9 @@ namespace BuchungsbelegLibrary.Selling
                     var rcFirma = new XRect(gfx.PageSize);
                     float xAplus = -2;
                     var options = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Always);
-                    var font4 = new XFont("Arial", 12, XFontStyle.Regular, options);
-                    var font4B = new XFont("Arial", 12, XFontStyle.Bold);
-                    var font6 = new XFont("Arial", 6, XFontStyle.Regular);
+                    var font4 = new XFont("Arial", 12, XFontStyleEx.Regular, options);
+                    var font4B = new XFont("Arial", 12, XFontStyleEx.Bold);
+                    var font6 = new XFont("Arial", 6, XFontStyleEx.Regular);
 
                     var rcAboLogo = new XRect(new XPoint(rcFirma.X + xAplus, rcFirma.Y + 172f + (1 * gfx.MeasureString("Strasse", font4).Height)), new XSize(rcFirma.Width, 150));
                     var rcAboLogo2 = new XRect(new XPoint(rcFirma.X + xAplus, rcFirma.Y + 342f), new XSize(240f, 130f));
@@ -281,7 +210,7 @@ namespace BuchungsbelegLibrary.Selling
 
                     if (journeyfee)
                     {
-                        var underJourneyFee = XImage.FromFile("S:\\Templates\\GolfCardBerlin.jpg");
+                        var underJourneyFee = XImage.FromFile(Path.Combine((string)GetTemplatePath(), "GolfCardBerlin.jpg"));
                         var rectUnderJourneyFee = new XRect(new XPoint(380, 25), new XSize(170, 107));
                         gfx.DrawImage(underJourneyFee, rectUnderJourneyFee);
                     }
@@ -294,19 +223,19 @@ namespace BuchungsbelegLibrary.Selling
                     {
                         gfx.DrawString("SolreNex GmbH · Beispielweg 1 · D-12345 Musterstadt", font6, XBrushes.Black, LeftPageBorder + rcAboLogo.X, rcAboLogo.Y - 30);
 
-                        var underLogo = XImage.FromFile("S:\\Templates\\golfkueste.jpg");
+                        var underLogo = XImage.FromFile(Path.Combine((string)GetTemplatePath(), "golfkueste.jpg"));
                         var rectUnderLogo = new XRect(new XPoint(0, 40), new XSize(gfx.PageSize.Width - 80, 105));
                         gfx.DrawImage(underLogo, rectUnderLogo);
 
-                        var underKuest = XImage.FromFile("S:\\Templates\\golfkueste1.jpg");
+                        var underKuest = XImage.FromFile(Path.Combine((string)GetTemplatePath(), "golfkueste1.jpg"));
                         var rect1 = new XRect(new XPoint(gfx.PageSize.Width - 200, gfx.PageSize.Height - 63), new XSize(112, 35));
                         gfx.DrawImage(underKuest, rect1);
 
                         float xAplusKuest = -2;
                         var rcFirmaKuest = new XRect(gfx.PageSize);
                         var optionsKuest = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Always);
-                        var font6KuestUnderline = new XFont("Arial", 7, XFontStyle.Regular, optionsKuest);
-                        var font6Bold = new XFont("Arial", 12, XFontStyle.Bold | XFontStyle.Underline, optionsKuest);
+                        var font6KuestUnderline = new XFont("Arial", 7, XFontStyleEx.Regular, optionsKuest);
+                        var font6Bold = new XFont("Arial", 12, XFontStyleEx.Bold | XFontStyleEx.Underline, optionsKuest);
                         var rcAboLogo2Kuest = new XRect(new XPoint(rcFirmaKuest.X + xAplusKuest, rcFirmaKuest.Y + 342f), new XSize(240f, 130f));
                         // All footer rows share one base y: rect Y − 50 plus 36 line heights of
                         // the bold font. Each further row adds one line height of the small font.
@@ -387,12 +316,11 @@ namespace BuchungsbelegLibrary.Selling
                     }
 
                     // An earlier receipt with the same number is replaced.
-                    if (File.Exists(p + "\\" + fileToUse + ".pdf"))
+                    newFile = Path.Combine(p, fileToUse + ".pdf");
+                    if (File.Exists(newFile))
                     {
-                        File.Delete(p + "\\" + fileToUse + ".pdf");
+                        File.Delete(newFile);
                     }
-
-                    newFile = p + "\\" + fileToUse + ".pdf";
 
                     SaveAndShowPdf(newFile, _maxCounter > 1);
                     if (cs < 1)
@@ -439,15 +367,17 @@ namespace BuchungsbelegLibrary.Selling
                 var eanCode = "1571 2" + i.ToString().PadLeft(8, '0').Substring(1, 3) + " " + i.ToString().PadLeft(8, '0').Substring(4, 4) + " ";
                 var pz = "0";
                 // Spaces are removed so CreateEan gets the 12 plain digits it slices as 2 + 5 + 5.
-                var file = CreateEan(eanCode.Replace(" ", ""), out pz);
+                var bars = CreateEan(eanCode.Replace(" ", ""), out pz);
                 eanCode += pz;
-                var logo = XImage.FromFile(file);
                 // The barcode is drawn 84 by 26 points, left of the quantity column and a little
-                // above the card number line.
+                // above the card number line, one black rectangle per dark module.
                 var rectAboLogo = new XRect(new XPoint(LeftPageBorder + rcFirma.X + 185 - gfx.MeasureString("Anzahl", font1).Width, rcAboLogo.Y + posY - 13 + (n * 30) + 15), new XSize(84, 26));
-                gfx.DrawImage(logo, rectAboLogo);
-                // The image is disposed after drawing, one per card.
-                logo.Dispose();
+                var moduleWidth = rectAboLogo.Width / bars.Length;
+                for (var b = 0; b < bars.Length; b++)
+                {
+                    if (bars[b] == '1')
+                        gfx.DrawRectangle(XBrushes.Black, rectAboLogo.X + b * moduleWidth, rectAboLogo.Y, moduleWidth, rectAboLogo.Height);
+                }
                 posY = posY + 15;
 
                 gfx.DrawString($"Karten-Nr.: {i}", font, XBrushes.Black, LeftPageBorder + rcFirma.X, rcAboLogo.Y + posY + (n * 30));
@@ -476,10 +406,9 @@ namespace BuchungsbelegLibrary.Selling
 
         private object GetTemplatePath()
         {
-            var appSettings = new AppSettingsReader();
-            // The "Templates" setting is read as a string. Both footer RTF files are expected in
-            // that folder.
-            var getValue = (string)appSettings.GetValue("Templates", typeof(string));
+            // The "Templates" setting is read as a string. Both footer RTF files and the logos are
+            // expected in that folder.
+            var getValue = ReadSetting("Templates");
             return getValue;
         }
 
@@ -510,18 +439,35 @@ namespace BuchungsbelegLibrary.Selling
             }
             catch
             {
-                MessageBox.Show("Konnte Dokument '" + fileName + "' nicht speichern!");
+                ShowSaveFailed(fileName);
             }
+        }
+
+        /// <summary>
+        /// Apart from SaveAndShowPdf, so that saving loads WPF only when it fails.
+        /// </summary>
+        private static void ShowSaveFailed(string fileName)
+        {
+            MessageBox.Show("Konnte Dokument '" + fileName + "' nicht speichern!");
         }
 
         private string GetBookingReceiptPath()
         {
-            var appSettings = new AppSettingsReader();
             // Folder for the receipts, read from the "BookingReceiptPath" setting. Files are named
             // by receipt number with a ".pdf" extension.
-            var getValue = appSettings.GetValue("BookingReceiptPath", typeof(string));
-            return (string)getValue;
+            var getValue = ReadSetting("BookingReceiptPath");
+            return getValue;
         }
+
+        /// <summary>
+        /// The program's settings: appsettings.json in the working directory, overridden by
+        /// environment variables.
+        /// </summary>
+        private static string ReadSetting(string key) => new ConfigurationBuilder()
+            .SetBasePath(Directory.GetCurrentDirectory())
+            .AddJsonFile("appsettings.json", optional: true)
+            .AddEnvironmentVariables()
+            .Build()[key];
 
         #endregion Private methods
     }

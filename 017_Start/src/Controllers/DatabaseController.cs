@@ -23,7 +23,7 @@ namespace Start.Controllers
         }
         public static ConnSetting GetTemplateConnectionString(string atlasClusterLog)
         {
-            var connectionString = "mongodb://<user>:<password>@203.0.113.10:27017/?retryWrites=true&loadBalanced=false&serverSelectionTimeoutMS=10000&connectTimeoutMS=15000&authSource=admin&authMechanism=SCRAM-SHA-256";
+            var connectionString = PelroRo.Contexts.AppSettings.ConnectionString("ConnectionSettings");
             // The client is disposed on return, so the setting is read fully before that.
             using var mongoClient = new MongoClient(connectionString);
             var database = mongoClient.GetDatabase("ConnectionSettings");
@@ -32,7 +32,7 @@ namespace Start.Controllers
 
         public static ConnSetting GetTemplateConnectionString(int clubId = 0)
         {
-            var conString = "mongodb://<user>:<password>@203.0.113.10:27017/ConnectionSettings?authSource=admin&connectTimeoutMS=20000&socketTimeoutMS=60000&serverSelectionTimeoutMS=30000&retryWrites=true&directConnection=true";
+            var conString = PelroRo.Contexts.AppSettings.ConnectionString("ConnectionSettings");
             using var mongoClient = new MongoClient(conString);
             var database = mongoClient.GetDatabase("ConnectionSettings");
             

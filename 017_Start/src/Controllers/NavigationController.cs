@@ -8,7 +8,6 @@ using Start.Views;
 using BrilaLia.Base.Enumerations;
 using BrilaLia.Base.Events;
 using BrilaLia.Base.Interfaces;
-using BrilaLia.Base.Regions.ViewModelBase;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -160,6 +159,8 @@ namespace Start.Controllers
         }
 
         public bool DebugSoftware { get; set; }
+
+        private delegate MessageBoxResult ShowMessageBoxDelegate(string msg, string title, MessageBoxButton buttons, MessageBoxImage icon);
 
         public override string ToString()
         {

@@ -11,10 +11,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Media3D;
-using CardPrinoLin.ViewModels;
-using CardPrinoLin.Views;
-using CardFenroLin.Views;
-using CardFenroLinFlexi.Views;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Ioc;
@@ -30,8 +26,6 @@ using BrilaLia.Base.Interfaces;
 using BrilaLia.Base.Regions;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json;
-using CheckinLibrary.Helper;
-using CheckinLibrary.Models;
 using CheckinLibrary.ViewModels;
 using CheckinLibrary.Views;
 using CommunityToolkit.Mvvm.Input;
@@ -150,6 +144,26 @@ public partial class ShellViewModel : ViewModelBase, IShellViewModel
     }
     
     private bool _isClubAdvantageChecked;
+
+    [RelayCommand]
+    private void PlatzView()
+    {
+        var view = _containerProvider.Resolve<GolfCourseOccupancyView>();
+        view.DataContext = _containerProvider.Resolve<RegisterRound.ViewModels.TimeSlotManagerViewModel>();
+        var region = _regionManager.Regions[KnownRegionNames.MainContentRegion];
+        ViewsHelper.DeactivateActiveViews(region);
+        region.Add(view, null, true);
+        region.Activate(view);
+        IsPlatzChecked = true;
+    }
+
+    private bool _isPlatzChecked;
+
+    public bool IsPlatzChecked
+    {
+        get => _isPlatzChecked;
+        set => SetProperty(ref _isPlatzChecked, value);
+    }
     
     public bool IsClubAdvantageChecked
     {

@@ -19,7 +19,6 @@ using BrilaLia.Base.Helpers;
 using BrilaLia.Base.Interfaces;
 using BrilaLia.Base.Regions;
 using Terminal.Services;
-using Terminal.Terminal;
 
 namespace Start.Views;
 
@@ -96,6 +95,11 @@ public partial class ShellView : Window, IShellView
     private void BrilaLiaImage_MouseLeave(object sender, MouseEventArgs e)
     {
         Cursor = Cursors.Arrow;
+    }
+
+    private void ShellView_OnStateChanged(object sender, EventArgs e)
+    {
+        ((ShellViewModel)DataContext).WindowStateChangedCommand.Execute(null);
     }
 
     private void GripMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -186,7 +190,7 @@ public partial class ShellView : Window, IShellView
             // reader name.
             if (_initializedReader == false)
             {
-                ContainerLocator.Current.Register<ITerminalReader, TerminalCherry>();
+                ContainerLocator.Current.Register<ITerminalReader, Terminal.Services.TerminalService>();
                 model.CardReader = "bitte Treiber prüfen";
             }
         }
@@ -235,6 +239,7 @@ public partial class ShellView : Window, IShellView
         }
 
         ((IShellViewModel)ViewModel).SetAssemblyVersion();
+        model.LoadedCommand.Execute(null);
     }
 
     #region private methods
@@ -268,7 +273,7 @@ public partial class ShellView : Window, IShellView
 
     private void InitializeCherryReader(ShellViewModel viewModel)
     {
-        ContainerLocator.Current.Register<ITerminalReader, CherryMifareTerminalService>();
+        ContainerLocator.Current.Register<ITerminalReader, Terminal.Services.TerminalService>();
         ITerminalReader cherryTerminal = ContainerLocator.Container.Resolve<ITerminalReader>();
         cherryTerminal.CurrentTerminal = CHERRY_READER_NAME;
         viewModel.CardReader = "Cherry TC 13xx-CL 0";
@@ -299,7 +304,7 @@ public partial class ShellView : Window, IShellView
 
         // SiliconService is registered and resolved once. The same instance then tries each
         // Silicon port in turn.
-        ContainerLocator.Current.Register<ITerminalReader, SiliconService>();
+        ContainerLocator.Current.Register<ITerminalReader, Terminal.Services.TerminalService>();
         ITerminalReader terminal = ContainerLocator.Container.Resolve<ITerminalReader>();
 
         foreach (string port in ports)
@@ -336,7 +341,7 @@ public partial class ShellView : Window, IShellView
             
             // The ACS service is registered after the reader name and setting are saved, so
             // resolves made before this point still get the previous registration.
-            ContainerLocator.Current.Register<ITerminalReader, AcsTerminalService>();
+            ContainerLocator.Current.Register<ITerminalReader, Terminal.Services.TerminalService>();
             return true;
         }
 

@@ -356,8 +356,8 @@ public partial class DataListViewModel
                 },
                 new TimeSlot
                 {
-                    StartTime           = TimeSpan.Zero,
-                    EndTime             = new TimeSpan(17, 00, 00),
+                    StartTime           = new TimeSpan(17, 00, 00),
+                    EndTime             = new TimeSpan(23, 59, 59),
                     RoundPrices         = [
                         new RoundPrice
                         {
@@ -418,8 +418,8 @@ public partial class DataListViewModel
                 },
                 new TimeSlot
                 {
-                    StartTime           = TimeSpan.Zero,
-                    EndTime             = new TimeSpan(17, 00, 00),
+                    StartTime           = new TimeSpan(17, 00, 00),
+                    EndTime             = new TimeSpan(23, 59, 59),
                     RoundPrices         = [
                         new RoundPrice
                         {
@@ -484,8 +484,8 @@ public partial class DataListViewModel
                 },
                 new TimeSlot
                 {
-                    StartTime           = TimeSpan.Zero,
-                    EndTime             = new TimeSpan(17, 00, 00),
+                    StartTime           = new TimeSpan(17, 00, 00),
+                    EndTime             = new TimeSpan(23, 59, 59),
                     RoundPrices         = [
                         new RoundPrice
                         {
@@ -546,8 +546,8 @@ public partial class DataListViewModel
                 },
                 new TimeSlot
                 {
-                    StartTime           = TimeSpan.Zero,
-                    EndTime             = new TimeSpan(17, 00, 00),
+                    StartTime           = new TimeSpan(17, 00, 00),
+                    EndTime             = new TimeSpan(23, 59, 59),
                     RoundPrices         = [
                         new RoundPrice
                         {
@@ -608,8 +608,8 @@ public partial class DataListViewModel
                 },
                 new TimeSlot
                 {
-                    StartTime           = TimeSpan.Zero,
-                    EndTime             = new TimeSpan(17, 00, 00),
+                    StartTime           = new TimeSpan(17, 00, 00),
+                    EndTime             = new TimeSpan(23, 59, 59),
                     RoundPrices         = [
                         new RoundPrice
                         {
@@ -670,8 +670,8 @@ public partial class DataListViewModel
                 },
                 new TimeSlot
                 {
-                    StartTime           = TimeSpan.Zero,
-                    EndTime             = new TimeSpan(17, 00, 00),
+                    StartTime           = new TimeSpan(17, 00, 00),
+                    EndTime             = new TimeSpan(23, 59, 59),
                     RoundPrices         = [
                         new RoundPrice
                         {
@@ -713,7 +713,7 @@ public partial class DataListViewModel
             TimeSlots = [
                 new TimeSlot
                 {
-                    // The first slot ends at 16:59:59. The next slot's end of 17:00:00 marks where
+                    // The first slot ends at 16:59:59. The next slot's start of 17:00:00 marks where
                     // the second price applies.
                     StartTime           = TimeSpan.Zero,
                     EndTime             = new TimeSpan(16, 59, 59),
@@ -740,8 +740,8 @@ public partial class DataListViewModel
                 },
                 new TimeSlot
                 {
-                    StartTime           = TimeSpan.Zero,
-                    EndTime             = new TimeSpan(17, 00, 00),
+                    StartTime           = new TimeSpan(17, 00, 00),
+                    EndTime             = new TimeSpan(23, 59, 59),
                     RoundPrices         = [
                         new RoundPrice
                         {

@@ -1,4 +1,5 @@
 using System.Text;
+using BrilaLia.Base.Events;
 using PCSC;
 using Prism.Events;
 using SmartcardLibrary.Manager;
@@ -31,7 +32,7 @@ public class CardReaderTests : IDisposable
     {
         Environment.SetEnvironmentVariable("PCSC_STANDIN_READERS", $"{ACS_READER};{CHERRY_READER}");
 
-        Assert.Equal(new[] { ACS_READER, CHERRY_READER }, new SmartCardManager().GetListReaders());
+        Assert.Equal(new[] { ACS_READER, CHERRY_READER }, new SmartCardManager(new EventAggregator()).GetListReaders());
     }
 
     [Fact]
@@ -39,7 +40,25 @@ public class CardReaderTests : IDisposable
     {
         Environment.SetEnvironmentVariable("PCSC_STANDIN_READERS", null);
 
-        Assert.Empty(new SmartCardManager().GetListReaders());
+        Assert.Empty(new SmartCardManager(new EventAggregator()).GetListReaders());
+    }
+
+    [Fact]
+    public async Task SmartCardManager_TellsWhenACardIsPutOnTheReaderAndTakenOff()
+    {
+        var events = new EventAggregator();
+        var attached = new TaskCompletionSource();
+        var ejected = new TaskCompletionSource();
+        events.GetEvent<CardAttachedEvent>().Subscribe(() => attached.TrySetResult(), ThreadOption.PublisherThread, true);
+        events.GetEvent<CardEjectedEvent>().Subscribe(() => ejected.TrySetResult(), ThreadOption.PublisherThread, true);
+        InsertCard(keyA: new byte[6], acceptance: "00000000000018HG", cardNumber: "40712345");
+
+        var manager = new SmartCardManager(events);
+        await attached.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        Environment.SetEnvironmentVariable("PCSC_STANDIN_CARD", null);
+        await ejected.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+        Assert.Equal(ACS_READER, manager.ActiveReaderName);
     }
 
     [Fact]

@@ -1,6 +1,8 @@
 using BrilaLia.Base.Events;
 using BrilaLia.Base.Interfaces;
 using PCSC;
+using PCSC.Iso7816;
+using Prism.Events;
 
 namespace SmartcardLibrary.Manager
 {
@@ -9,6 +11,20 @@ namespace SmartcardLibrary.Manager
     /// </summary>
     public class SmartCardManager : ISmartCardManager
     {
+        private readonly IEventAggregator _eventAggregator;
+        private readonly Timer _monitor;
+        private bool _cardPresent;
+
+        /// <summary>
+        /// Watches the active reader once a second and tells the screens when a card is put on it
+        /// (CardAttachedEvent) or taken off (CardEjectedEvent).
+        /// </summary>
+        public SmartCardManager(IEventAggregator eventAggregator)
+        {
+            _eventAggregator = eventAggregator;
+            _monitor = new Timer(_ => WatchCard(), null, TimeSpan.Zero, TimeSpan.FromSeconds(1));
+        }
+
         public string ActiveReaderName { get; set; }
 
         public TerminalStatusEventArgs TerminalStatus { get; set; } = new TerminalStatusEventArgs();
@@ -40,6 +56,28 @@ namespace SmartcardLibrary.Manager
             {
                 ActiveReaderName = readers.FirstOrDefault();
             }
+        }
+
+        private void WatchCard()
+        {
+            bool present = false;
+            try
+            {
+                if (ActiveReaderName == null) Reinitialize();
+                if (ActiveReaderName != null)
+                {
+                    using ISCardContext context = ContextFactory.Instance.Establish(SCardScope.System);
+                    using var reader = new IsoReader(context, ActiveReaderName, SCardShareMode.Shared, SCardProtocol.Any, false);
+                    present = true;
+                }
+            }
+            catch (PCSCException)
+            {
+            }
+            if (present == _cardPresent) return;
+            _cardPresent = present;
+            if (present) _eventAggregator.GetEvent<CardAttachedEvent>().Publish();
+            else _eventAggregator.GetEvent<CardEjectedEvent>().Publish();
         }
     }
 }

@@ -9,5 +9,6 @@ public enum BookingStatus
     Available,
     Reserved,
     Occupied,
-    Completed
+    Completed,
+    Blocked
 }

@@ -20,7 +20,7 @@ namespace DataLibrary.CheckinTerminals.Services
 
         public GolfPriceService(IMongoDatabase database)
         {
-            _golfClubs = database.GetCollection<GolfClub>("GolfClubs");
+            _golfClubs = database.GetCollection<GolfClub>("GolfClub");
         }
 
         public async Task<GolfClub> CreateClubAsync(GolfClub club)

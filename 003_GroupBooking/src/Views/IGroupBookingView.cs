@@ -1,0 +1,7 @@
+using BrilaLia.Base.Regions;
+
+namespace GroupBooking.Views;
+
+public interface IGroupBookingView : IView
+{
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace RegisterRound.Messages;
+
+public partial class ChooseRoundDialog : UserControl
+{
+    public ChooseRoundDialog()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace RegisterRound.Messages;
+
+public partial class MessageDialog : UserControl
+{
+    public MessageDialog()
+    {
+        InitializeComponent();
+    }
+}

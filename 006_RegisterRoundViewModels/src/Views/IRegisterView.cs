@@ -1,0 +1,7 @@
+using BrilaLia.Base.Regions;
+
+namespace RegisterRound.Views;
+
+public interface IRegisterView : IView
+{
+}

@@ -1,0 +1,8 @@
+using BrilaLia.Base.Regions;
+
+namespace SettingViews.Views
+{
+    public interface ISettingView : IView
+    {
+    }
+}

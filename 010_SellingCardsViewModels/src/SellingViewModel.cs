@@ -1,0 +1,217 @@
+using Prism.Dialogs;
+using Prism.Events;
+using Prism.Navigation.Regions;
+using SellingCards.Views;
+using BrilaLia.Base.Enumerations;
+using BrilaLia.Base.Events;
+using BrilaLia.Base.Helpers;
+using BrilaLia.Base.Interfaces;
+using BrilaLia.Base.Regions;
+
+namespace SellingCards.ViewModels;
+
+/// <summary>
+/// The selling screen: shows the sale buttons of the card programme, and sells the card read (or
+/// the virtual card given) by the button pressed to the customer entered in the dialog.
+/// </summary>
+public class SellingViewModel : ViewModelBase, ISellingViewModel
+{
+    private readonly IRegionManager _parentRegionManager;
+    private readonly IEventAggregator _eventAggregator;
+    private readonly IDataService _dataService;
+    private readonly INavigationController _navigationController;
+    private readonly IDialogService _dialogService;
+    private IRegionManager _scopedRegionManager;
+    private CardMetaData _card;
+    private MetaTag _metaTag;
+    private bool _canSell;
+    private string _cardNumber;
+    private string _mandantLabel;
+    private string _message;
+    private string _pin;
+
+    public SellingViewModel(ISellingView view, ISellingButtonRegionViewModel buttonRegion, IRegionManager parentRegionManager,
+        IEventAggregator eventAggregator, IDataService dataService, INavigationController navigationController,
+        IDialogService dialogService)
+    {
+        _parentRegionManager = parentRegionManager;
+        _eventAggregator = eventAggregator;
+        _dataService = dataService;
+        _navigationController = navigationController;
+        _dialogService = dialogService;
+        ButtonRegion = buttonRegion;
+        View = view;
+        View.ViewModel = this;
+
+        _eventAggregator.GetEvent<CardInsertedEvent>().Subscribe(CardInserted, ThreadOption.UIThread);
+        _eventAggregator.GetEvent<CardAttachedEvent>().Subscribe(CardInserted, ThreadOption.UIThread);
+        _eventAggregator.GetEvent<SellMandantCardEvent>().Subscribe(SellMandantCard, ThreadOption.UIThread);
+    }
+
+    public IView View { get; set; }
+
+    public ISellingButtonRegionViewModel ButtonRegion { get; }
+
+    public IRegionManager ScopedRegionManager
+    {
+        get => _scopedRegionManager;
+        set => SetProperty(ref _scopedRegionManager, value);
+    }
+
+    public string CardNumber
+    {
+        get => _cardNumber;
+        set => SetProperty(ref _cardNumber, value);
+    }
+
+    public string MandantLabel
+    {
+        get => _mandantLabel;
+        set => SetProperty(ref _mandantLabel, value);
+    }
+
+    public string Message
+    {
+        get => _message;
+        set => SetProperty(ref _message, value);
+    }
+
+    public string Pin
+    {
+        get => _pin;
+        set => SetProperty(ref _pin, value);
+    }
+
+    /// <summary>The buyer entered in the dialog.</summary>
+    public ICustomer Customer { get; set; }
+
+    /// <summary>The rounds entered for a Flexi card.</summary>
+    public int Rounds { get; set; }
+
+    /// <summary>
+    /// Shows the buttons and label of the current card programme, waiting for a card.
+    /// </summary>
+    public async void SwitchMandant()
+    {
+        var acceptance = _navigationController.Mandant.Acceptance;
+        SetMandantLabel(acceptance);
+        Message = "Bitte Karte einlegen";
+        await ButtonRegion.InitializeAsync(acceptance, _navigationController.ClubId);
+    }
+
+    /// <summary>
+    /// Reads the card in the reader; screens the user left stay in the region, so only the shown
+    /// one reads it.
+    /// </summary>
+    public async void CardInserted()
+    {
+        if (!IsShown) return;
+        var card = _navigationController.TerminalService.GetCardMetaData();
+        card.ClubId = _navigationController.ClubId;
+        await ShowCard(card);
+    }
+
+    /// <summary>
+    /// Takes a card without a chip, by its number, under the current card programme.
+    /// </summary>
+    public async void GetVirtualCard(object cardNumber)
+    {
+        await ShowCard(new CardMetaData
+        {
+            Acceptance = _navigationController.Mandant.Acceptance,
+            CardNumber = cardNumber.ToString(),
+            ClubId = _navigationController.ClubId
+        });
+    }
+
+    /// <summary>
+    /// Shows the card with the buttons of its programme; only a card not sold yet can be sold.
+    /// </summary>
+    public async Task ShowCard(CardMetaData card)
+    {
+        _card = card;
+        CardNumber = card.CardNumber;
+        Pin = string.Empty;
+        SetMandantLabel(card.Acceptance);
+        await ButtonRegion.InitializeAsync(card.Acceptance, card.ClubId);
+        var status = await _dataService.GetCardMetaData(card, true);
+        _canSell = !status.ExistSoldData;
+        Message = _canSell ? "Bitte Kartentyp wählen" : "Karte ist bereits verkauft";
+    }
+
+    /// <summary>
+    /// Names the card programme of the acceptance and hands the name to the shell.
+    /// </summary>
+    public string SetMandantLabel(string acceptance)
+    {
+        MandantLabel = acceptance switch
+        {
+            "23701002" => MandantType.FenroLin.Name,
+            "23701003" => MandantType.FenroLinFlexi.Name,
+            "21379010" => MandantType.PrinoLin.Name,
+            "43636301" => MandantType.GardeVex.Name,
+            _ => string.Empty
+        };
+        _eventAggregator.GetEvent<SetMandantLabelEvent>().Publish(MandantLabel);
+        return MandantLabel;
+    }
+
+    /// <summary>
+    /// A sale button was pressed: the customer (for Flexi also the rounds) is entered, then the
+    /// card is sold by the button's programme.
+    /// </summary>
+    private void SellMandantCard(MetaTag tag)
+    {
+        if (!IsShown || !_canSell) return;
+        _metaTag = tag;
+        var parameters = new DialogParameters { { "MaxRounds", tag.MaxRounds } };
+        _dialogService.ShowDialog(tag.Acceptance == 23701003 ? "EnterNewFlexi" : "EnterNewCard", parameters, result =>
+        {
+            if (result.Result != ButtonResult.OK) return;
+            Customer = result.Parameters.GetValue<ICustomer>("Customer");
+            Rounds = result.Parameters.GetValue<int>("Rounds");
+            switch (tag.Acceptance)
+            {
+                case 23701002 when tag.MaxRounds == 3:
+                    SellFenroLinMini();
+                    break;
+                case 23701002:
+                    SellFenroLinMaxi();
+                    break;
+                case 23701003:
+                    SellFenroLinFlexi();
+                    break;
+                case 21379010:
+                    SellWeltaBexCard();
+                    break;
+                case 43636301:
+                    SellGardeVexCard();
+                    break;
+            }
+        });
+    }
+
+    public async void SellFenroLinMini() => ShowSale(await _dataService.SellFenroLinMini(CardNumber, Customer), 23701002);
+
+    public async void SellFenroLinMaxi() => ShowSale(await _dataService.SellFenroLinMaxi(CardNumber, Customer), 23701002);
+
+    public async void SellFenroLinFlexi() =>
+        ShowSale(await _dataService.SellFenroLinFlexi(CardNumber, Customer, Rounds, Rounds), 23701003);
+
+    public async void SellWeltaBexCard() => ShowSale(await _dataService.SellWeltaBexCard(CardNumber, Customer), 21379010);
+
+    public async void SellGardeVexCard() =>
+        ShowSale(await _dataService.SellGardeVexCard(CardNumber, Customer, _metaTag.SellPrice, _metaTag.DiscountedPrice), 43636301);
+
+    /// <summary>
+    /// Shows the result and the customer's PIN; a sold card is not sold again.
+    /// </summary>
+    private void ShowSale((bool sold, string text) sale, int acceptance)
+    {
+        _canSell = !sale.sold;
+        Message = sale.sold ? $"Karte {CardNumber} verkauft" : sale.text;
+        Pin = sale.sold ? _dataService.GetKundenPin(int.Parse(CardNumber), acceptance) : string.Empty;
+    }
+
+    private bool IsShown => _parentRegionManager.Regions[KnownRegionNames.MainContentRegion].ActiveViews.Contains(View);
+}

@@ -1,0 +1,7 @@
+using BrilaLia.Base.Regions;
+
+namespace SellingCards.Views;
+
+public interface ISellingView : IView
+{
+}

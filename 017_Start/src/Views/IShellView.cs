@@ -1,0 +1,10 @@
+using BrilaLia.Base.Regions;
+
+namespace Start.Views;
+
+/// <summary>
+/// The main window, paired with IShellViewModel.
+/// </summary>
+public interface IShellView : IView
+{
+}

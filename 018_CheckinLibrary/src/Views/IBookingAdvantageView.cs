@@ -1,0 +1,7 @@
+using BrilaLia.Base.Regions;
+
+namespace CheckinLibrary.Views;
+
+public interface IBookingAdvantageView : IView
+{
+}

@@ -1,0 +1,398 @@
+using System.Globalization;
+using BrilaLia.Base.Enumerations;
+using BrilaLia.Base.Helpers;
+using BrilaLia.Base.Interfaces;
+using BrilaLia.Tests.Infrastructure;
+using MongoDB.Entities;
+using PelroRo.Contexts.BrilaLia;
+using PelroRo.Contexts.Golfverwaltung;
+using PelroRo.Models;
+using PelroRo.Services;
+using CommissionGroup = BrilaLia.Base.Classes.CommissionGroup;
+using EnumDataType = PelroRo.MongoModels.EnumDataType;
+using MongoCard = PelroRo.MongoModels.Card;
+using MongoData = PelroRo.MongoModels.Data;
+using Price = PelroRo.MongoModels.Price;
+using DiscountedPrice = PelroRo.MongoModels.DiscountedPrice;
+using SoftwareState = PelroRo.MongoModels.SoftwareState;
+using VerwaltungMandant = PelroRo.ModelsVerwaltung.Mandant;
+
+namespace BrilaLia.Tests.PelroRo;
+
+/// <summary>
+/// DataService as the screens call it, against PostgreSQL and the MongoDB stand-in. No
+/// INavigationController can be made here (its ShowMessage members carry WPF types, absent at run
+/// time), so the service runs without one, as a service not yet initialised: for club 0.
+/// </summary>
+[Xunit.Collection("Databases")]
+public class DataServiceTests
+{
+    private const int FenroLin = 23701002;
+    private static readonly Lazy<Task> Prices = new(SeedPrices);
+
+    private readonly IDataService _service = new DataService(null!, new WebApi());
+
+    [Fact]
+    public async Task GetMandantenList_lists_the_known_card_programmes_of_the_club()
+    {
+        await new GolfCustomer
+        {
+            CustomerId = 1, DgvNr = 0, Company1 = "Golfclub", Company2 = "", ShortName = "GC",
+            Mandates = [new Mandate { Acceptance = FenroLin }, new Mandate { Acceptance = 43636301 }, new Mandate { Acceptance = 12345678 }]
+        }.SaveAsync();
+
+        var list = _service.GetMandantenList();
+
+        Assert.Equal([(FenroLin, MandantType.FenroLin), (43636301, MandantType.GardeVex)], list.Select(t => (t.Item1, t.Item2)));
+    }
+
+    [Fact]
+    public async Task GetMandates_returns_the_club_mandates_with_their_pictures()
+    {
+        await using (var context = new GolfverwaltungContext())
+        {
+            context.Mandants.AddRange(
+                new VerwaltungMandant { Name = "KüstenCard", Acceptance = FenroLin, Dgv = 4711 },
+                new VerwaltungMandant { Name = "GardeVex", Acceptance = 43636301, Dgv = 4711 },
+                new VerwaltungMandant { Name = "Heide-Golf-Card", Acceptance = 21379010, Dgv = 4712 });
+            await context.SaveChangesAsync();
+        }
+
+        var mandates = await _service.GetMandates(4711);
+
+        Assert.Equal(
+            [("23701002", "KüstenCard", "https://www.cardvendor.example/images/cardtypes/23701002.jpg"),
+             ("43636301", "GardeVex", "https://www.cardvendor.example/images/cardtypes/43636301.jpg")],
+            mandates.Select(t => (t.Acceptance, t.Name, t.Title)).OrderBy(t => t.Acceptance));
+    }
+
+    [Fact]
+    public async Task UpdateStation_sets_the_nine_hole_rounds_of_the_club_stations()
+    {
+        await Databases.Add(new Station { ClubId = 0, Acceptance = "23701002", ActiveYears = "2026", NinerRounds = false },
+                  new Station { ClubId = 0, Acceptance = "23701003", ActiveYears = "2026", NinerRounds = false });
+
+        _service.UpdateStation(new Station { NinerRounds = true });
+
+        Assert.True(await WaitFor(async () =>
+        {
+            await using var context = new BrilaLiaContext();
+            return context.Stations.Where(t => t.ClubId == 0).All(t => t.NinerRounds == true);
+        }));
+    }
+
+    [Fact]
+    public async Task CheckUpdate_offers_an_update_only_once_it_is_enabled_for_the_instance()
+    {
+        var first = await _service.CheckUpdate(31, 2);
+        var state = await DB.Find<SoftwareState>().Match(t => t.ClubId == 31).ExecuteSingleAsync();
+        state.IsUpdateAvailable = true;
+        state.IsEnabled = true;
+        state.UpdateUrl = "https://updates.example/pelroro.zip";
+        await state.SaveAsync();
+
+        var second = await _service.CheckUpdate(31, 2);
+
+        Assert.False(first.Item1);
+        Assert.Null(first.Item2);
+        Assert.True(second.Item1);
+        Assert.Equal("https://updates.example/pelroro.zip", second.Item2.UpdateUrl);
+    }
+
+    [Theory]
+    [InlineData(21379010, null, "139")]
+    [InlineData(43636301, 4711, "199.50")]
+    [InlineData(43636301, 4712, null)]
+    public async Task GetMeta_gives_the_sale_buttons_with_the_club_price(int acceptance, int? clubId, string? price)
+    {
+        await Prices.Value;
+
+        var metas = await _service.GetMeta(acceptance, false, clubId);
+
+        Assert.Equal(price == null ? [] : new[] { decimal.Parse(price, CultureInfo.InvariantCulture) }, metas.Select(t => t.restAmount));
+        Assert.All(metas, t => Assert.Equal(("Zeile 1", acceptance), (t.soft, t.acceptance)));
+    }
+
+    [Theory]
+    [InlineData("V", "5", true, true)]
+    [InlineData("K", "5", true, false)]
+    [InlineData("3", "0", false, true)]
+    public async Task GetCardMetaData_reports_sold_unsold_and_used_up_cards(string newest, string rest, bool accessAllowed, bool sold)
+    {
+        var card = Databases.NextCardNumber();
+        var restRounds = decimal.Parse(rest, CultureInfo.InvariantCulture);
+        await Databases.Add(Databases.Card(FenroLin, card));
+        if (newest == "3") await Databases.Add(Databases.Record(FenroLin, card, "V", 1, DateTime.Now.AddHours(-2), clubId: 99));
+        await Databases.Add(Databases.Record(FenroLin, card, newest, restRounds, DateTime.Now.AddHours(-1), clubId: 99));
+
+        var response = await _service.GetCardMetaData(new CardMetaData { Acceptance = "23701002", CardNumber = card.ToString() });
+
+        Assert.Equal((accessAllowed, sold, restRounds), (response.IsAccessAllowed, response.ExistSoldData, response.RestRounds));
+    }
+
+    [Theory]
+    [InlineData("3", "4", 4550)]
+    [InlineData("9", "4.5", 2500)]
+    public async Task BookingAccess_for_a_card_records_the_round_and_counts_down(string holes, string rest, int price)
+    {
+        await Prices.Value;
+        var card = Databases.NextCardNumber();
+        await Databases.Add(Databases.Card(FenroLin, card), Databases.Record(FenroLin, card, "V", 5, DateTime.Now.AddMinutes(-5)));
+
+        Assert.True(await _service.BookingAccess(card.ToString(), holes, "Muster", "Max", "max@example.org", FenroLin));
+
+        var booking = Newest(FenroLin, card);
+        Assert.Equal((holes, price), (booking.DataType, booking.Price));
+        Assert.Equal(decimal.Parse(rest, CultureInfo.InvariantCulture), await _service.GetRestRounds(card, FenroLin));
+    }
+
+    [Theory]
+    [InlineData("3", "4", 4550)]
+    [InlineData("9", "4.5", 2500)]
+    public async Task BookingAccess_for_a_commission_group_records_the_round_and_counts_down(string holes, string rest, int price)
+    {
+        await Prices.Value;
+        var card = Databases.NextCardNumber();
+        await Databases.Add(Databases.Card(FenroLin, card), Databases.Record(FenroLin, card, "V", 5, DateTime.Now.AddMinutes(-5)));
+
+        Assert.True(await _service.BookingAccess(new CommissionGroup { CardNumber = card.ToString() }, holes, "Gruppe", "Gast", MandantType.FenroLin));
+
+        var booking = Newest(FenroLin, card);
+        Assert.Equal((holes, price, "Gruppe"), (booking.DataType, booking.Price, booking.LastName));
+        Assert.Equal(decimal.Parse(rest, CultureInfo.InvariantCulture), await _service.GetRestRounds(card, FenroLin));
+    }
+
+    [Fact]
+    public async Task SaveManuallAccess_sells_an_unsold_card_and_books_the_round()
+    {
+        await Prices.Value;
+        var card = Databases.NextCardNumber();
+        await Databases.Add(Databases.Card(FenroLin, card), Databases.Record(FenroLin, card, "K", 5, DateTime.Now.AddDays(-1)));
+
+        Assert.True(await _service.SaveManuallAccess("3", "23701002", card.ToString(), 0, DateTime.Today, "Hand", "Hanna"));
+
+        await using var context = new BrilaLiaContext();
+        var records = context.Datas.Where(t => t.Acceptance == FenroLin && t.CardNumber == card).OrderBy(t => t.AccessDate).ToList();
+        Assert.Equal([("V", 5m), ("3", 4m)], records.Select(t => (t.DataType, t.RestRounds)));
+    }
+
+    [Theory]
+    [InlineData("3", EnumDataType.FullRound)]
+    [InlineData("9", EnumDataType.HalfRound)]
+    public async Task SaveManuallAccess_records_18_holes_as_a_full_round_in_the_document_store(string holes, EnumDataType expected)
+    {
+        await Prices.Value;
+        var card = Databases.NextCardNumber();
+        await Databases.Add(Databases.Card(FenroLin, card), Databases.Record(FenroLin, card, "V", 5, DateTime.Now.AddMinutes(-5)));
+
+        await _service.SaveManuallAccess(holes, "23701002", card.ToString(), 0, DateTime.Today, "Hand", "Hanna");
+
+        var id = Newest(FenroLin, card).Id;
+        var mirrored = await DB.Find<MongoData>().Match(t => t.PId == id).ExecuteSingleAsync();
+        Assert.Equal(expected, mirrored.DataType);
+    }
+
+    [Theory]
+    [InlineData("", new[] { "9", "3", "V" })]
+    [InlineData("3", new[] { "3" })]
+    public async Task GetListData_lists_a_card_bookings_and_sales_newest_first(string dataType, string[] expected)
+    {
+        var card = Databases.NextCardNumber();
+        var day = new DateTime(2020, 6, 15, 10, 0, 0);
+        await Databases.Add(Databases.Record(FenroLin, card, "K", 5, day), Databases.Record(FenroLin, card, "V", 5, day.AddHours(1)),
+                  Databases.Record(FenroLin, card, "3", 4, day.AddHours(2)), Databases.Record(FenroLin, card, "9", 3.5m, day.AddHours(3)),
+                  Databases.Record(FenroLin, card, "3", 2.5m, day.AddDays(5)));
+
+        var list = _service.GetListData(dataType, FenroLin, card, card, day.Date, day.Date, null, null);
+
+        Assert.Equal(expected, list.Select(t => t.DataType));
+    }
+
+    [Fact]
+    public async Task GetData_lists_the_club_bookings_and_sales_of_the_period()
+    {
+        var card = Databases.NextCardNumber();
+        var day = new DateTime(2020, 7, 1, 10, 0, 0);
+        await Databases.Add(Databases.Record(FenroLin, card, "K", 5, day, clubId: 777), Databases.Record(FenroLin, card, "V", 5, day.AddHours(1), clubId: 777),
+                  Databases.Record(FenroLin, card, "3", 4, day.AddDays(1), clubId: 777), Databases.Record(FenroLin, card, "9", 3.5m, day.AddDays(2), clubId: 777),
+                  Databases.Record(FenroLin, card, "3", 2.5m, day.AddDays(1), clubId: 778));
+
+        var list = _service.GetData(777, FenroLin, false, 0, day.Date, day.Date.AddDays(1));
+
+        Assert.Equal(["3", "V"], list.Select(t => t.DataType));
+    }
+
+    [Theory]
+    [InlineData(nameof(IDataService.SellFenroLinMini), 23701002, 3, 11900)]
+    [InlineData(nameof(IDataService.SellFenroLinMaxi), 23701002, 5, 18500)]
+    [InlineData(nameof(IDataService.SellFenroLinFlexi), 23701003, 5, 9900)]
+    [InlineData(nameof(IDataService.SellWeltaBexCard), 21379010, 4, 13900)]
+    [InlineData(nameof(IDataService.SellGardeVexCard), 43636301, 120, 25000)]
+    public async Task Sell_writes_customer_card_sale_record_and_document_store_card(string sell, int acceptance, int rounds, int price)
+    {
+        var card = Databases.NextCardNumber();
+        var buyer = new Customer { LastName = "Kunde", FirstName = "Karla", Email = "karla@example.org" };
+
+        var (sold, pin) = sell switch
+        {
+            nameof(IDataService.SellFenroLinMini) => await _service.SellFenroLinMini(card.ToString(), buyer),
+            nameof(IDataService.SellFenroLinMaxi) => await _service.SellFenroLinMaxi(card.ToString(), buyer),
+            nameof(IDataService.SellFenroLinFlexi) => await _service.SellFenroLinFlexi(card.ToString(), buyer),
+            nameof(IDataService.SellWeltaBexCard) => await _service.SellWeltaBexCard(card.ToString(), buyer),
+            _ => await _service.SellGardeVexCard(card.ToString(), buyer, 250m)
+        };
+
+        Assert.True(sold);
+        Assert.Matches("^[0-9]{4}$", pin);
+        await using var context = new BrilaLiaContext();
+        var sale = context.Datas.Single(t => t.Acceptance == acceptance && t.CardNumber == card);
+        Assert.Equal(("V", rounds, (decimal)rounds, price, pin), (sale.DataType, sale.MaxRounds, sale.RestRounds, sale.Price, sale.KundenPin));
+        var customer = context.Customers.Single(t => t.CustId == sale.CustId);
+        Assert.Equal(("Kunde", "Karla", acceptance), (customer.LastName, customer.FirstName, customer.Acceptance));
+        Assert.Equal("Kunde", context.Cards.Single(t => t.Acceptance == acceptance && t.CardNumber == card).LastName);
+        Assert.True(await WaitFor(() => DB.Find<MongoCard>().Match(t => t.Acceptance == acceptance && t.CardNumber == card).ExecuteAnyAsync()));
+    }
+
+    /// <summary>The selling screen refuses a card once GetCardMetaData(selling) reports sale data.</summary>
+    [Fact]
+    public async Task A_card_once_sold_is_reported_as_sold_to_the_selling_screen()
+    {
+        var card = Databases.NextCardNumber();
+        var meta = new CardMetaData { Acceptance = "23701002", CardNumber = card.ToString() };
+        await Databases.Add(Databases.Card(FenroLin, card), Databases.Record(FenroLin, card, "K", 3, DateTime.Now.AddDays(-1)));
+
+        var before = await _service.GetCardMetaData(meta, true);
+        await _service.SellFenroLinMini(card.ToString(), new Customer { LastName = "Kunde", FirstName = "Karla" });
+        var after = await _service.GetCardMetaData(meta, true);
+
+        Assert.Equal((false, true), (before.ExistSoldData, after.ExistSoldData));
+    }
+
+    [Fact]
+    public async Task SellGardeVexCard_keeps_the_cents_of_the_price()
+    {
+        var card = Databases.NextCardNumber();
+
+        await _service.SellGardeVexCard(card.ToString(), new Customer { LastName = "Kunde", FirstName = "Karla" }, 249.50m);
+
+        Assert.Equal(24950, Newest(43636301, card).Price);
+    }
+
+    [Fact]
+    public async Task GetCustomer_returns_the_customer_of_the_number()
+    {
+        var customer = new Customer { CustId = Guid.NewGuid().ToString(), LastName = "Beleg", FirstName = "Berta", Street = "Weg 1", City = "Musterstadt" };
+        await Databases.Add(customer);
+
+        var found = _service.GetCustomer(customer.Id);
+
+        Assert.Equal(("Beleg", "Berta", "Musterstadt"), (found.LastName, found.FirstName, found.City));
+    }
+
+    [Fact]
+    public async Task GetKundenPin_returns_the_pin_of_the_card_sale()
+    {
+        var card = Databases.NextCardNumber();
+        var sale = Databases.Record(FenroLin, card, "V", 5, DateTime.Now);
+        sale.KundenPin = "0815";
+        await Databases.Add(sale);
+
+        Assert.Equal("0815", _service.GetKundenPin(card, FenroLin));
+    }
+
+    [Fact]
+    public async Task GetGroups_lists_each_group_with_its_cards_in_order()
+    {
+        const int acceptance = 99000001;
+        await Databases.Add(Databases.Card(acceptance, 502, 9101), Databases.Card(acceptance, 501, 9101), Databases.Card(acceptance, 503, 9101, closed: true),
+                  Databases.Card(acceptance, 601, 9102), Databases.Card(acceptance, 701));
+
+        var groups = await _service.GetGroups(acceptance);
+
+        Assert.Equal([(9101, "Gruppe 9101", "501 502 503"), (9102, "Gruppe 9102", "601")],
+            groups.OrderBy(t => t.GroupNr).Select(t => (t.GroupNr.Value, t.GroupName, string.Join(" ", t.Cards))));
+    }
+
+    [Fact]
+    public async Task GetCardsByGroup_returns_the_open_cards_of_the_group_in_order()
+    {
+        await Databases.Add(Databases.Card(FenroLin, 802, 9201), Databases.Card(FenroLin, 801, 9201), Databases.Card(FenroLin, 803, 9201, closed: true),
+                  Databases.Card(FenroLin, 804, 9202));
+
+        var cards = await _service.GetCardsByGroup(9201);
+
+        Assert.Equal([801, 802], cards.Select(t => t.CardNumber));
+    }
+
+    [Theory]
+    [InlineData(23701002, false, "4")]
+    [InlineData(23701002, true, "4")]
+    [InlineData(43636301, false, "4")]
+    [InlineData(43636301, true, "0")]
+    public async Task GetRestRounds_reads_the_newest_record_and_for_GardeVex_only_this_year(int acceptance, bool lastYear, string expected)
+    {
+        var card = Databases.NextCardNumber();
+        var time = lastYear ? new DateTime(DateTime.Now.Year - 1, 6, 1) : DateTime.Now.AddHours(-2);
+        await Databases.Add(Databases.Record(acceptance, card, "V", 5, time), Databases.Record(acceptance, card, "3", 4, time.AddHours(1)));
+
+        Assert.Equal(decimal.Parse(expected, CultureInfo.InvariantCulture), await _service.GetRestRounds(card, acceptance));
+    }
+
+    [Theory]
+    [InlineData("V", "Neu", "Musterstadt")]
+    [InlineData("K", null, null)]
+    public async Task GetCustomerByCard_returns_the_buyer_named_as_on_the_sale(string dataType, string? lastName, string? city)
+    {
+        var card = Databases.NextCardNumber();
+        var custId = Guid.NewGuid().ToString();
+        var record = Databases.Record(FenroLin, card, dataType, 5, DateTime.Now);
+        (record.CustId, record.LastName) = (custId, "Neu");
+        await Databases.Add(new Customer { CustId = custId, LastName = "Alt", FirstName = "Anna", Street = "", City = "Musterstadt" }, record);
+
+        var customer = await _service.GetCustomerByCard(card.ToString(), MandantType.FenroLin);
+
+        Assert.Equal((lastName, city), (customer.LastName, customer.City));
+    }
+
+    [Fact]
+    public async Task ChangeCardData_moves_the_records_to_the_new_card_and_closes_the_old_one()
+    {
+        var (oldCard, newCard) = (Databases.NextCardNumber(), Databases.NextCardNumber());
+        await Databases.Add(Databases.Card(FenroLin, oldCard), Databases.Card(FenroLin, newCard),
+                  Databases.Record(FenroLin, oldCard, "V", 5, DateTime.Now.AddDays(-2)), Databases.Record(FenroLin, oldCard, "3", 4, DateTime.Now.AddDays(-1)),
+                  Databases.Record(FenroLin, newCard, "K", 5, DateTime.Now.AddDays(-3)));
+
+        Assert.True(await _service.ChangeCardData(oldCard.ToString(), newCard.ToString(), "23701002"));
+
+        await using var context = new BrilaLiaContext();
+        Assert.Equal($"{newCard:00000000}", context.Cards.Single(t => t.Acceptance == FenroLin && t.CardNumber == oldCard).ClosedReason);
+        Assert.False(context.Datas.Any(t => t.CardNumber == oldCard));
+        Assert.Equal([("V", $"{oldCard} "), ("3", $"{oldCard} ")],
+            context.Datas.Where(t => t.CardNumber == newCard).OrderBy(t => t.AccessDate).Select(t => new { t.DataType, t.Remarks }).AsEnumerable().Select(t => (t.DataType, t.Remarks)));
+    }
+
+    private static Data Newest(int acceptance, int card)
+    {
+        using var context = new BrilaLiaContext();
+        return context.Datas.Where(t => t.Acceptance == acceptance && t.CardNumber == card).OrderByDescending(t => t.AccessDate).ThenByDescending(t => t.Id).First();
+    }
+
+    /// <summary>For work the service leaves running (async void): true once the condition holds, false after 5 s.</summary>
+    private static async Task<bool> WaitFor(Func<Task<bool>> condition)
+    {
+        for (var i = 0; i < 50; i++, await Task.Delay(100))
+            if (await condition()) return true;
+        return false;
+    }
+
+    private static async Task SeedPrices()
+    {
+        await new Price { Acceptance = FenroLin, SellingPrice = 119m, Round18Price = 45.50m, Round9Price = 25m, DisplayRow1 = "Zeile 1", MaxRounds = 3 }.SaveAsync();
+        await new Price { Acceptance = 21379010, SellingPrice = 139m, Round18Price = 40m, Round9Price = 22m, DisplayRow1 = "Zeile 1", MaxRounds = 4 }.SaveAsync();
+        await new Price
+        {
+            Acceptance = 43636301, SellingPrice = 249.50m, DisplayRow1 = "Zeile 1", MaxRounds = 120,
+            DiscountPrice = [new DiscountedPrice { ClubId = 4711, Price = 199.50m }]
+        }.SaveAsync();
+    }
+}
