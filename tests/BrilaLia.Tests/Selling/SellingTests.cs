@@ -44,18 +44,18 @@ public class SellingTests
     private readonly Dialogs _dialogs = new();
 
     [Theory]
-    [InlineData(23701002, 3, "EnterNewCard", 3, 11900)]
-    [InlineData(23701002, 5, "EnterNewCard", 5, 18500)]
-    [InlineData(23701003, 7, "EnterNewFlexi", 7, 9900)]
-    [InlineData(21379010, 4, "EnterNewCard", 4, 13900)]
-    [InlineData(43636301, 120, "EnterNewCard", 120, 25000)]
-    public async Task Sale_SellsTheCardByTheButtonPressedAndShowsThePin(int acceptance, int maxRounds, string dialog, int rounds, int price)
+    [InlineData(23701002, 3, "EnterNewCard", 11900)]
+    [InlineData(23701002, 5, "EnterNewCard", 18500)]
+    [InlineData(23701003, 7, "EnterNewFlexi", 9900)]
+    [InlineData(21379010, 4, "EnterNewCard", 13900)]
+    [InlineData(43636301, 120, "EnterNewCard", 25000)]
+    public async Task Sale_SellsTheCardByTheButtonPressedAndShowsThePin(int acceptance, int rounds, string dialog, int price)
     {
         var card = Databases.NextCardNumber();
         var vm = NewSellingViewModel();
         await vm.ShowCard(new CardMetaData { Acceptance = acceptance.ToString(), CardNumber = card.ToString(), ClubId = 0 });
 
-        _events.GetEvent<SellMandantCardEvent>().Publish(new MetaTag { Acceptance = acceptance, MaxRounds = maxRounds, SellPrice = 250m });
+        _events.GetEvent<SellMandantCardEvent>().Publish(new MetaTag { Acceptance = acceptance, MaxRounds = rounds, SellPrice = 250m });
 
         Assert.True(await WaitFor(() => !string.IsNullOrEmpty(vm.Pin)));
         Assert.Equal(dialog, _dialogs.Shown);
