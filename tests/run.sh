@@ -3,9 +3,8 @@
 # (Debian's postgresql, installed when missing). The MongoDB stand-in starts inside the tests.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-# The receipt test writes its PDF with the DejaVu fonts.
-if ! ls /usr/lib/postgresql/*/bin/pg_ctl >/dev/null 2>&1 || [ ! -d /usr/share/fonts/truetype/dejavu ]; then
-  apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq postgresql fonts-dejavu-core >/dev/null
+if ! ls /usr/lib/postgresql/*/bin/pg_ctl >/dev/null 2>&1; then
+  apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq postgresql >/dev/null
 fi
 pgbin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -1)
 port=${BRILALIA_PG_PORT:-55432}

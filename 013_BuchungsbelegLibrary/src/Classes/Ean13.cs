@@ -26,8 +26,8 @@ namespace BuchungsbelegLibrary.Classes
 
         public string ProductCode { get; set; }
 
-        /// <summary>The bar pattern of the last code created.</summary>
-        public string Bars { get; private set; }
+        // The bar pattern of the last code created.
+        private string Bars;
 
         /// <summary>
         /// Takes the three parts, works out the check digit and returns the bar pattern.

@@ -2,9 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 using BuchungsbelegLibrary.Classes;
 using Microsoft.Extensions.Configuration;
 using PdfSharp;
@@ -29,6 +33,7 @@ namespace BuchungsbelegLibrary.Selling
         #region Private fields
 
         private const double LeftPageBorder = 72;
+        private const string CDatenbankTemp2 = @"C:\Datenbank\Temp2";
         private PdfDocument _pdf;
         private int _maxCounter;
         private IEan13 _ean13;
@@ -131,15 +136,81 @@ namespace BuchungsbelegLibrary.Selling
         private string CreateEan(string eanCode, out string pz)
         {
             var eanString = eanCode.AsSpan();
+            pz = string.Empty;
 
             _ean13 = _containerProvider.Resolve<IEan13>();
-            // Requires at least 12 characters: positions 0–1, 2–6 and 7–11. Create returns the bar
-            // pattern, which DrawKarten draws.
-            var bars = (string)_ean13.Create(eanString.Slice(0, 2), eanString.Slice(2, 5), eanString.Slice(7, 5));
-            // The check digit comes back through pz.
+            // Requires at least 12 characters: positions 0–1, 2–6 and 7–11.
+            _ean13.Create(eanString.Slice(0, 2), eanString.Slice(2, 5), eanString.Slice(7, 5));
+            var currentDispatcher = Dispatcher.CurrentDispatcher;
+            var thread = currentDispatcher.Thread;
+            var bmp = _ean13.CreateBitmap(thread);
+            // The check digit comes back through pz and is also part of the file name t.
             pz = _ean13.ChecksumDigit;
+            var t = _ean13.CountryCode + _ean13.ManufacturerCode + _ean13.ProductCode + _ean13.ChecksumDigit;
 
-            return bars;
+            var file = GetFirstTryFileName(t);
+
+            // If the first path already holds a file, the second folder is tried. If that file
+            // also exists, no new bitmap is written and the existing PNG is returned.
+            if (File.Exists(file))
+            {
+                file = GetSecondTryFileName(t);
+            }
+
+            var bitmapImage = new BitmapImage();
+
+            if (!Directory.Exists(@"C:\Datenbank\Temp1"))
+                Directory.CreateDirectory(@"C:\Datenbank\Temp1");
+
+            // A bitmap is only written to a path that does not exist yet, so an existing PNG under
+            // the same name is reused as is.
+            if (!File.Exists(file))
+            {
+                CreateEanBitmap(file, bmp, bitmapImage);
+            }
+
+            bmp.Dispose();
+
+            return file;
+        }
+
+        private static string GetSecondTryFileName(string t)
+        {
+            var datenbankTemp = @"C:\Datenbank\Temp2\";
+            return datenbankTemp + t + ".png";
+        }
+
+        private static string GetFirstTryFileName(string t)
+        {
+            // Only the second folder is created here. The first folder is created in CreateEan
+            // before any file is written.
+            if (!Directory.Exists(CDatenbankTemp2))
+                Directory.CreateDirectory(CDatenbankTemp2);
+            var datenbankTemp = @"C:\Datenbank\Temp1\";
+            return datenbankTemp + t + ".png";
+        }
+
+        private static void CreateEanBitmap(string file, Bitmap? bmp, BitmapImage bitmapImage)
+        {
+            // OpenOrCreate is used, and this method is only reached when the file is absent, so
+            // the PNG is written fresh.
+            using (var streamBitmap = new FileStream(file, FileMode.OpenOrCreate))
+            {
+                // write EAN to PNG file
+                bmp.Save(streamBitmap, ImageFormat.Png);
+
+                streamBitmap.Position = 0;
+                bitmapImage.BeginInit();
+                streamBitmap.Seek(0, SeekOrigin.Begin);
+                bitmapImage.StreamSource = streamBitmap;
+                // OnLoad reads the whole image during EndInit, so the stream can be closed right
+                // after.
+                bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
+                bitmapImage.EndInit();
+                bitmapImage.Freeze();
+                streamBitmap.Close();
+                streamBitmap.Dispose();
+            }
         }
 
         /// <summary>
@@ -150,8 +221,8 @@ namespace BuchungsbelegLibrary.Selling
             var i = 0;
             var p = GetBookingReceiptPath();
             var newFile = string.Empty;
-            var footerLiefer = new StreamReader(Path.Combine((string)GetTemplatePath(), "FooterLiefer.rtf"));
-            var footerLieferAboPlus = new StreamReader(Path.Combine((string)GetTemplatePath(), "FooterLieferABOplus.rtf"));
+            var footerLiefer = new StreamReader(GetTemplatePath() + @"\FooterLiefer.rtf");
+            var footerLieferAboPlus = new StreamReader(GetTemplatePath() + @"\FooterLieferABOplus.rtf");
             var sFooterLiefer = footerLiefer.ReadToEnd();
             var sFooterLieferPlus = footerLieferAboPlus.ReadToEnd();
             var vorname = string.Empty;
@@ -316,11 +387,12 @@ namespace BuchungsbelegLibrary.Selling
                     }
 
                     // An earlier receipt with the same number is replaced.
-                    newFile = Path.Combine(p, fileToUse + ".pdf");
-                    if (File.Exists(newFile))
+                    if (File.Exists(p + "\\" + fileToUse + ".pdf"))
                     {
-                        File.Delete(newFile);
+                        File.Delete(p + "\\" + fileToUse + ".pdf");
                     }
+
+                    newFile = p + "\\" + fileToUse + ".pdf";
 
                     SaveAndShowPdf(newFile, _maxCounter > 1);
                     if (cs < 1)
@@ -367,17 +439,15 @@ namespace BuchungsbelegLibrary.Selling
                 var eanCode = "1571 2" + i.ToString().PadLeft(8, '0').Substring(1, 3) + " " + i.ToString().PadLeft(8, '0').Substring(4, 4) + " ";
                 var pz = "0";
                 // Spaces are removed so CreateEan gets the 12 plain digits it slices as 2 + 5 + 5.
-                var bars = CreateEan(eanCode.Replace(" ", ""), out pz);
+                var file = CreateEan(eanCode.Replace(" ", ""), out pz);
                 eanCode += pz;
+                var logo = XImage.FromFile(file);
                 // The barcode is drawn 84 by 26 points, left of the quantity column and a little
-                // above the card number line, one black rectangle per dark module.
+                // above the card number line.
                 var rectAboLogo = new XRect(new XPoint(LeftPageBorder + rcFirma.X + 185 - gfx.MeasureString("Anzahl", font1).Width, rcAboLogo.Y + posY - 13 + (n * 30) + 15), new XSize(84, 26));
-                var moduleWidth = rectAboLogo.Width / bars.Length;
-                for (var b = 0; b < bars.Length; b++)
-                {
-                    if (bars[b] == '1')
-                        gfx.DrawRectangle(XBrushes.Black, rectAboLogo.X + b * moduleWidth, rectAboLogo.Y, moduleWidth, rectAboLogo.Height);
-                }
+                gfx.DrawImage(logo, rectAboLogo);
+                // The image is disposed after drawing, one per card.
+                logo.Dispose();
                 posY = posY + 15;
 
                 gfx.DrawString($"Karten-Nr.: {i}", font, XBrushes.Black, LeftPageBorder + rcFirma.X, rcAboLogo.Y + posY + (n * 30));
@@ -439,16 +509,8 @@ namespace BuchungsbelegLibrary.Selling
             }
             catch
             {
-                ShowSaveFailed(fileName);
+                MessageBox.Show("Konnte Dokument '" + fileName + "' nicht speichern!");
             }
-        }
-
-        /// <summary>
-        /// Apart from SaveAndShowPdf, so that saving loads WPF only when it fails.
-        /// </summary>
-        private static void ShowSaveFailed(string fileName)
-        {
-            MessageBox.Show("Konnte Dokument '" + fileName + "' nicht speichern!");
         }
 
         private string GetBookingReceiptPath()

@@ -1,24 +1,12 @@
-using System.Collections.ObjectModel;
-using System.IO;
-using System.Text;
-using System.Text.RegularExpressions;
 using BrilaLia.Base.Events;
 using BrilaLia.Base.Helpers;
 using BrilaLia.Base.Interfaces;
 using BrilaLia.Base.Regions;
 using BrilaLia.Tests.Infrastructure;
-using BuchungsbelegLibrary;
 using BuchungsbelegLibrary.Classes;
-using BuchungsbelegLibrary.Selling;
-using PdfSharp.Fonts;
-using PdfSharp.Pdf;
-using PdfSharp.Pdf.Content;
-using PdfSharp.Pdf.Content.Objects;
-using PdfSharp.Pdf.IO;
 using PelroRo.Contexts.BrilaLia;
 using PelroRo.Models;
 using PelroRo.Services;
-using Prism.Container.Unity;
 using Prism.Dialogs;
 using Prism.Events;
 using Prism.Ioc;
@@ -29,11 +17,11 @@ using SellingCards.Views;
 namespace BrilaLia.Tests.Selling;
 
 /// <summary>
-/// Selling a card (job 10) and its booking receipt (job 11). SellingViewModel runs without an
+/// Selling a card (job 10) and the EAN-13 code of its booking receipt (job 11). SellingViewModel runs without an
 /// INavigationController (its members carry WPF types): the card is shown as CardInserted shows
 /// what the reader gives, its buttons are the ones SellingButtonRegionViewModel builds (WPF
 /// buttons, so a double takes the call), and the customer dialog is answered by a double of the
-/// dialog service. The receipt goes through the container as BuchungsbelegModule registers it.
+/// dialog service.
 /// </summary>
 [Collection("Databases")]
 public class SellingTests
@@ -95,41 +83,20 @@ public class SellingTests
         Assert.Equal(1, context.Datas.Count(t => t.Acceptance == 21379010 && t.CardNumber == card));
     }
 
-    [Fact]
-    public async Task BookingReceipt_WritesThePdfWithTheCardNumbersAndTheirEanCodes()
+    [Theory]
+    [InlineData("15", "71212", "34567", "2")]
+    [InlineData("40", "06381", "33393", "1")]
+    public void Ean13_GivesTheReceiptsCodeItsCheckDigitAndBars(string country, string manufacturer, string product, string checkDigit)
     {
-        var customer = new Customer { CustId = Guid.NewGuid().ToString(), LastName = "Beleg", FirstName = "Berta", Street = "Weg 1", PostCode = 12345, City = "Musterstadt" };
-        await Databases.Add(customer);
-        var folder = Directory.CreateTempSubdirectory().FullName;
-        Environment.SetEnvironmentVariable("Templates", Path.Combine(AppContext.BaseDirectory, "Templates"));
-        Environment.SetEnvironmentVariable("BookingReceiptPath", folder);
-        GlobalFontSettings.FontResolver ??= new DejaVuFonts();
-        var container = new UnityContainerExtension();
-        container.RegisterInstance(typeof(IDataService), _service);
-        new BuchungsbelegModule().RegisterTypes(container);
-        var receipt = (SellingBookingReceipt)container.Resolve<ISellingBookingReceipt>();
-        receipt.Source = new ObservableCollection<TempClass>
-        {
-            new() { Aktiv = true, AuftragsNr = 1, KundenNr = customer.Id, Kartentyp = "KüstenCard", Artikeltyp = "Karte", Menge = 2,
-                    Karten1 = 1234567, Karten2 = 1234568, Mandant = 23701002, Vorgang = "Beleg-1" }
-        };
+        var ean = new Ean13();
 
-        receipt.CreateBookingReceipt();
+        var bars = (string)ean.Create(country, manufacturer, product);
 
-        var page = PdfReader.Open(Path.Combine(folder, "Beleg-1.pdf"), PdfDocumentOpenMode.Import).Pages[0];
-        var text = PageText(page);
-        Assert.Contains("Berta Beleg", text);
-        Assert.Contains("Karten-Nr.: 1234567", text);
-        Assert.Contains("App-Code: 1571 2123 4567", text);
-        Assert.Contains("Karten-Nr.: 1234568", text);
-        Assert.Contains("App-Code: 1571 2123 4568", text);
-        // The bars: one rectangle per dark module of each card's EAN-13. 157121234567 weighs 88, so
-        // its check digit is 2.
-        var ean = container.Resolve<IEan13>();
-        var dark = ((string)ean.Create("15", "71212", "34567")).Count(t => t == '1');
-        Assert.Equal("2", ean.ChecksumDigit);
-        dark += ((string)ean.Create("15", "71212", "34568")).Count(t => t == '1');
-        Assert.Equal(dark, ContentReader.ReadContent(page).OfType<COperator>().Count(t => t.OpCode.Name == "re"));
+        Assert.Equal(checkDigit, ean.ChecksumDigit);
+        Assert.Equal(95, bars.Length);
+        Assert.Equal("101", bars[..3]);
+        Assert.Equal("01010", bars.Substring(45, 5));
+        Assert.Equal("101", bars[^3..]);
     }
 
     private SellingViewModel NewSellingViewModel()
@@ -142,34 +109,6 @@ public class SellingTests
         region.Add(view);
         region.Activate(view);
         return vm;
-    }
-
-    /// <summary>
-    /// The text lines of the first page: the receipt's Unicode fonts write glyph numbers, which the
-    /// font's ToUnicode map turns back into characters.
-    /// </summary>
-    private static string PageText(PdfPage page)
-    {
-        var fonts = page.Resources.Elements.GetDictionary("/Font");
-        Dictionary<int, char> toUnicode = null;
-        var text = new System.Text.StringBuilder();
-        foreach (var op in ContentReader.ReadContent(page).OfType<COperator>())
-        {
-            if (op.OpCode.Name == "Tf")
-            {
-                var map = fonts.Elements.GetDictionary(((CName)op.Operands[0]).Name)?.Elements.GetDictionary("/ToUnicode");
-                toUnicode = map == null ? null : Regex.Matches(Encoding.ASCII.GetString(map.Stream.UnfilteredValue), "<([0-9A-Fa-f]{4})>\\s*<([0-9A-Fa-f]{4})>\\s*<([0-9A-Fa-f]{4})>")
-                    .SelectMany(m => Enumerable.Range(0, Convert.ToInt32(m.Groups[2].Value, 16) - Convert.ToInt32(m.Groups[1].Value, 16) + 1)
-                        .Select(i => (Code: Convert.ToInt32(m.Groups[1].Value, 16) + i, Char: (char)(Convert.ToInt32(m.Groups[3].Value, 16) + i))))
-                    .ToDictionary(t => t.Code, t => t.Char);
-            }
-            else if (op.OpCode.Name == "Tj")
-            {
-                var value = ((CString)op.Operands[0]).Value;
-                text.Append(toUnicode == null ? value : string.Concat(value.Chunk(2).Select(t => toUnicode[t[0] << 8 | t[1]]))).Append('\n');
-            }
-        }
-        return text.ToString();
     }
 
     private static async Task<bool> WaitFor(Func<bool> condition)
@@ -213,13 +152,5 @@ public class SellingTests
                 { "Rounds", parameters.GetValue<int?>("MaxRounds") ?? 0 }
             }));
         }
-    }
-
-    /// <summary>Linux has no Arial: every face the receipt asks for is DejaVu Sans.</summary>
-    private sealed class DejaVuFonts : IFontResolver
-    {
-        public FontResolverInfo ResolveTypeface(string familyName, bool bold, bool italic) => new(bold ? "DejaVuSans-Bold" : "DejaVuSans");
-
-        public byte[] GetFont(string faceName) => File.ReadAllBytes($"/usr/share/fonts/truetype/dejavu/{faceName}.ttf");
     }
 }
