@@ -1,5 +1,6 @@
 using Prism.Dialogs;
 using Prism.Events;
+using Prism.Ioc;
 using Prism.Navigation.Regions;
 using SellingCards.Views;
 using BrilaLia.Base.Enumerations;
@@ -106,9 +107,18 @@ public class SellingViewModel : ViewModelBase, ISellingViewModel
     public async void CardInserted()
     {
         if (!IsShown) return;
-        var card = _navigationController.TerminalService.GetCardMetaData();
-        card.ClubId = _navigationController.ClubId;
-        await ShowCard(card);
+        try
+        {
+            // Without a reader set on the controller, the one registered in the container reads.
+            var reader = _navigationController.TerminalService ?? ContainerLocator.Container.Resolve<ITerminalReader>();
+            var card = reader.GetCardMetaData();
+            card.ClubId = _navigationController.ClubId;
+            await ShowCard(card);
+        }
+        catch (Exception ex)
+        {
+            Message = "Karte konnte nicht gelesen werden: " + ex.Message;
+        }
     }
 
     /// <summary>
@@ -167,7 +177,12 @@ public class SellingViewModel : ViewModelBase, ISellingViewModel
         var parameters = new DialogParameters { { "MaxRounds", tag.MaxRounds } };
         _dialogService.ShowDialog(tag.Acceptance == 23701003 ? "EnterNewFlexi" : "EnterNewCard", parameters, result =>
         {
-            if (result.Result != ButtonResult.OK) return;
+            // A cancelled entry returns the selling screen to its initial state.
+            if (result.Result != ButtonResult.OK)
+            {
+                _eventAggregator.GetEvent<SellingViewResetEvent>().Publish();
+                return;
+            }
             Customer = result.Parameters.GetValue<ICustomer>("Customer");
             Rounds = result.Parameters.GetValue<int>("Rounds");
             switch (tag.Acceptance)
