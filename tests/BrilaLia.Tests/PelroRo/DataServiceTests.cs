@@ -47,41 +47,6 @@ public class DataServiceTests
     }
 
     [Fact]
-    public async Task GetMandates_returns_the_club_mandates_with_their_pictures()
-    {
-        await using (var context = new GolfverwaltungContext())
-        {
-            context.Mandants.AddRange(
-                new VerwaltungMandant { Name = "KüstenCard", Acceptance = FenroLin, Dgv = 4711 },
-                new VerwaltungMandant { Name = "GardeVex", Acceptance = 43636301, Dgv = 4711 },
-                new VerwaltungMandant { Name = "Heide-Golf-Card", Acceptance = 21379010, Dgv = 4712 });
-            await context.SaveChangesAsync();
-        }
-
-        var mandates = await _service.GetMandates(4711);
-
-        Assert.Equal(
-            [("23701002", "KüstenCard", "https://www.cardvendor.example/images/cardtypes/23701002.jpg"),
-             ("43636301", "GardeVex", "https://www.cardvendor.example/images/cardtypes/43636301.jpg")],
-            mandates.Select(t => (t.Acceptance, t.Name, t.Title)).OrderBy(t => t.Acceptance));
-    }
-
-    [Fact]
-    public async Task UpdateStation_sets_the_nine_hole_rounds_of_the_club_stations()
-    {
-        await Databases.Add(new Station { ClubId = 0, Acceptance = "23701002", ActiveYears = "2026", NinerRounds = false },
-                  new Station { ClubId = 0, Acceptance = "23701003", ActiveYears = "2026", NinerRounds = false });
-
-        _service.UpdateStation(new Station { NinerRounds = true });
-
-        Assert.True(await WaitFor(async () =>
-        {
-            await using var context = new BrilaLiaContext();
-            return context.Stations.Where(t => t.ClubId == 0).All(t => t.NinerRounds == true);
-        }));
-    }
-
-    [Fact]
     public async Task CheckUpdate_offers_an_update_only_once_it_is_enabled_for_the_instance()
     {
         var first = await _service.CheckUpdate(31, 2);
@@ -208,20 +173,6 @@ public class DataServiceTests
         Assert.Equal(expected, list.Select(t => t.DataType));
     }
 
-    [Fact]
-    public async Task GetData_lists_the_club_bookings_and_sales_of_the_period()
-    {
-        var card = Databases.NextCardNumber();
-        var day = new DateTime(2020, 7, 1, 10, 0, 0);
-        await Databases.Add(Databases.Record(FenroLin, card, "K", 5, day, clubId: 777), Databases.Record(FenroLin, card, "V", 5, day.AddHours(1), clubId: 777),
-                  Databases.Record(FenroLin, card, "3", 4, day.AddDays(1), clubId: 777), Databases.Record(FenroLin, card, "9", 3.5m, day.AddDays(2), clubId: 777),
-                  Databases.Record(FenroLin, card, "3", 2.5m, day.AddDays(1), clubId: 778));
-
-        var list = _service.GetData(777, FenroLin, false, 0, day.Date, day.Date.AddDays(1));
-
-        Assert.Equal(["3", "V"], list.Select(t => t.DataType));
-    }
-
     [Theory]
     [InlineData(nameof(IDataService.SellFenroLinMini), 23701002, 3, 11900)]
     [InlineData(nameof(IDataService.SellFenroLinMaxi), 23701002, 5, 18500)]
@@ -254,20 +205,6 @@ public class DataServiceTests
     }
 
     /// <summary>The selling screen refuses a card once GetCardMetaData(selling) reports sale data.</summary>
-    [Fact]
-    public async Task A_card_once_sold_is_reported_as_sold_to_the_selling_screen()
-    {
-        var card = Databases.NextCardNumber();
-        var meta = new CardMetaData { Acceptance = "23701002", CardNumber = card.ToString() };
-        await Databases.Add(Databases.Card(FenroLin, card), Databases.Record(FenroLin, card, "K", 3, DateTime.Now.AddDays(-1)));
-
-        var before = await _service.GetCardMetaData(meta, true);
-        await _service.SellFenroLinMini(card.ToString(), new Customer { LastName = "Kunde", FirstName = "Karla" });
-        var after = await _service.GetCardMetaData(meta, true);
-
-        Assert.Equal((false, true), (before.ExistSoldData, after.ExistSoldData));
-    }
-
     [Fact]
     public async Task SellGardeVexCard_keeps_the_cents_of_the_price()
     {

@@ -17,9 +17,9 @@ namespace BrilaLia.Tests.RegisterRound;
 /// <summary>
 /// The register screen (jobs 6 to 9). No INavigationController can be built here (its ShowMessage
 /// members carry WPF types), so RegisterViewModel runs without one where its paths need none: a
-/// card shown and booked. The manual and group bookings need the controller (club, mandant) and
-/// the record list's view model holds WPF Visibility fields, so those go through the DataService
-/// calls the view models make, with the arguments they pass.
+/// card shown and booked. The manual booking needs the controller (club, mandant), so it goes
+/// through the DataService call its view model makes; the group booking and the record list are
+/// the DataService tests' BookingAccess for a commission group and GetListData.
 /// </summary>
 [Xunit.Collection("Databases")]
 public class RegisterTests
@@ -74,36 +74,6 @@ public class RegisterTests
         var vm = NewRegisterViewModel();
         await vm.ShowCard(Meta(card));
         Assert.Equal(4.5m, vm.CardNumberControl.CardStatus.RestRounds);
-    }
-
-    [Fact]
-    public async Task GroupBooking_BooksTheMemberCardUnderItsName()
-    {
-        if (!await DB.Find<Price>().Match(t => t.Acceptance == FenroLin).ExecuteAnyAsync())
-            await new Price { Acceptance = FenroLin, SellingPrice = 119m, Round18Price = 45.50m, Round9Price = 25m, DisplayRow1 = "Zeile 1", MaxRounds = 3 }.SaveAsync();
-        var card = NextCardNumber();
-        await Add(Card(FenroLin, card, groupNr: 9301), Record(FenroLin, card, "V", 5, DateTime.Now.AddMinutes(-5)));
-        var member = new CommissionGroup { CardNumber = card.ToString(), Name = "Gast Eins", IsCustomerChecked = true };
-
-        // As RegisterViewModel.Book for each checked card of the group, under the current mandant.
-        Assert.True(await _service.BookingAccess(member, "9", member.Name, string.Empty, MandantType.FenroLin));
-
-        var records = _service.GetListData(string.Empty, FenroLin, card, card, DateTime.MinValue, DateTime.MaxValue, null, null);
-        Assert.Equal(("9", "Gast Eins", 4.5m), (records[0].DataType, records[0].LastName, records[0].RestRounds));
-    }
-
-    [Fact]
-    public async Task MessageControl_ListsAllRecordsOfTheCard()
-    {
-        var (card, other) = (NextCardNumber(), NextCardNumber());
-        await Add(Record(FenroLin, card, "V", 5, new DateTime(2019, 3, 1, 10, 0, 0)),
-                  Record(FenroLin, card, "3", 4, DateTime.Now.AddDays(-1)),
-                  Record(FenroLin, other, "3", 4, DateTime.Now.AddDays(-1)));
-
-        // As MessageControlViewModel.ExecuteFilterExecute: the card as both bounds, open dates.
-        var records = _service.GetListData(string.Empty, FenroLin, card, card, DateTime.MinValue, DateTime.MaxValue, null, null);
-
-        Assert.Equal([("3", card), ("V", card)], records.Select(t => (t.DataType, t.CardNumber.Value)));
     }
 
     private RegisterViewModel NewRegisterViewModel() =>

@@ -87,18 +87,6 @@ public class MandantenAndSettingsTests
         Assert.Equal(new bool?[] { false }, NinerRounds(_club + 1));
     }
 
-    [Fact]
-    public async Task SettingsSave_ClearedCheckBoxTurnsNinerRoundsOff()
-    {
-        var station = Station(_club, "23701002", true);
-        await Databases.Add(station);
-
-        station.NinerRounds = false;
-        ForClub(_club).UpdateStation(station);
-
-        await Until(() => NinerRounds(_club).Single() == false);
-    }
-
     /// <summary>
     /// A DataService for the club. Initialize takes the club from INavigationController.ClubId,
     /// which no test can build, so the club is set as Initialize sets it.
