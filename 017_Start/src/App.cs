@@ -39,7 +39,6 @@ using Terminal.Services;
 using Data = PelroRo.Models.Data;
 using PrinoLin = CardPrinoLin.CardObject.PrinoLin;
 using DataListViewModel = CheckinLibrary.ViewModels.DataListViewModel;
-using DataLibrary.Pelroro.DataTypes;
 using CardPrinoLin.CardObject;
 using CardFenroLin.CardObject;
 using CardFenroLinFlexi.CardObject;
@@ -120,7 +119,6 @@ public partial class App : PrismApplication
         // Registers the database for the static DB calls of MongoDB.Entities; later DB calls use
         // this connection.
         await DB.InitAsync(conn.Database, MongoClientSettings.FromConnectionString(conn.ConnectionString));
-        await DataTypeRegistry.Instance.InitializeAsync();
     }
 
     private SplashScreen ShowSplashScreen()

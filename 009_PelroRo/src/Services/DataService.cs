@@ -2062,7 +2062,7 @@ public class DataService : IDataService
     
     /// <summary>
     /// Rows for 43636301 are added only when a discount exists for dgvNr, and that discount becomes
-    /// DiscountPrice. Other acceptances use SellingPrice as DiscountPrice.
+    /// restAmount. Other acceptances use SellingPrice as restAmount.
     /// </summary>
     public async Task<List<(string soft, string hard, string cardType, decimal sellingAmount, decimal maxAmount, int acceptance, int? mandant, decimal restAmount)>> 
         GetMeta(int acceptance, bool digital, int? dgvNr = null)

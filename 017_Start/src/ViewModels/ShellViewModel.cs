@@ -144,6 +144,12 @@ public partial class ShellViewModel : ViewModelBase, IShellViewModel
     }
     
     private bool _isClubAdvantageChecked;
+    
+    public bool IsClubAdvantageChecked
+    {
+        get => _isClubAdvantageChecked;
+        set => SetProperty(ref _isClubAdvantageChecked, value);
+    }
 
     [RelayCommand]
     private void PlatzView()
@@ -163,12 +169,6 @@ public partial class ShellViewModel : ViewModelBase, IShellViewModel
     {
         get => _isPlatzChecked;
         set => SetProperty(ref _isPlatzChecked, value);
-    }
-    
-    public bool IsClubAdvantageChecked
-    {
-        get => _isClubAdvantageChecked;
-        set => SetProperty(ref _isClubAdvantageChecked, value);
     }
     
     public Visibility ClubAdvantageVisibility

@@ -185,7 +185,7 @@ public partial class ShellView : Window, IShellView
                 _initializedReader = await InitializeReaderMifare();
             }
             
-            // If no MIFARE reader was found, TerminalCherry is registered as the ITerminalReader,
+            // If no MIFARE reader was found, TerminalService is registered as the ITerminalReader,
             // so later resolves still get an implementation. The warning text is shown as the
             // reader name.
             if (_initializedReader == false)
@@ -276,6 +276,7 @@ public partial class ShellView : Window, IShellView
         ContainerLocator.Current.Register<ITerminalReader, Terminal.Services.TerminalService>();
         ITerminalReader cherryTerminal = ContainerLocator.Container.Resolve<ITerminalReader>();
         cherryTerminal.CurrentTerminal = CHERRY_READER_NAME;
+        _controller.TerminalService = cherryTerminal;
         viewModel.CardReader = "Cherry TC 13xx-CL 0";
     }
 
@@ -302,7 +303,7 @@ public partial class ShellView : Window, IShellView
         if (!ports.Any())
             return false;
 
-        // SiliconService is registered and resolved once. The same instance then tries each
+        // TerminalService is registered and resolved once. The same instance then tries each
         // Silicon port in turn.
         ContainerLocator.Current.Register<ITerminalReader, Terminal.Services.TerminalService>();
         ITerminalReader terminal = ContainerLocator.Container.Resolve<ITerminalReader>();
@@ -339,8 +340,9 @@ public partial class ShellView : Window, IShellView
         {
             await InitializeAcsReader(viewModel, dataService);
             
-            // The ACS service is registered after the reader name and setting are saved, so
-            // resolves made before this point still get the previous registration.
+            // TerminalService (its reader is ACS ACR122 0) is registered after the reader name and
+            // setting are saved, so resolves made before this point still get the previous
+            // registration.
             ContainerLocator.Current.Register<ITerminalReader, Terminal.Services.TerminalService>();
             return true;
         }
