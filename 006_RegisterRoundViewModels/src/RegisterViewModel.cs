@@ -154,14 +154,7 @@ public class RegisterViewModel : ViewModelBase, IRegisterViewModel
         CommissionGroupContainer = null;
         CardNumberControl.CardNumber = card.CardNumber;
         CardNumberControl.CardStatus = status;
-        _eventAggregator.GetEvent<SetMandantLabelEvent>().Publish(card.Acceptance switch
-        {
-            "23701002" => MandantType.FenroLin.Name,
-            "23701003" => MandantType.FenroLinFlexi.Name,
-            "21379010" => MandantType.PrinoLin.Name,
-            "43636301" => MandantType.GardeVex.Name,
-            _ => string.Empty
-        });
+        _eventAggregator.GetEvent<SetMandantLabelEvent>().Publish(MandantType.FromAcceptance(card.Acceptance)?.Name ?? string.Empty);
         ShowMessage(status.Message);
         BookingEnabled = status.IsAccessAllowed;
         ChangeCardCommand.RaiseCanExecuteChanged();

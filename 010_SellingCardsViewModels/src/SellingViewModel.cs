@@ -154,14 +154,7 @@ public class SellingViewModel : ViewModelBase, ISellingViewModel
     /// </summary>
     public string SetMandantLabel(string acceptance)
     {
-        MandantLabel = acceptance switch
-        {
-            "23701002" => MandantType.FenroLin.Name,
-            "23701003" => MandantType.FenroLinFlexi.Name,
-            "21379010" => MandantType.PrinoLin.Name,
-            "43636301" => MandantType.GardeVex.Name,
-            _ => string.Empty
-        };
+        MandantLabel = MandantType.FromAcceptance(acceptance)?.Name ?? string.Empty;
         _eventAggregator.GetEvent<SetMandantLabelEvent>().Publish(MandantLabel);
         return MandantLabel;
     }

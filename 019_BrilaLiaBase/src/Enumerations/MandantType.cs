@@ -30,6 +30,19 @@ public abstract class MandantType : SmartEnum<MandantType>
     {
     }
 
+    /// <summary>
+    /// The programme a card's acceptance code stands for; 23701002 is the plain KüstenCard. Null
+    /// for a code of no programme.
+    /// </summary>
+    public static MandantType? FromAcceptance(string acceptance) => acceptance switch
+    {
+        "23701002" => FenroLin,
+        "23701003" => FenroLinFlexi,
+        "21379010" => PrinoLin,
+        "43636301" => GardeVex,
+        _ => null
+    };
+
     private sealed class FenroLinType : MandantType
     {
         public FenroLinType() : base("KüstenCard", 0)
