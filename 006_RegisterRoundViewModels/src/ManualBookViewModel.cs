@@ -1,9 +1,10 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Prism.Commands;
+using Prism.Events;
 using Prism.Ioc;
 using Prism.Navigation.Regions;
-using BrilaLia.Base.Helpers;
+using BrilaLia.Base.Events;
 using BrilaLia.Base.Interfaces;
 using BrilaLia.Base.Regions;
 using RegisterRound.Views;
@@ -19,6 +20,7 @@ public class ManualBookViewModel : ViewModelBase, IManualBookViewModel
     private readonly IContainerProvider _containerProvider;
     private readonly IDataService _dataService;
     private readonly INavigationController _navigationController;
+    private readonly IEventAggregator _eventAggregator;
     private IRegionManager _scopedRegionManager;
     private string _cardNumber;
     private string _lastName;
@@ -33,12 +35,14 @@ public class ManualBookViewModel : ViewModelBase, IManualBookViewModel
     private ICommand _cancelCommand;
 
     public ManualBookViewModel(IManualBookView view, IRegionManager parentRegionManager,
-        IContainerProvider containerProvider, IDataService dataService, INavigationController navigationController)
+        IContainerProvider containerProvider, IDataService dataService, INavigationController navigationController,
+        IEventAggregator eventAggregator)
     {
         _parentRegionManager = parentRegionManager;
         _containerProvider = containerProvider;
         _dataService = dataService;
         _navigationController = navigationController;
+        _eventAggregator = eventAggregator;
         View = view;
         View.ViewModel = this;
     }
@@ -155,11 +159,6 @@ public class ManualBookViewModel : ViewModelBase, IManualBookViewModel
     /// </summary>
     private void CancelExecute()
     {
-        var vm = _containerProvider.Resolve<IRegisterViewModel>();
-        var region = _parentRegionManager.Regions[KnownRegionNames.MainContentRegion];
-        ViewsHelper.DeactivateActiveViews(region);
-        var scopedRegionManager = region.Add(vm.View, null, true);
-        region.Activate(vm.View);
-        vm.ScopedRegionManager = scopedRegionManager;
+        _eventAggregator.GetEvent<GotoRegisterRoundEvent>().Publish();
     }
 }

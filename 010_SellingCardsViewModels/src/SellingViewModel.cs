@@ -26,6 +26,7 @@ public class SellingViewModel : ViewModelBase, ISellingViewModel
     private CardMetaData _card;
     private MetaTag _metaTag;
     private bool _canSell;
+    private bool _virtualCard;
     private string _cardNumber;
     private string _mandantLabel;
     private string _message;
@@ -86,7 +87,7 @@ public class SellingViewModel : ViewModelBase, ISellingViewModel
     /// <summary>The buyer entered in the dialog.</summary>
     public ICustomer Customer { get; set; }
 
-    /// <summary>The rounds entered for a Flexi card.</summary>
+    /// <summary>The rounds entered for a virtual Flexi card.</summary>
     public int Rounds { get; set; }
 
     /// <summary>
@@ -131,15 +132,16 @@ public class SellingViewModel : ViewModelBase, ISellingViewModel
             Acceptance = _navigationController.Mandant.Acceptance,
             CardNumber = cardNumber.ToString(),
             ClubId = _navigationController.ClubId
-        });
+        }, true);
     }
 
     /// <summary>
     /// Shows the card with the buttons of its programme; only a card not sold yet can be sold.
     /// </summary>
-    public async Task ShowCard(CardMetaData card)
+    public async Task ShowCard(CardMetaData card, bool virtualCard = false)
     {
         _card = card;
+        _virtualCard = virtualCard;
         CardNumber = card.CardNumber;
         Pin = string.Empty;
         SetMandantLabel(card.Acceptance);
@@ -203,8 +205,12 @@ public class SellingViewModel : ViewModelBase, ISellingViewModel
 
     public async void SellFenroLinMaxi() => ShowSale(await _dataService.SellFenroLinMaxi(CardNumber, Customer), 23701002);
 
-    public async void SellFenroLinFlexi() =>
-        ShowSale(await _dataService.SellFenroLinFlexi(CardNumber, Customer, Rounds, Rounds), 23701003);
+    /// <summary>
+    /// A card with a chip gets its stock record rewritten; a virtual card gets the rounds entered.
+    /// </summary>
+    public async void SellFenroLinFlexi() => ShowSale(_virtualCard
+        ? await _dataService.SellFenroLinFlexi(CardNumber, Customer, Rounds, Rounds)
+        : await _dataService.SellFenroLinFlexi(CardNumber, Customer), 23701003);
 
     public async void SellWeltaBexCard() => ShowSale(await _dataService.SellWeltaBexCard(CardNumber, Customer), 21379010);
 

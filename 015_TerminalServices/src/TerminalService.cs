@@ -181,7 +181,8 @@ namespace Terminal.Services
             // The acceptance text is stored with its characters in reverse order.
             acceptance = StringHelper.ReverseString(acceptance);
 
-            card.Acceptance = acceptance;
+            // The programme code is the last 8 characters, e.g. "23701002" of "0000000023701002".
+            card.Acceptance = acceptance[^8..];
 
             // This is a second connection, opened after ReadBlock has disposed its own.
             using (ISCardContext context = ContextFactory.Instance.Establish(SCardScope.System))

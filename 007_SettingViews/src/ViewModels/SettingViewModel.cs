@@ -85,6 +85,8 @@ namespace SettingViews.ViewModels
             _station = _dataService.GetStation(_navigationController.ClubId, int.Parse(_navigationController.Mandant.Acceptance)).Result;
             // A station with no stored value shows nine-round play as off.
             NinerRounds = _station.NinerRounds ?? false;
+            // The register and manual booking screens follow a stored value; none keeps theirs.
+            if (_station.NinerRounds != null) _navigationController.Is9RoundsAllowed = NinerRounds;
         }
 
         #endregion
@@ -138,8 +140,11 @@ namespace SettingViews.ViewModels
         /// </summary>
         private void SaveProxyExecute()
         {
+            // The stored reader choice is cleared on every save, whatever reader is selected.
+            _activeReader = string.Empty;
             _navigationController.ConfigurationRoot["Terminal:Auswahl"] = _activeReader;
             _station.NinerRounds = NinerRounds;
+            _navigationController.Is9RoundsAllowed = NinerRounds;
             _dataService.UpdateStation(_station);
             // Subscribers of EnterNewCardEvent receive the completion message.
             _eventAggregator.GetEvent<EnterNewCardEvent>().Publish(new DialogMessageParameter

@@ -4,7 +4,9 @@ using MongoDB.Entities;
 using MongoStandIn;
 using Npgsql;
 using PelroRo.Contexts.BrilaLia;
+using PelroRo.Contexts.Golfverwaltung;
 using PelroRo.Models;
+using Mandant = PelroRo.ModelsVerwaltung.Mandant;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -55,6 +57,14 @@ public sealed class Databases : IAsyncLifetime
     {
         await using var context = new BrilaLiaContext();
         context.AddRange(rows);
+        await context.SaveChangesAsync();
+    }
+
+    /// <summary>Adds the card programmes (mandates) of clubs to the Golfverwaltung database.</summary>
+    public static async Task AddMandants(params (int Dgv, int Acceptance, string Name)[] mandants)
+    {
+        await using GolfverwaltungContext context = new();
+        context.Mandants.AddRange(mandants.Select(t => new Mandant { Dgv = t.Dgv, Acceptance = t.Acceptance, Name = t.Name }));
         await context.SaveChangesAsync();
     }
 

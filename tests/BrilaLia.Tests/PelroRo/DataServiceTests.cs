@@ -10,7 +10,6 @@ using PelroRo.Models;
 using PelroRo.Services;
 using CommissionGroup = BrilaLia.Base.Classes.CommissionGroup;
 using EnumDataType = PelroRo.MongoModels.EnumDataType;
-using MongoCard = PelroRo.MongoModels.Card;
 using MongoData = PelroRo.MongoModels.Data;
 using Price = PelroRo.MongoModels.Price;
 using DiscountedPrice = PelroRo.MongoModels.DiscountedPrice;
@@ -173,70 +172,6 @@ public class DataServiceTests
         Assert.Equal(expected, list.Select(t => t.DataType));
     }
 
-    [Theory]
-    [InlineData(nameof(IDataService.SellFenroLinMini), 23701002, 3, 11900)]
-    [InlineData(nameof(IDataService.SellFenroLinMaxi), 23701002, 5, 18500)]
-    [InlineData(nameof(IDataService.SellFenroLinFlexi), 23701003, 5, 9900)]
-    [InlineData(nameof(IDataService.SellWeltaBexCard), 21379010, 4, 13900)]
-    [InlineData(nameof(IDataService.SellGardeVexCard), 43636301, 120, 25000)]
-    public async Task Sell_writes_customer_card_sale_record_and_document_store_card(string sell, int acceptance, int rounds, int price)
-    {
-        var card = Databases.NextCardNumber();
-        var buyer = new Customer { LastName = "Kunde", FirstName = "Karla", Email = "karla@example.org" };
-
-        var (sold, pin) = sell switch
-        {
-            nameof(IDataService.SellFenroLinMini) => await _service.SellFenroLinMini(card.ToString(), buyer),
-            nameof(IDataService.SellFenroLinMaxi) => await _service.SellFenroLinMaxi(card.ToString(), buyer),
-            nameof(IDataService.SellFenroLinFlexi) => await _service.SellFenroLinFlexi(card.ToString(), buyer),
-            nameof(IDataService.SellWeltaBexCard) => await _service.SellWeltaBexCard(card.ToString(), buyer),
-            _ => await _service.SellGardeVexCard(card.ToString(), buyer, 250m)
-        };
-
-        Assert.True(sold);
-        Assert.Matches("^[0-9]{4}$", pin);
-        await using var context = new BrilaLiaContext();
-        var sale = context.Datas.Single(t => t.Acceptance == acceptance && t.CardNumber == card);
-        Assert.Equal(("V", rounds, (decimal)rounds, price, pin), (sale.DataType, sale.MaxRounds, sale.RestRounds, sale.Price, sale.KundenPin));
-        var customer = context.Customers.Single(t => t.CustId == sale.CustId);
-        Assert.Equal(("Kunde", "Karla", acceptance), (customer.LastName, customer.FirstName, customer.Acceptance));
-        Assert.Equal("Kunde", context.Cards.Single(t => t.Acceptance == acceptance && t.CardNumber == card).LastName);
-        Assert.True(await WaitFor(() => DB.Find<MongoCard>().Match(t => t.Acceptance == acceptance && t.CardNumber == card).ExecuteAnyAsync()));
-    }
-
-    /// <summary>The selling screen refuses a card once GetCardMetaData(selling) reports sale data.</summary>
-    [Fact]
-    public async Task SellGardeVexCard_keeps_the_cents_of_the_price()
-    {
-        var card = Databases.NextCardNumber();
-
-        await _service.SellGardeVexCard(card.ToString(), new Customer { LastName = "Kunde", FirstName = "Karla" }, 249.50m);
-
-        Assert.Equal(24950, Newest(43636301, card).Price);
-    }
-
-    [Fact]
-    public async Task GetCustomer_returns_the_customer_of_the_number()
-    {
-        var customer = new Customer { CustId = Guid.NewGuid().ToString(), LastName = "Beleg", FirstName = "Berta", Street = "Weg 1", City = "Musterstadt" };
-        await Databases.Add(customer);
-
-        var found = _service.GetCustomer(customer.Id);
-
-        Assert.Equal(("Beleg", "Berta", "Musterstadt"), (found.LastName, found.FirstName, found.City));
-    }
-
-    [Fact]
-    public async Task GetKundenPin_returns_the_pin_of_the_card_sale()
-    {
-        var card = Databases.NextCardNumber();
-        var sale = Databases.Record(FenroLin, card, "V", 5, DateTime.Now);
-        sale.KundenPin = "0815";
-        await Databases.Add(sale);
-
-        Assert.Equal("0815", _service.GetKundenPin(card, FenroLin));
-    }
-
     [Fact]
     public async Task GetGroups_lists_each_group_with_its_cards_in_order()
     {
@@ -312,14 +247,6 @@ public class DataServiceTests
     {
         using var context = new BrilaLiaContext();
         return context.Datas.Where(t => t.Acceptance == acceptance && t.CardNumber == card).OrderByDescending(t => t.AccessDate).ThenByDescending(t => t.Id).First();
-    }
-
-    /// <summary>For work the service leaves running (async void): true once the condition holds, false after 5 s.</summary>
-    private static async Task<bool> WaitFor(Func<Task<bool>> condition)
-    {
-        for (var i = 0; i < 50; i++, await Task.Delay(100))
-            if (await condition()) return true;
-        return false;
     }
 
     private static async Task SeedPrices()

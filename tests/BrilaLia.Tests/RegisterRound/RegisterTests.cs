@@ -1,48 +1,67 @@
-using System.Globalization;
-using BrilaLia.Base.Classes;
-using BrilaLia.Base.Enumerations;
-using BrilaLia.Base.Helpers;
+using BrilaLia.Base.Events;
 using BrilaLia.Base.Interfaces;
 using BrilaLia.Base.Regions;
-using MongoDB.Entities;
+using BrilaLia.Tests.Infrastructure;
 using PelroRo.Services;
+using Prism.Container.Unity;
+using Prism.Dialogs;
 using Prism.Events;
+using Prism.Ioc;
+using Prism.Navigation.Regions;
 using RegisterRound.ViewModels;
 using RegisterRound.Views;
+using PelroRo.Contexts.BrilaLia;
+using PelroRo.Models;
+using SettingViews.ViewModels;
+using SettingViews.Views;
+using SmartcardLibrary.Manager;
+using Start.Controllers;
 using static BrilaLia.Tests.Infrastructure.Databases;
-using Price = PelroRo.MongoModels.Price;
 
 namespace BrilaLia.Tests.RegisterRound;
 
 /// <summary>
-/// The register screen (jobs 6 to 9). No INavigationController can be built here (its ShowMessage
-/// members carry WPF types), so RegisterViewModel runs without one where its paths need none: a
-/// card shown and booked. The manual booking needs the controller (club, mandant), so it goes
-/// through the DataService call its view model makes; the group booking and the record list are
-/// the DataService tests' BookingAccess for a commission group and GetListData.
+/// The register screen (job 6) reads the card put on the reader and books on it; the manual
+/// booking (job 7) books on a typed card number; the station settings (job 13) decide whether
+/// the register offers 9 holes. The round is chosen in the ChooseRound dialog,
+/// answered by a double of the dialog service. Each test works under a club of its own.
 /// </summary>
 [Xunit.Collection("Databases")]
 public class RegisterTests
 {
     private const int FenroLin = 23701002;
 
-    private readonly IDataService _service = new DataService(null!, new WebApi());
+    private readonly int _club = Random.Shared.Next(100000, 999999);
+    private readonly EventAggregator _events = new();
+    private readonly ChooseRound _dialogs = new();
+    private readonly NavigationController _controller;
+    private readonly DataService _service;
 
-    [Theory]
-    [InlineData("3", "4", "18 Loch gebucht")]
-    [InlineData("9", "4.5", "9 Loch gebucht")]
-    public async Task Register_BooksHolesOnASoldCard(string holes, string rest, string message)
+    public RegisterTests()
+    {
+        _controller = Reader.Controller(_events, _club);
+        _service = new DataService(_controller, new WebApi());
+        _service.Initialize(_club);
+    }
+
+    [Fact]
+    public async Task Register_BooksTheRoundChosenOnTheCardOnTheReader()
     {
         var card = NextCardNumber();
         await Add(Card(FenroLin, card), Record(FenroLin, card, "V", 5, DateTime.Now.AddMinutes(-5)));
+        string shellLabel = null;
+        _events.GetEvent<SetMandantLabelEvent>().Subscribe(t => shellLabel = t, ThreadOption.PublisherThread, true);
         var vm = NewRegisterViewModel();
 
-        await vm.ShowCard(Meta(card));
-        Assert.True(vm.BookingEnabled);
-        await vm.Book(holes);
+        Reader.Insert(FenroLin.ToString(), card);
+        _events.GetEvent<CardAttachedEvent>().Publish();
+        Assert.True(await Reader.WaitFor(() => vm.BookingEnabled));
+        Assert.Equal("KüstenCard", shellLabel);
+        vm.BookCommand.Execute();
 
-        Assert.Equal(message, vm.Message);
-        Assert.Equal(decimal.Parse(rest, CultureInfo.InvariantCulture), await _service.GetRestRounds(card, FenroLin));
+        Assert.True(await Reader.WaitFor(() => vm.Message == "18 Loch gebucht"));
+        Assert.Equal((true, true), (_dialogs.Is18Allowed, _dialogs.Is9Allowed));
+        Assert.Equal(4m, await _service.GetRestRounds(card, FenroLin));
     }
 
     [Theory]
@@ -55,7 +74,9 @@ public class RegisterTests
         if (!closed) await Add(Record(FenroLin, card, "3", 0, DateTime.Now.AddHours(-1), clubId: 99));
         var vm = NewRegisterViewModel();
 
-        await vm.ShowCard(Meta(card));
+        Reader.Insert(FenroLin.ToString(), card);
+        _events.GetEvent<CardAttachedEvent>().Publish();
+        Assert.True(await Reader.WaitFor(() => vm.CardNumberControl.CardStatus != null));
 
         Assert.False(vm.BookingEnabled);
         Assert.False(vm.BookCommand.CanExecute());
@@ -63,26 +84,102 @@ public class RegisterTests
     }
 
     [Fact]
-    public async Task ManualBook_BooksATypedCardNumberThatTheRegisterThenShows()
+    public async Task ManualBook_BooksATypedCardNumberAndReturnsToTheRegister()
     {
         var card = NextCardNumber();
         await Add(Card(FenroLin, card), Record(FenroLin, card, "V", 5, DateTime.Now.AddMinutes(-5)));
+        await AddMandants((_club, FenroLin, "KüstenCard"), (_club, 21379010, "Heide-Golf-Card"));
+        var container = new UnityContainerExtension();
+        container.Register<ISingleMandantBookViewModel, SingleMandantBookViewModel>();
+        container.Register<ISingleMandantBookView, ViewDouble>();
+        var returned = false;
+        _events.GetEvent<GotoRegisterRoundEvent>().Subscribe(() => returned = true, ThreadOption.PublisherThread, true);
+        var vm = new ManualBookViewModel(new ViewDouble(), null, container, _service, _controller, _events);
 
-        // As ManualBookViewModel books "9 Loch": the chosen programme's acceptance, the typed number.
-        Assert.True(await _service.SaveManuallAccess("9", "23701002", card.ToString(), 0, DateTime.Today, "Hand", "Hanna"));
+        vm.SetGlobalParameter();
+        Assert.True(await Reader.WaitFor(() => vm.SelectedMandant != null));
+        Assert.Equal("23701002", vm.SelectedMandant.Acceptance);
+        vm.TextChangedExecute(card.ToString());
+        vm.Book9Command.Execute(null);
 
-        var vm = NewRegisterViewModel();
-        await vm.ShowCard(Meta(card));
-        Assert.Equal(4.5m, vm.CardNumberControl.CardStatus.RestRounds);
+        Assert.True(await Reader.WaitFor(() => vm.Message == $"Karte {card}: 9 Loch gebucht"));
+        Assert.Equal(4.5m, await _service.GetRestRounds(card, FenroLin));
+        vm.CancelCommand.Execute(null);
+        Assert.True(returned);
     }
 
-    private RegisterViewModel NewRegisterViewModel() =>
-        new(new ViewDouble(), new CardNumberControlViewModel(new ViewDouble()), null, new EventAggregator(), null, _service, null, null);
+    [Fact]
+    public async Task Settings_TheStationsNinerRoundsDecideTheRegistersNineHoleChoice()
+    {
+        await Add(Station(_club, "23701002", false), Station(_club, "21379010", null), Station(_club + 1, "23701002", false));
+        var card = NextCardNumber();
+        await Add(Card(FenroLin, card), Record(FenroLin, card, "V", 5, DateTime.Now.AddMinutes(-5)));
+        _controller.ConfigurationRoot["Terminal:Auswahl"] = "Cherry Smartcard Terminal TC 13xx-CL 0";
+        var register = NewRegisterViewModel();
+        Reader.Insert(FenroLin.ToString(), card);
+        _events.GetEvent<CardAttachedEvent>().Publish();
+        Assert.True(await Reader.WaitFor(() => register.BookingEnabled));
+        _dialogs.Answer = ButtonResult.Cancel;
 
-    private static CardMetaData Meta(int card) => new() { Acceptance = "23701002", CardNumber = card.ToString("00000000") };
+        var settings = new SettingViewModel(new ViewDouble(), null, new SmartCardManager(_events), _controller, _service, _events);
+        Assert.False(settings.NinerRounds);
+        register.BookCommand.Execute();
+        Assert.False(_dialogs.Is9Allowed);
 
-    private sealed class ViewDouble : IRegisterView, ICardNumberControlView
+        settings.NinerRounds = true;
+        settings.SaveProxyCommand.Execute(null);
+        register.BookCommand.Execute();
+        Assert.True(_dialogs.Is9Allowed);
+        Assert.Equal(string.Empty, _controller.ConfigurationRoot["Terminal:Auswahl"]);
+        Assert.True(await Reader.WaitFor(() => NinerRounds(_club).All(t => t == true)));
+        Assert.Equal(new bool?[] { false }, NinerRounds(_club + 1));
+    }
+
+    private RegisterViewModel NewRegisterViewModel()
+    {
+        var view = new ViewDouble();
+        var regionManager = new RegionManager();
+        var region = new Region(KnownRegionNames.MainContentRegion);
+        regionManager.Regions.Add(region);
+        var vm = new RegisterViewModel(view, new CardNumberControlViewModel(new ViewDouble()), regionManager, _events, null,
+            _service, _controller, _dialogs);
+        region.Add(view, null, true);
+        region.Activate(view);
+        return vm;
+    }
+
+    private static Station Station(int club, string acceptance, bool? ninerRounds) => new()
+    {
+        ClubId = club,
+        Acceptance = acceptance,
+        ActiveYears = "2024",
+        Active = 1,
+        NinerRounds = ninerRounds
+    };
+
+    private static List<bool?> NinerRounds(int club)
+    {
+        using BrilaLiaContext context = new();
+        return context.Stations.Where(t => t.ClubId == club).Select(t => t.NinerRounds).ToList();
+    }
+
+    private sealed class ViewDouble : IRegisterView, ICardNumberControlView, IManualBookView, ISingleMandantBookView, ISettingView
     {
         public IViewModelFirst ViewModel { get; set; }
+    }
+
+    /// <summary>Answers the ChooseRound dialog (with OK and 18 holes unless told), keeping what it offered.</summary>
+    private sealed class ChooseRound : IDialogService
+    {
+        public ButtonResult Answer = ButtonResult.OK;
+        public bool Is18Allowed;
+        public bool Is9Allowed;
+
+        public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback)
+        {
+            Is18Allowed = parameters.GetValue<bool>("Is18Allowed");
+            Is9Allowed = parameters.GetValue<bool>("Is9Allowed");
+            callback(new DialogResult(Answer, new DialogParameters { { "DataType", "3" } }));
+        }
     }
 }

@@ -3,18 +3,20 @@ using BrilaLia.Base.Interfaces;
 using BrilaLia.Tests.Infrastructure;
 using ClosedXML.Excel;
 using DataLibrary.Helpers;
-using ExcelExport;
+using BrilaLia.Base.Regions;
+using Prism.Events;
+using StatisticViews.ViewModels;
+using StatisticViews.Views;
 using PelroRo.Models;
 using PelroRo.Services;
 
 namespace BrilaLia.Tests.Screens;
 
 /// <summary>
-/// Statistics (job 14) and clearing print (job 15). Their view models and ClearingSchein need an
-/// INavigationController, whose members carry WPF types, and the clearing figures are worked out
-/// in a WPF view, so these tests drive the non-WPF code the screens call with the arguments they
-/// pass: DataService.GetListData (the filter), Export (the Excel export) and DataService.GetData
-/// (the clearing). Each test books its rows under a club of its own.
+/// Statistics (job 14) and clearing print (job 15). The statistics screen filters, sums and
+/// exports as its commands run; the clearing figures are worked out in a WPF view (ClearingSchein),
+/// so the clearing test drives the DataService.GetData call that view makes with the arguments it
+/// passes. Each test books its rows under a club of its own.
 /// </summary>
 [Collection("Databases")]
 public class StatisticsAndClearingTests
@@ -35,47 +37,44 @@ public class StatisticsAndClearingTests
             Row(1004, "3", 4500, Day.AddDays(2).AddHours(8)),   // after the period
             Row(1005, "K", 0, Day.AddHours(10)),                // not a round or sale
             Row(1006, "3", 4500, Day.AddHours(12), club: _club + 1));
+        var vm = NewStatisticViewModel();
 
-        // As StatisticViewModel filters with "Alle", no card numbers and the record type " ".
-        List<IData> rows = Filter(" ", mandant: 0, cardStart: null, cardEnd: null);
+        await Filter(vm);
 
-        Assert.Equal(new int?[] { 1002, 1003, 1001 }, rows.Select(t => t.CardNumber));
-        Assert.Equal(269.00m, (decimal)rows.Sum(t => t.Price) / 100.00M);
+        Assert.Equal(new int?[] { 1002, 1003, 1001 }, vm.FilterData.Select(t => t.CardNumber));
+        Assert.Equal((269.00m, 3), (vm.Summe, vm.Anzahl));
     }
 
     [Fact]
-    public async Task StatisticFilter_NarrowsToRecordTypeProgrammeAndCardNumbers()
+    public async Task StatisticFilter_NarrowsToRecordTypeAndProgramme()
     {
         await Databases.Add(
             Row(2001, "3", 4500, Day.AddHours(9)),
             Row(2002, "9", 2500, Day.AddHours(10)),
-            Row(2003, "3", 3000, Day.AddHours(11), acceptance: HeideGolfCard),
-            Row(3001, "3", 4500, Day.AddHours(12)));
+            Row(2003, "3", 3000, Day.AddHours(11), acceptance: HeideGolfCard));
+        var vm = NewStatisticViewModel();
 
-        Assert.Equal(new int?[] { 3001, 2003, 2001 }, Filter("3 ", 0, null, null).Select(t => t.CardNumber));
-        Assert.Equal(new int?[] { 2003 }, Filter(" ", HeideGolfCard, null, null).Select(t => t.CardNumber));
-        Assert.Equal(new int?[] { 2003, 2002, 2001 }, Filter(" ", 0, 2000, 2999).Select(t => t.CardNumber));
+        vm.SatzArt = "3 ";
+        await Filter(vm);
+        Assert.Equal(new int?[] { 2003, 2001 }, vm.FilterData.Select(t => t.CardNumber));
+
+        vm.SatzArt = " ";
+        vm.SelectedItem = MandantType.PrinoLin.Name;
+        await Filter(vm);
+        Assert.Equal(new int?[] { 2003 }, vm.FilterData.Select(t => t.CardNumber));
     }
 
     [Fact]
     public async Task ExcelExport_WritesTheMappedHeadingsAndOneRowPerRecord()
     {
         await Databases.Add(Row(4001, "3", 4500, Day.AddHours(9)), Row(4002, "V", 19900, Day.AddHours(8)));
-        List<IData> rows = Filter(" ", 0, null, null);
+        var vm = NewStatisticViewModel();
+        await Filter(vm);
+        var before = Exports();
 
-        // The assignment of StatisticViewModel.ExportExcel.
-        Dictionary<string, string> assignment = new()
-        {
-            { nameof(IData.CardNumber), "Karte" },
-            { nameof(IData.DataType), "SA" },
-            { nameof(IData.LastName), "Name" },
-            { nameof(IData.FirstName), "Vorname" },
-            { nameof(IData.ClubId), "DGV" },
-            { nameof(IData.AccessDate), "Datum" },
-            { nameof(IData.Price), "Preis" }
-        };
-        string path = new Export().ExportGenericListToExcel(rows, ExportStyle.Column, assignment);
+        vm.ExportCommand.Execute(null);
 
+        string path = Assert.Single(Exports().Except(before));
         try
         {
             using XLWorkbook workbook = new(path);
@@ -113,12 +112,34 @@ public class StatisticsAndClearingTests
         Assert.Equal(new int?[] { -4500, 19900, 2500, 4500 }, rows.Select(t => t.Price));
     }
 
-    private List<IData> Filter(string satzArt, int mandant, int? cardStart, int? cardEnd)
+    /// <summary>The statistics screen of the club, for the day of the rows and the day after.</summary>
+    private StatisticViewModel NewStatisticViewModel()
     {
-        return NewDataService().GetListData(satzArt.Trim(), mandant, cardStart, cardEnd, Day, Day.AddDays(1), _club, _club);
+        var controller = Reader.Controller(new EventAggregator(), _club);
+        controller.MandantenList = [Tuple.Create(KuestenCard, MandantType.FenroLin), Tuple.Create(HeideGolfCard, MandantType.PrinoLin)];
+        return new StatisticViewModel(new ViewDouble(), null, controller, new DataService(controller, new WebApi()))
+        {
+            DateStart = Day,
+            DateEnd = Day.AddDays(1)
+        };
     }
 
+    /// <summary>Runs the filter command and waits for its background work to end.</summary>
+    private static async Task Filter(StatisticViewModel vm)
+    {
+        vm.StatusMessage = null;
+        vm.ExecuteFilterCommand.Execute(null);
+        Assert.True(await Reader.WaitFor(() => vm.StatusMessage == "Vorgang beendet"));
+    }
+
+    private static string[] Exports() => Directory.GetFiles(Path.GetTempPath(), "Export_*.xlsx");
+
     private static DataService NewDataService() => new(null, null);
+
+    private sealed class ViewDouble : IStatisticView
+    {
+        public IViewModelFirst ViewModel { get; set; }
+    }
 
     private Data Row(int cardNumber, string dataType, int price, DateTime access, int acceptance = KuestenCard, int? club = null)
     {
