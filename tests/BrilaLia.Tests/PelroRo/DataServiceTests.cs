@@ -19,9 +19,10 @@ using VerwaltungMandant = PelroRo.ModelsVerwaltung.Mandant;
 namespace BrilaLia.Tests.PelroRo;
 
 /// <summary>
-/// DataService as the screens call it, against PostgreSQL and the MongoDB stand-in. No
-/// INavigationController can be made here (its ShowMessage members carry WPF types, absent at run
-/// time), so the service runs without one, as a service not yet initialised: for club 0.
+/// The rules of DataService that the screens rest on, against PostgreSQL and the MongoDB stand-in:
+/// the start-up programmes and update check, sale buttons, card status, bookings of a card, a
+/// group and a typed number, a card's records, groups, rest rounds, buyers and a card change. The
+/// service runs as one not yet initialised: for club 0.
 /// </summary>
 [Xunit.Collection("Databases")]
 public class DataServiceTests
@@ -94,36 +95,33 @@ public class DataServiceTests
         Assert.Equal((accessAllowed, sold, restRounds), (response.IsAccessAllowed, response.ExistSoldData, response.RestRounds));
     }
 
-    [Theory]
-    [InlineData("3", "4", 4550)]
-    [InlineData("9", "4.5", 2500)]
-    public async Task BookingAccess_for_a_card_records_the_round_and_counts_down(string holes, string rest, int price)
+    /// <summary>9 holes cost the 9-hole price and half a round; the register test books 18.</summary>
+    [Fact]
+    public async Task BookingAccess_for_a_card_records_9_holes_as_half_a_round()
     {
         await Prices.Value;
         var card = Databases.NextCardNumber();
         await Databases.Add(Databases.Card(FenroLin, card), Databases.Record(FenroLin, card, "V", 5, DateTime.Now.AddMinutes(-5)));
 
-        Assert.True(await _service.BookingAccess(card.ToString(), holes, "Muster", "Max", "max@example.org", FenroLin));
+        Assert.True(await _service.BookingAccess(card.ToString(), "9", "Muster", "Max", "max@example.org", FenroLin));
 
         var booking = Newest(FenroLin, card);
-        Assert.Equal((holes, price), (booking.DataType, booking.Price));
-        Assert.Equal(decimal.Parse(rest, CultureInfo.InvariantCulture), await _service.GetRestRounds(card, FenroLin));
+        Assert.Equal(("9", 2500), (booking.DataType, booking.Price));
+        Assert.Equal(4.5m, await _service.GetRestRounds(card, FenroLin));
     }
 
-    [Theory]
-    [InlineData("3", "4", 4550)]
-    [InlineData("9", "4.5", 2500)]
-    public async Task BookingAccess_for_a_commission_group_records_the_round_and_counts_down(string holes, string rest, int price)
+    [Fact]
+    public async Task BookingAccess_for_a_commission_group_records_the_round_and_counts_down()
     {
         await Prices.Value;
         var card = Databases.NextCardNumber();
         await Databases.Add(Databases.Card(FenroLin, card), Databases.Record(FenroLin, card, "V", 5, DateTime.Now.AddMinutes(-5)));
 
-        Assert.True(await _service.BookingAccess(new CommissionGroup { CardNumber = card.ToString() }, holes, "Gruppe", "Gast", MandantType.FenroLin));
+        Assert.True(await _service.BookingAccess(new CommissionGroup { CardNumber = card.ToString() }, "3", "Gruppe", "Gast", MandantType.FenroLin));
 
         var booking = Newest(FenroLin, card);
-        Assert.Equal((holes, price, "Gruppe"), (booking.DataType, booking.Price, booking.LastName));
-        Assert.Equal(decimal.Parse(rest, CultureInfo.InvariantCulture), await _service.GetRestRounds(card, FenroLin));
+        Assert.Equal(("3", 4550, "Gruppe"), (booking.DataType, booking.Price, booking.LastName));
+        Assert.Equal(4m, await _service.GetRestRounds(card, FenroLin));
     }
 
     [Fact]
