@@ -46,7 +46,7 @@ public static class DB
         Database.GetCollection<T>(CollectionName(typeof(T)));
 
     /// <summary>Starts a query on T's collection.</summary>
-    public static Find<T> Find<T>() where T : IEntity => new(Collection<T>(), null);
+    public static Find<T> Find<T>() where T : IEntity => new(Collection<T>());
 
     /// <summary>Starts an update of the T documents that the Match calls select.</summary>
     public static Update<T> Update<T>() where T : IEntity => new(Collection<T>());

@@ -21,13 +21,5 @@ public class Date
 
     public long Ticks { get; set; }
 
-    public static implicit operator Date(DateTime dateTime) => new(dateTime);
-
-    public static implicit operator DateTime(Date date)
-    {
-        ArgumentNullException.ThrowIfNull(date);
-        return date.DateTime;
-    }
-
     public override string ToString() => DateTime.ToString();
 }

@@ -165,18 +165,12 @@ public static class Extensions
     private static List<string> MemberNames(LambdaExpression members)
     {
         var body = members.Body;
-        while (body is UnaryExpression { NodeType: ExpressionType.Convert or ExpressionType.ConvertChecked } unary)
-            body = unary.Operand;
         switch (body)
         {
             case NewExpression { Members: not null } created:
                 return created.Members.Select(m => m.Name).ToList();
-            case MemberInitExpression init:
-                return init.Bindings.Select(b => b.Member.Name).ToList();
-            case MemberExpression member:
-                return [member.Member.Name];
             default:
-                throw new ArgumentException("Name the members as x => new { x.A, x.B } or x => x.A.", nameof(members));
+                throw new ArgumentException("Name the members as x => new { x.A, x.B }.", nameof(members));
         }
     }
 }

@@ -13,10 +13,9 @@ public class Find<T> where T : IEntity
     private readonly IMongoCollection<T> _collection;
     private readonly List<FilterDefinition<T>> _filters = new();
 
-    internal Find(IMongoCollection<T> collection, FilterDefinition<T> globalFilter)
+    internal Find(IMongoCollection<T> collection)
     {
         _collection = collection;
-        if (globalFilter is not null) _filters.Add(globalFilter);
     }
 
     /// <summary>Adds a condition written as a lambda, e.g. <c>t => t.DgvNr == id &amp;&amp; t.Active == true</c>.</summary>
@@ -27,17 +26,11 @@ public class Find<T> where T : IEntity
         return this;
     }
 
-    /// <summary>
-    /// Adds a condition on T itself or on a derived type; for a derived type only documents of that
-    /// type (by discriminator) match.
-    /// </summary>
+    /// <summary>Adds a condition on T itself, named as Match&lt;T&gt;(...).</summary>
     public Find<T> Match<TEntity>(Expression<Func<TEntity, bool>> expression) where TEntity : T
     {
         ArgumentNullException.ThrowIfNull(expression);
-        if (typeof(TEntity) == typeof(T))
-            _filters.Add(Builders<T>.Filter.Where((Expression<Func<T, bool>>)(LambdaExpression)expression));
-        else
-            _filters.Add(Builders<T>.Filter.OfType(expression));
+        _filters.Add(Builders<T>.Filter.Where((Expression<Func<T, bool>>)(LambdaExpression)expression));
         return this;
     }
 

@@ -16,19 +16,6 @@ public class One<T> where T : IEntity
     {
     }
 
-    public One(string id)
-    {
-        ID = id;
-    }
-
-    public One(T entity)
-    {
-        ArgumentNullException.ThrowIfNull(entity);
-        if (string.IsNullOrEmpty(entity.ID))
-            throw new InvalidOperationException("The referenced entity has no ID yet; save it first.");
-        ID = entity.ID;
-    }
-
     [BsonSerializer(typeof(ReferenceIdSerializer))]
     public string ID { get; set; }
 

@@ -7,7 +7,6 @@ namespace MongoStandIn;
 internal sealed class Collection
 {
     public List<BsonDocument> Docs { get; } = [];
-    public List<BsonDocument> Indexes { get; } = [new BsonDocument { { "v", 2 }, { "key", new BsonDocument("_id", 1) }, { "name", "_id_" } }];
     readonly HashSet<string> ids = [];
 
     static string IdKey(BsonValue id) => id.IsNumeric ? "n:" + id.ToDouble().ToString("R") : id.BsonType + ":" + id.ToJson();

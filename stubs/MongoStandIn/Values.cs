@@ -160,33 +160,4 @@ internal static class Values
             else throw new CommandException(28, "PathNotViable", $"Cannot create field '{parts[i]}' in path '{path}'");
         }
     }
-
-    public static bool Unset(BsonDocument doc, string path)
-    {
-        var dot = path.LastIndexOf('.');
-        var parent = dot < 0 ? doc : Get(doc, path[..dot]);
-        var name = path[(dot + 1)..];
-        if (parent is BsonDocument pd && pd.Contains(name)) { pd.Remove(name); return true; }
-        if (parent is BsonArray pa && int.TryParse(name, out var i) && i >= 0 && i < pa.Count) { pa[i] = BsonNull.Value; return true; }
-        return false;
-    }
-
-    /// <summary>Arithmetic keeping MongoDB's number types: int32 widens to int64 on overflow, any double gives double, decimal wins.</summary>
-    public static BsonValue Arith(BsonValue a, BsonValue b, char op)
-    {
-        if (!a.IsNumeric || !b.IsNumeric) throw new CommandException(14, "TypeMismatch", $"Cannot apply arithmetic to {a.BsonType} and {b.BsonType}");
-        if (a.IsDecimal128 || b.IsDecimal128)
-        {
-            decimal x = a.ToDecimal(), y = b.ToDecimal();
-            return new BsonDecimal128(op switch { '+' => x + y, '-' => x - y, '*' => x * y, _ => x / y });
-        }
-        if (a.IsDouble || b.IsDouble || op == '/')
-        {
-            double x = a.ToDouble(), y = b.ToDouble();
-            return new BsonDouble(op switch { '+' => x + y, '-' => x - y, '*' => x * y, _ => x / y });
-        }
-        long l = a.ToInt64(), r = b.ToInt64();
-        long res = checked(op switch { '+' => l + r, '-' => l - r, _ => l * r });
-        return a.IsInt32 && b.IsInt32 && res is >= int.MinValue and <= int.MaxValue ? new BsonInt32((int)res) : new BsonInt64(res);
-    }
 }

@@ -11,7 +11,7 @@ namespace Prism.Container.Unity;
 /// container). The extension registers itself as IContainerExtension, IContainerProvider and
 /// IContainerRegistry, so constructors can ask for any of them.
 /// </summary>
-public class UnityContainerExtension : IContainerExtension<IUnityContainer>
+public class UnityContainerExtension : IContainerExtension
 {
     /// <summary>Wraps a new Unity container.</summary>
     public UnityContainerExtension() : this(new UnityContainer())
@@ -50,24 +50,9 @@ public class UnityContainerExtension : IContainerExtension<IUnityContainer>
     }
 
     /// <inheritdoc />
-    public IContainerRegistry Register(Type type, Func<IContainerProvider, object> factoryMethod)
-    {
-        if (factoryMethod == null) throw new ArgumentNullException(nameof(factoryMethod));
-        Instance.RegisterFactory(type, null, (_, _, _) => factoryMethod(this), new TransientLifetimeManager());
-        return this;
-    }
-
-    /// <inheritdoc />
     public IContainerRegistry RegisterSingleton(Type from, Type to)
     {
         Instance.RegisterType(from, to, null, new ContainerControlledLifetimeManager());
-        return this;
-    }
-
-    /// <inheritdoc />
-    public IContainerRegistry RegisterSingleton(Type from, Type to, string name)
-    {
-        Instance.RegisterType(from, to, name, new ContainerControlledLifetimeManager());
         return this;
     }
 
@@ -99,12 +84,6 @@ public class UnityContainerExtension : IContainerExtension<IUnityContainer>
         Instance.RegisterInstance(type, name, instance, new ContainerControlledLifetimeManager());
         return this;
     }
-
-    /// <inheritdoc />
-    public bool IsRegistered(Type type) => Instance.IsRegistered(type, null);
-
-    /// <inheritdoc />
-    public bool IsRegistered(Type type, string name) => Instance.IsRegistered(type, name);
 
     /// <inheritdoc />
     public object Resolve(Type type) => Instance.Resolve(type, null);

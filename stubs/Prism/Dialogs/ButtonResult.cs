@@ -10,14 +10,4 @@ public enum ButtonResult
     OK = 1,
     /// <summary>Cancel.</summary>
     Cancel = 2,
-    /// <summary>Abort.</summary>
-    Abort = 3,
-    /// <summary>Retry.</summary>
-    Retry = 4,
-    /// <summary>Ignore.</summary>
-    Ignore = 5,
-    /// <summary>Yes.</summary>
-    Yes = 6,
-    /// <summary>No.</summary>
-    No = 7,
 }

@@ -9,20 +9,8 @@ public interface IDialogParameters : IEnumerable<KeyValuePair<string, object>>
     /// <summary>Adds a value (a key may hold several).</summary>
     void Add(string key, object value);
 
-    /// <summary>True when <paramref name="key"/> holds a value.</summary>
-    bool ContainsKey(string key);
-
-    /// <summary>The number of values.</summary>
-    int Count { get; }
-
-    /// <summary>The distinct keys.</summary>
-    IEnumerable<string> Keys { get; }
-
     /// <summary>The first value under <paramref name="key"/> as <typeparamref name="T"/>; default when there is none.</summary>
     T GetValue<T>(string key);
-
-    /// <summary>Every value under <paramref name="key"/> that is a <typeparamref name="T"/>.</summary>
-    IEnumerable<T> GetValues<T>(string key);
 
     /// <summary>The first value under <paramref name="key"/> as <typeparamref name="T"/>, if there is one.</summary>
     bool TryGetValue<T>(string key, out T value);
@@ -41,27 +29,7 @@ public class DialogParameters : IDialogParameters
     }
 
     /// <inheritdoc />
-    public bool ContainsKey(string key) => _entries.Any(e => e.Key == key);
-
-    /// <inheritdoc />
-    public int Count => _entries.Count;
-
-    /// <inheritdoc />
-    public IEnumerable<string> Keys => _entries.Select(e => e.Key).Distinct().ToArray();
-
-    /// <inheritdoc />
     public T GetValue<T>(string key) => TryGetValue<T>(key, out var value) ? value : default!;
-
-    /// <inheritdoc />
-    public IEnumerable<T> GetValues<T>(string key)
-    {
-        var result = new List<T>();
-        foreach (var entry in _entries)
-        {
-            if (entry.Key == key && TryConvert<T>(entry.Value, out var converted)) result.Add(converted);
-        }
-        return result;
-    }
 
     /// <inheritdoc />
     public bool TryGetValue<T>(string key, out T value)
@@ -74,8 +42,7 @@ public class DialogParameters : IDialogParameters
         return false;
     }
 
-    // A value of type T is returned as is; a null becomes default(T); other convertible values
-    // (numbers, strings, enums by name) are converted.
+    // A value of type T is returned as is; a null becomes default(T).
     private static bool TryConvert<T>(object? raw, out T value)
     {
         if (raw is T typed)
@@ -85,23 +52,6 @@ public class DialogParameters : IDialogParameters
         }
         value = default!;
         if (raw == null) return !typeof(T).IsValueType || Nullable.GetUnderlyingType(typeof(T)) != null;
-        var target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-        try
-        {
-            if (target.IsEnum)
-            {
-                value = (T)(raw is string s ? Enum.Parse(target, s) : Enum.ToObject(target, raw));
-                return true;
-            }
-            if (raw is IConvertible && typeof(IConvertible).IsAssignableFrom(target))
-            {
-                value = (T)Convert.ChangeType(raw, target, System.Globalization.CultureInfo.InvariantCulture);
-                return true;
-            }
-        }
-        catch (Exception ex) when (ex is InvalidCastException or FormatException or OverflowException or ArgumentException)
-        {
-        }
         return false;
     }
 

@@ -38,14 +38,8 @@ public readonly struct DialogCloseListener
         _callback = callback;
     }
 
-    /// <summary>Closes with <see cref="ButtonResult.None"/>.</summary>
-    public void Invoke() => Invoke(new DialogResult(ButtonResult.None));
-
     /// <summary>Closes with <paramref name="result"/>.</summary>
     public void Invoke(ButtonResult result) => Invoke(new DialogResult(result));
-
-    /// <summary>Closes with <see cref="ButtonResult.None"/> and values.</summary>
-    public void Invoke(IDialogParameters parameters) => Invoke(new DialogResult(ButtonResult.None, parameters));
 
     /// <summary>Closes with <paramref name="result"/> and values.</summary>
     public void Invoke(IDialogParameters parameters, ButtonResult result) => Invoke(new DialogResult(result, parameters));

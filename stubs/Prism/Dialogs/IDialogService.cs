@@ -14,14 +14,6 @@ public interface IDialogService
 /// <summary>Shorter forms of <see cref="IDialogService.ShowDialog"/>.</summary>
 public static class DialogServiceExtensions
 {
-    /// <summary>Shows a dialog without parameters or callback.</summary>
-    public static void ShowDialog(this IDialogService dialogService, string name)
-        => dialogService.ShowDialog(name, new DialogParameters(), null);
-
-    /// <summary>Shows a dialog without parameters.</summary>
-    public static void ShowDialog(this IDialogService dialogService, string name, Action<IDialogResult> callback)
-        => dialogService.ShowDialog(name, new DialogParameters(), callback);
-
     /// <summary>Shows a dialog without callback.</summary>
     public static void ShowDialog(this IDialogService dialogService, string name, IDialogParameters parameters)
         => dialogService.ShowDialog(name, parameters, null);

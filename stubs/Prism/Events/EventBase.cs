@@ -21,23 +21,13 @@ public abstract class EventBase
         }
     }
 
-    /// <summary>True while the subscription identified by <paramref name="token"/> exists.</summary>
-    public virtual bool Contains(SubscriptionToken token)
-    {
-        lock (_subscriptions)
-        {
-            return _subscriptions.Any(s => s.Token.Equals(token));
-        }
-    }
-
-    private protected SubscriptionToken AddSubscription(Delegate action, Delegate? filter, ThreadOption threadOption, bool keepSubscriberReferenceAlive)
+    private protected SubscriptionToken AddSubscription(Delegate action, ThreadOption threadOption, bool keepSubscriberReferenceAlive)
     {
         if (action == null) throw new ArgumentNullException(nameof(action));
         var token = new SubscriptionToken(Unsubscribe);
         var subscription = new Subscription(
             token,
             new DelegateReference(action, keepSubscriberReferenceAlive),
-            filter == null ? null : new DelegateReference(filter, keepSubscriberReferenceAlive),
             threadOption);
         lock (_subscriptions)
         {
@@ -54,50 +44,31 @@ public abstract class EventBase
         }
     }
 
-    private protected bool ContainsSubscription(Delegate action)
-    {
-        lock (_subscriptions)
-        {
-            return _subscriptions.Any(s => s.Action.Matches(action));
-        }
-    }
-
     /// <summary>
-    /// Calls every live subscriber whose filter accepts the payload. Subscriptions whose target
-    /// was collected are dropped. <paramref name="invoke"/> calls the action with the payload and
-    /// <paramref name="accepts"/> runs the filter (on the publishing thread).
+    /// Calls every live subscriber. Subscriptions whose target was collected are dropped.
+    /// <paramref name="invoke"/> calls the action with the payload.
     /// </summary>
-    private protected void PublishCore(Action<Delegate> invoke, Func<Delegate, bool>? accepts)
+    private protected void PublishCore(Action<Delegate> invoke)
     {
         var toCall = new List<(Delegate Action, ThreadOption Option)>();
-        var filters = new List<Delegate?>();
         lock (_subscriptions)
         {
             for (var i = _subscriptions.Count - 1; i >= 0; i--)
             {
                 var s = _subscriptions[i];
                 var action = s.Action.Target;
-                Delegate? filter = null;
-                if (s.Filter != null)
-                {
-                    filter = s.Filter.Target;
-                    if (filter == null) action = null;
-                }
                 if (action == null)
                 {
                     _subscriptions.RemoveAt(i);
                     continue;
                 }
                 toCall.Insert(0, (action, s.ThreadOption));
-                filters.Insert(0, filter);
             }
         }
 
         for (var i = 0; i < toCall.Count; i++)
         {
             var (action, option) = toCall[i];
-            var filter = filters[i];
-            if (filter != null && accepts != null && !accepts(filter)) continue;
             Deliver(() => invoke(action), option);
         }
     }
@@ -113,14 +84,11 @@ public abstract class EventBase
                 else
                     context.Post(_ => call(), null);
                 break;
-            case ThreadOption.BackgroundThread:
-                Task.Run(call);
-                break;
             default:
                 call();
                 break;
         }
     }
 
-    private sealed record Subscription(SubscriptionToken Token, DelegateReference Action, DelegateReference? Filter, ThreadOption ThreadOption);
+    private sealed record Subscription(SubscriptionToken Token, DelegateReference Action, ThreadOption ThreadOption);
 }

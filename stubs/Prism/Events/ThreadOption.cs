@@ -9,7 +9,4 @@ public enum ThreadOption
 
     /// <summary>Posted to the synchronization context captured when the EventAggregator was created (the UI thread under WPF); called directly when there was none.</summary>
     UIThread,
-
-    /// <summary>On a thread-pool thread.</summary>
-    BackgroundThread,
 }

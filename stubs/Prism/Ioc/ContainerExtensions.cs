@@ -6,9 +6,6 @@ public static class ContainerProviderExtensions
 {
     /// <summary>Resolves the default registration of <typeparamref name="T"/>.</summary>
     public static T Resolve<T>(this IContainerProvider provider) => (T)provider.Resolve(typeof(T));
-
-    /// <summary>Resolves the registration of <typeparamref name="T"/> made under <paramref name="name"/>.</summary>
-    public static T Resolve<T>(this IContainerProvider provider, string name) => (T)provider.Resolve(typeof(T), name);
 }
 
 /// <summary>Generic shorthands over <see cref="IContainerRegistry"/>.</summary>
@@ -26,17 +23,9 @@ public static class ContainerRegistryExtensions
     public static IContainerRegistry Register<T>(this IContainerRegistry registry)
         => registry.Register(typeof(T), typeof(T));
 
-    /// <summary>Transient registration through a factory.</summary>
-    public static IContainerRegistry Register<T>(this IContainerRegistry registry, Func<IContainerProvider, T> factory)
-        => registry.Register(typeof(T), c => factory(c)!);
-
     /// <summary>Singleton: one shared <typeparamref name="TTo"/> for <typeparamref name="TFrom"/>.</summary>
     public static IContainerRegistry RegisterSingleton<TFrom, TTo>(this IContainerRegistry registry) where TTo : TFrom
         => registry.RegisterSingleton(typeof(TFrom), typeof(TTo));
-
-    /// <summary>Singleton registration under a name.</summary>
-    public static IContainerRegistry RegisterSingleton<TFrom, TTo>(this IContainerRegistry registry, string name) where TTo : TFrom
-        => registry.RegisterSingleton(typeof(TFrom), typeof(TTo), name);
 
     /// <summary>Singleton registration of a concrete type.</summary>
     public static IContainerRegistry RegisterSingleton<T>(this IContainerRegistry registry)
@@ -53,18 +42,4 @@ public static class ContainerRegistryExtensions
     /// <summary>One instance per scope.</summary>
     public static IContainerRegistry RegisterScoped<TFrom, TTo>(this IContainerRegistry registry) where TTo : TFrom
         => registry.RegisterScoped(typeof(TFrom), typeof(TTo));
-
-    /// <summary>Registers an existing object as <typeparamref name="T"/>.</summary>
-    public static IContainerRegistry RegisterInstance<T>(this IContainerRegistry registry, T instance)
-        => registry.RegisterInstance(typeof(T), instance!);
-
-    /// <summary>Registers an existing object as <typeparamref name="T"/> under a name.</summary>
-    public static IContainerRegistry RegisterInstance<T>(this IContainerRegistry registry, T instance, string name)
-        => registry.RegisterInstance(typeof(T), instance!, name);
-
-    /// <summary>True when <typeparamref name="T"/> has a default registration.</summary>
-    public static bool IsRegistered<T>(this IContainerRegistry registry) => registry.IsRegistered(typeof(T));
-
-    /// <summary>True when <typeparamref name="T"/> has a registration under <paramref name="name"/>.</summary>
-    public static bool IsRegistered<T>(this IContainerRegistry registry, string name) => registry.IsRegistered(typeof(T), name);
 }

@@ -5,7 +5,6 @@ namespace Prism.Ioc;
 public static class ContainerLocator
 {
     private static readonly object Gate = new();
-    private static Func<IContainerExtension>? _factory;
     private static IContainerExtension? _current;
 
     /// <summary>The application's container, or null before one is set.</summary>
@@ -15,11 +14,6 @@ public static class ContainerLocator
         {
             lock (Gate)
             {
-                if (_current == null && _factory != null)
-                {
-                    _current = _factory();
-                    _factory = null;
-                }
                 return _current;
             }
         }
@@ -35,28 +29,6 @@ public static class ContainerLocator
         lock (Gate)
         {
             _current = containerExtension;
-            _factory = null;
-        }
-    }
-
-    /// <summary>Sets a factory that creates the container on first use, replacing any earlier container.</summary>
-    public static void SetContainerExtension(Func<IContainerExtension> factory)
-    {
-        if (factory == null) throw new ArgumentNullException(nameof(factory));
-        lock (Gate)
-        {
-            _current = null;
-            _factory = factory;
-        }
-    }
-
-    /// <summary>Forgets the container, so a new one can be set (tests).</summary>
-    public static void ResetContainer()
-    {
-        lock (Gate)
-        {
-            _current = null;
-            _factory = null;
         }
     }
 }

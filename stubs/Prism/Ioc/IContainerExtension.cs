@@ -7,10 +7,3 @@ public interface IContainerExtension : IContainerProvider, IContainerRegistry
     /// <summary>Called once all start-up registrations are made.</summary>
     void FinalizeExtension();
 }
-
-/// <summary>A container extension that exposes the container it wraps.</summary>
-public interface IContainerExtension<out TContainer> : IContainerExtension
-{
-    /// <summary>The wrapped container.</summary>
-    TContainer Instance { get; }
-}

@@ -10,14 +10,8 @@ public interface IContainerRegistry
     /// <summary>A new instance on every resolve, registered under a name.</summary>
     IContainerRegistry Register(Type from, Type to, string name);
 
-    /// <summary>The factory runs on every resolve.</summary>
-    IContainerRegistry Register(Type type, Func<IContainerProvider, object> factoryMethod);
-
     /// <summary>One shared instance, created on the first resolve.</summary>
     IContainerRegistry RegisterSingleton(Type from, Type to);
-
-    /// <summary>One shared instance under a name, created on the first resolve.</summary>
-    IContainerRegistry RegisterSingleton(Type from, Type to, string name);
 
     /// <summary>The factory runs once, on the first resolve; its result is then shared.</summary>
     IContainerRegistry RegisterSingleton(Type type, Func<IContainerProvider, object> factoryMethod);
@@ -30,10 +24,4 @@ public interface IContainerRegistry
 
     /// <summary>Registers an existing object under a name.</summary>
     IContainerRegistry RegisterInstance(Type type, object instance, string name);
-
-    /// <summary>True when <paramref name="type"/> has a default registration.</summary>
-    bool IsRegistered(Type type);
-
-    /// <summary>True when <paramref name="type"/> has a registration under <paramref name="name"/>.</summary>
-    bool IsRegistered(Type type, string name);
 }

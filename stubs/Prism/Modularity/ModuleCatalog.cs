@@ -55,11 +55,3 @@ public class ModuleCatalog : IModuleCatalog
         return this;
     }
 }
-
-/// <summary>Shorthands for <see cref="IModuleCatalog"/>.</summary>
-public static class ModuleCatalogExtensions
-{
-    /// <summary>Adds the module class <typeparamref name="T"/>.</summary>
-    public static IModuleCatalog AddModule<T>(this IModuleCatalog catalog) where T : IModule
-        => catalog.AddModule(new ModuleInfo(typeof(T)));
-}

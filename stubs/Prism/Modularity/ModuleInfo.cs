@@ -14,11 +14,6 @@ public interface IModuleInfo
 /// <summary>Describes one module class.</summary>
 public class ModuleInfo : IModuleInfo
 {
-    /// <summary>Describes <paramref name="moduleClass"/>, named after the class.</summary>
-    public ModuleInfo(Type moduleClass) : this(moduleClass?.Name!, moduleClass!)
-    {
-    }
-
     /// <summary>Describes <paramref name="moduleClass"/> under <paramref name="moduleName"/>.</summary>
     public ModuleInfo(string moduleName, Type moduleClass)
     {

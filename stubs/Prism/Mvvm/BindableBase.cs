@@ -22,22 +22,8 @@ public abstract class BindableBase : INotifyPropertyChanged
         return true;
     }
 
-    /// <summary>Like <see cref="SetProperty{T}(ref T, T, string)"/>, and calls <paramref name="onChanged"/> after a change.</summary>
-    protected virtual bool SetProperty<T>(ref T storage, T value, Action? onChanged, [CallerMemberName] string? propertyName = null)
-    {
-        if (EqualityComparer<T>.Default.Equals(storage, value)) return false;
-        storage = value;
-        onChanged?.Invoke();
-        RaisePropertyChanged(propertyName);
-        return true;
-    }
-
     /// <summary>Raises PropertyChanged for <paramref name="propertyName"/> (the caller by default).</summary>
     protected void RaisePropertyChanged([CallerMemberName] string? propertyName = null)
-        => OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
-
-    /// <summary>Raises PropertyChanged for <paramref name="propertyName"/> (the caller by default).</summary>
-    protected void OnPropertyChanged([CallerMemberName] string? propertyName = null)
         => OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
 
     /// <summary>Raises PropertyChanged with the given arguments.</summary>

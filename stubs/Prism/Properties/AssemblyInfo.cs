@@ -7,4 +7,3 @@ using System.Windows.Markup;
 [assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Unity")]
 [assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Navigation.Regions")]
 [assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Mvvm")]
-[assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Dialogs")]

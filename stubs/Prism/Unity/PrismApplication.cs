@@ -17,8 +17,8 @@ namespace Prism.Unity;
 ///    thread, so UIThread subscribers are called on the dispatcher), IRegionManager and
 ///    IDialogService as singletons, and the module catalog (CreateModuleCatalog);
 /// 3. calls RegisterTypes;
-/// 4. fills the catalog (ConfigureModuleCatalog, then its Initialize), creates each module
-///    through the container and calls its RegisterTypes;
+/// 4. fills the catalog (its Initialize), creates each module through the container and calls
+///    its RegisterTypes;
 /// 5. creates the shell (CreateShell), attaches the application's region manager to it,
 ///    registers its regions and makes it the MainWindow (InitializeShell);
 /// 6. calls each module's OnInitialized, then OnInitialized, which shows the shell.
@@ -31,9 +31,6 @@ public abstract class PrismApplication : Application
 
     /// <summary>The application's container (available from the start of RegisterTypes on).</summary>
     public IContainerProvider Container => _containerExtension;
-
-    /// <summary>The module catalog (available from the start of RegisterTypes on).</summary>
-    protected IModuleCatalog ModuleCatalog => _moduleCatalog;
 
     /// <summary>Raises Startup, then runs the Prism start sequence.</summary>
     protected override void OnStartup(StartupEventArgs e)
@@ -54,7 +51,6 @@ public abstract class PrismApplication : Application
         RegisterRequiredTypes(_containerExtension);
         RegisterTypes(_containerExtension);
 
-        ConfigureModuleCatalog(_moduleCatalog);
         RegisterModuleTypes();
         _containerExtension.FinalizeExtension();
 
@@ -90,11 +86,6 @@ public abstract class PrismApplication : Application
 
     /// <summary>Creates the module catalog; an empty one by default.</summary>
     protected virtual IModuleCatalog CreateModuleCatalog() => new ModuleCatalog();
-
-    /// <summary>Adds modules to the catalog by code; nothing by default.</summary>
-    protected virtual void ConfigureModuleCatalog(IModuleCatalog moduleCatalog)
-    {
-    }
 
     /// <summary>Creates the main window; null for none.</summary>
     protected abstract Window CreateShell();

@@ -28,30 +28,16 @@ public interface IRegion
     /// <summary>The region manager that holds this region.</summary>
     IRegionManager RegionManager { get; set; }
 
-    /// <summary>Adds a view; returns the region's region manager.</summary>
-    IRegionManager Add(object view);
-
-    /// <summary>Adds a view under a name; returns the region's region manager.</summary>
-    IRegionManager Add(object view, string viewName);
-
     /// <summary>
-    /// Adds a view under a name (null for none). With <paramref name="createRegionManagerScope"/>
-    /// a new region manager is made for the view and returned; otherwise the region's own.
+    /// Adds a view (the program passes no name, and none is kept). With
+    /// <paramref name="createRegionManagerScope"/> a new region manager is made for the view and
+    /// returned; otherwise the region's own.
     /// </summary>
     IRegionManager Add(object view, string viewName, bool createRegionManagerScope);
-
-    /// <summary>Removes a view (deactivating it first).</summary>
-    void Remove(object view);
-
-    /// <summary>Removes every view.</summary>
-    void RemoveAll();
 
     /// <summary>Makes an added view active.</summary>
     void Activate(object view);
 
     /// <summary>Makes a view inactive; it stays in <see cref="Views"/>.</summary>
     void Deactivate(object view);
-
-    /// <summary>The view added under <paramref name="viewName"/>, or null.</summary>
-    object GetView(string viewName);
 }

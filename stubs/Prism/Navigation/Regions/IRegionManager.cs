@@ -19,13 +19,4 @@ public interface IRegionCollection : IEnumerable<IRegion>
 
     /// <summary>Adds a region under its <see cref="IRegion.Name"/> and makes this manager its owner.</summary>
     void Add(IRegion region);
-
-    /// <summary>Sets the region's name and adds it.</summary>
-    void Add(string regionName, IRegion region);
-
-    /// <summary>Removes the region named <paramref name="regionName"/>; false when there was none.</summary>
-    bool Remove(string regionName);
-
-    /// <summary>True when a region named <paramref name="regionName"/> exists.</summary>
-    bool ContainsRegionWithName(string regionName);
 }

@@ -12,13 +12,7 @@ public class Region : IRegion
     private readonly object _gate = new();
     private readonly ViewsCollection _views = new();
     private readonly ViewsCollection _activeViews = new();
-    private readonly Dictionary<object, string> _viewNames = new(ReferenceEqualityComparer.Instance);
     private string _name;
-
-    /// <summary>A region without name; set <see cref="Name"/> before adding it to a region manager.</summary>
-    public Region()
-    {
-    }
 
     /// <summary>A region named <paramref name="name"/>.</summary>
     public Region(string name)
@@ -48,12 +42,6 @@ public class Region : IRegion
     public IRegionManager RegionManager { get; set; }
 
     /// <inheritdoc />
-    public IRegionManager Add(object view) => Add(view, null, false);
-
-    /// <inheritdoc />
-    public IRegionManager Add(object view, string viewName) => Add(view, viewName, false);
-
-    /// <inheritdoc />
     public virtual IRegionManager Add(object view, string viewName, bool createRegionManagerScope)
     {
         if (view == null) throw new ArgumentNullException(nameof(view));
@@ -63,9 +51,6 @@ public class Region : IRegion
         {
             if (_views.Contains(view))
                 throw new InvalidOperationException($"The view is already in region '{Name}'.");
-            if (!string.IsNullOrEmpty(viewName) && _viewNames.ContainsValue(viewName))
-                throw new InvalidOperationException($"Region '{Name}' already has a view named '{viewName}'.");
-            if (!string.IsNullOrEmpty(viewName)) _viewNames[view] = viewName;
             added = _views.AddItem(view);
         }
 
@@ -79,29 +64,6 @@ public class Region : IRegion
 
         _views.Raise(added);
         return manager;
-    }
-
-    /// <inheritdoc />
-    public virtual void Remove(object view)
-    {
-        if (view == null) throw new ArgumentNullException(nameof(view));
-        NotifyCollectionChangedEventArgs? deactivated, removed;
-        lock (_gate)
-        {
-            if (!_views.Contains(view))
-                throw new ArgumentException($"The view is not in region '{Name}'.", nameof(view));
-            deactivated = _activeViews.RemoveItem(view);
-            removed = _views.RemoveItem(view);
-            _viewNames.Remove(view);
-        }
-        _activeViews.Raise(deactivated);
-        _views.Raise(removed);
-    }
-
-    /// <inheritdoc />
-    public void RemoveAll()
-    {
-        foreach (var view in Views) Remove(view);
     }
 
     /// <inheritdoc />
@@ -129,27 +91,11 @@ public class Region : IRegion
         }
         _activeViews.Raise(deactivated);
     }
-
-    /// <inheritdoc />
-    public object GetView(string viewName)
-    {
-        lock (_gate)
-        {
-            foreach (var pair in _viewNames)
-                if (pair.Value == viewName) return pair.Key;
-            return null;
-        }
-    }
 }
 
 /// <summary>A region with at most one active view: activating a view deactivates the others (as a ContentControl shows one).</summary>
 public class SingleActiveRegion : Region
 {
-    /// <summary>A region without name.</summary>
-    public SingleActiveRegion()
-    {
-    }
-
     /// <summary>A region named <paramref name="name"/>.</summary>
     public SingleActiveRegion(string name) : base(name)
     {

@@ -66,12 +66,6 @@ internal static class RegionAttachedProperties
         target.SetValue(RegionManagerProperty, value);
     }
 
-    internal static IRegionManager GetRegionManager(DependencyObject target)
-    {
-        if (target == null) throw new ArgumentNullException(nameof(target));
-        return (IRegionManager)target.GetValue(RegionManagerProperty);
-    }
-
     private static void OnRegionNameChanged(DependencyObject element, DependencyPropertyChangedEventArgs e)
     {
         if (DesignerProperties.GetIsInDesignMode(element)) return;

@@ -42,32 +42,6 @@ internal sealed class RegionCollection : IRegionCollection
         region.RegionManager = _owner;
     }
 
-    public void Add(string regionName, IRegion region)
-    {
-        if (region == null) throw new ArgumentNullException(nameof(region));
-        if (region.Name == null) region.Name = regionName;
-        else if (region.Name != regionName)
-            throw new ArgumentException($"The region is named '{region.Name}', not '{regionName}'.", nameof(regionName));
-        Add(region);
-    }
-
-    public bool Remove(string regionName)
-    {
-        IRegion removed;
-        lock (_regions)
-        {
-            if (regionName == null || !_regions.Remove(regionName, out removed)) return false;
-        }
-        if (ReferenceEquals(removed.RegionManager, _owner)) removed.RegionManager = null;
-        return true;
-    }
-
-    public bool ContainsRegionWithName(string regionName)
-    {
-        RegionManager.UpdateRegions();
-        lock (_regions) return regionName != null && _regions.ContainsKey(regionName);
-    }
-
     public IEnumerator<IRegion> GetEnumerator()
     {
         IRegion[] copy;

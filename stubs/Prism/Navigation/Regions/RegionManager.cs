@@ -38,16 +38,9 @@ public class RegionManager : IRegionManager
     public static string GetRegionName(DependencyObject regionTarget)
         => RegionAttachedProperties.GetRegionName(regionTarget);
 
-    /// <summary>Attached property: the region manager that regions inside this element register with.</summary>
-    public static DependencyProperty RegionManagerProperty => RegionAttachedProperties.RegionManagerProperty;
-
-    /// <summary>Sets the RegionManager attached property.</summary>
+    /// <summary>Sets the RegionManager attached property: the region manager that regions inside this element register with.</summary>
     public static void SetRegionManager(DependencyObject target, IRegionManager value)
         => RegionAttachedProperties.SetRegionManager(target, value);
-
-    /// <summary>Gets the RegionManager attached property.</summary>
-    public static IRegionManager GetRegionManager(DependencyObject target)
-        => RegionAttachedProperties.GetRegionManager(target);
 
     /// <summary>Registers the XAML-declared regions whose region manager can now be found.</summary>
     public static void UpdateRegions() => RegionHooks.UpdateRegions?.Invoke();

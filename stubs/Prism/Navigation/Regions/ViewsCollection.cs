@@ -16,14 +16,6 @@ internal sealed class ViewsCollection : IViewsCollection
         lock (_items) return _items.Contains(value);
     }
 
-    public int Count
-    {
-        get
-        {
-            lock (_items) return _items.Count;
-        }
-    }
-
     public object[] Snapshot()
     {
         lock (_items) return _items.ToArray();
