@@ -32,8 +32,8 @@ public class DialogResult : IDialogResult
     }
 
     /// <inheritdoc />
-    public IDialogParameters Parameters { get; set; }
+    public IDialogParameters Parameters { get; }
 
     /// <inheritdoc />
-    public ButtonResult Result { get; set; }
+    public ButtonResult Result { get; }
 }

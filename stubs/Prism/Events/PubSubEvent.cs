@@ -31,9 +31,6 @@ public class PubSubEvent<TPayload> : EventBase
     public virtual SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive)
         => AddSubscription(action, threadOption, keepSubscriberReferenceAlive);
 
-    /// <summary>Removes every subscription of <paramref name="subscriber"/>.</summary>
-    public virtual void Unsubscribe(Action<TPayload> subscriber) => RemoveSubscription(subscriber);
-
     /// <summary>Calls every subscriber.</summary>
     public virtual void Publish(TPayload payload)
         => PublishCore(d => ((Action<TPayload>)d)(payload));

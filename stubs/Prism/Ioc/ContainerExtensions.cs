@@ -27,10 +27,6 @@ public static class ContainerRegistryExtensions
     public static IContainerRegistry RegisterSingleton<TFrom, TTo>(this IContainerRegistry registry) where TTo : TFrom
         => registry.RegisterSingleton(typeof(TFrom), typeof(TTo));
 
-    /// <summary>Singleton registration of a concrete type.</summary>
-    public static IContainerRegistry RegisterSingleton<T>(this IContainerRegistry registry)
-        => registry.RegisterSingleton(typeof(T), typeof(T));
-
     /// <summary>Singleton through a factory that runs on the first resolve.</summary>
     public static IContainerRegistry RegisterSingleton<T>(this IContainerRegistry registry, Func<IContainerProvider, T> factory)
         => registry.RegisterSingleton(typeof(T), c => factory(c)!);
@@ -38,8 +34,4 @@ public static class ContainerRegistryExtensions
     /// <summary>One instance per scope of a concrete type.</summary>
     public static IContainerRegistry RegisterScoped<T>(this IContainerRegistry registry)
         => registry.RegisterScoped(typeof(T), typeof(T));
-
-    /// <summary>One instance per scope.</summary>
-    public static IContainerRegistry RegisterScoped<TFrom, TTo>(this IContainerRegistry registry) where TTo : TFrom
-        => registry.RegisterScoped(typeof(TFrom), typeof(TTo));
 }

@@ -17,7 +17,7 @@ public interface IViewsCollection : IEnumerable<object>, INotifyCollectionChange
 public interface IRegion
 {
     /// <summary>The region's name, unique within its region manager.</summary>
-    string Name { get; set; }
+    string Name { get; }
 
     /// <summary>All views added to the region.</summary>
     IViewsCollection Views { get; }

@@ -12,7 +12,7 @@ public interface IRegionManager
 }
 
 /// <summary>The regions of one region manager, by name.</summary>
-public interface IRegionCollection : IEnumerable<IRegion>
+public interface IRegionCollection
 {
     /// <summary>The region named <paramref name="regionName"/>; throws KeyNotFoundException when there is none.</summary>
     IRegion this[string regionName] { get; }

@@ -24,12 +24,6 @@ public class Region : IRegion
     public string Name
     {
         get => _name;
-        set
-        {
-            if (_name != null && _name != value)
-                throw new InvalidOperationException($"The region is already named '{_name}'.");
-            _name = value;
-        }
     }
 
     /// <inheritdoc />

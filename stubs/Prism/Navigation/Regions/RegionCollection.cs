@@ -1,6 +1,4 @@
 // Stand-in for the Prism library (only the members this program calls).
-using System.Collections;
-
 namespace Prism.Navigation.Regions;
 
 /// <summary>The regions of one <see cref="RegionManager"/>.</summary>
@@ -41,13 +39,4 @@ internal sealed class RegionCollection : IRegionCollection
         }
         region.RegionManager = _owner;
     }
-
-    public IEnumerator<IRegion> GetEnumerator()
-    {
-        IRegion[] copy;
-        lock (_regions) copy = _regions.Values.ToArray();
-        return ((IEnumerable<IRegion>)copy).GetEnumerator();
-    }
-
-    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 }
