@@ -3,7 +3,5 @@ namespace System.Windows;
 
 public enum Visibility
 {
-    Visible = 0,
-    Hidden = 1,
-    Collapsed = 2
+    Visible = 0
 }

@@ -3,7 +3,6 @@ namespace System.Windows;
 
 public enum MessageBoxResult
 {
-    None = 0,
     OK = 1
 }
 
@@ -14,7 +13,6 @@ public enum MessageBoxButton
 
 public enum MessageBoxImage
 {
-    None = 0,
     Information = 64
 }
 

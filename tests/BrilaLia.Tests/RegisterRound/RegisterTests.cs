@@ -93,7 +93,7 @@ public class RegisterTests
         container.Register<ISingleMandantBookViewModel, SingleMandantBookViewModel>();
         container.Register<ISingleMandantBookView, ViewDouble>();
         var returned = false;
-        _events.GetEvent<GotoRegisterRoundEvent>().Subscribe(() => returned = true, ThreadOption.PublisherThread, true);
+        _events.GetEvent<GotoRegisterRoundEvent>().Subscribe(() => returned = true, ThreadOption.PublisherThread);
         var vm = new ManualBookViewModel(new ViewDouble(), null, container, _service, _controller, _events);
 
         vm.SetGlobalParameter();

@@ -18,7 +18,7 @@ public class CardReaderTests
     {
         var events = new EventAggregator();
         var attached = new TaskCompletionSource();
-        events.GetEvent<CardAttachedEvent>().Subscribe(() => attached.TrySetResult(), ThreadOption.PublisherThread, true);
+        events.GetEvent<CardAttachedEvent>().Subscribe(() => attached.TrySetResult(), ThreadOption.PublisherThread);
         Reader.Insert("23701002", 40712345);
 
         var manager = new SmartCardManager(events);
