@@ -16,7 +16,6 @@ namespace RegisterRound.ViewModels;
 /// </summary>
 public class ManualBookViewModel : ViewModelBase, IManualBookViewModel
 {
-    private readonly IRegionManager _parentRegionManager;
     private readonly IContainerProvider _containerProvider;
     private readonly IDataService _dataService;
     private readonly INavigationController _navigationController;
@@ -34,11 +33,9 @@ public class ManualBookViewModel : ViewModelBase, IManualBookViewModel
     private ICommand _book9Command;
     private ICommand _cancelCommand;
 
-    public ManualBookViewModel(IManualBookView view, IRegionManager parentRegionManager,
-        IContainerProvider containerProvider, IDataService dataService, INavigationController navigationController,
-        IEventAggregator eventAggregator)
+    public ManualBookViewModel(IManualBookView view, IContainerProvider containerProvider, IDataService dataService,
+        INavigationController navigationController, IEventAggregator eventAggregator)
     {
-        _parentRegionManager = parentRegionManager;
         _containerProvider = containerProvider;
         _dataService = dataService;
         _navigationController = navigationController;

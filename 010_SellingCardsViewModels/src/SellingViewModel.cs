@@ -23,7 +23,6 @@ public class SellingViewModel : ViewModelBase, ISellingViewModel
     private readonly INavigationController _navigationController;
     private readonly IDialogService _dialogService;
     private IRegionManager _scopedRegionManager;
-    private CardMetaData _card;
     private MetaTag _metaTag;
     private bool _canSell;
     private bool _virtualCard;
@@ -140,7 +139,6 @@ public class SellingViewModel : ViewModelBase, ISellingViewModel
     /// </summary>
     public async Task ShowCard(CardMetaData card, bool virtualCard = false)
     {
-        _card = card;
         _virtualCard = virtualCard;
         CardNumber = card.CardNumber;
         Pin = string.Empty;

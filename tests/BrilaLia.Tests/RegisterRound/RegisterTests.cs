@@ -94,7 +94,7 @@ public class RegisterTests
         container.Register<ISingleMandantBookView, ViewDouble>();
         var returned = false;
         _events.GetEvent<GotoRegisterRoundEvent>().Subscribe(() => returned = true, ThreadOption.PublisherThread);
-        var vm = new ManualBookViewModel(new ViewDouble(), null, container, _service, _controller, _events);
+        var vm = new ManualBookViewModel(new ViewDouble(), container, _service, _controller, _events);
 
         vm.SetGlobalParameter();
         Assert.True(await Reader.WaitFor(() => vm.SelectedMandant != null));
