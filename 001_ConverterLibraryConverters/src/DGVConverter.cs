@@ -29,9 +29,8 @@ namespace ConverterLibrary.Converters
                     else
                         return activity.Substring(0, 4);
                 case 23701004:
-                    // Only the first four characters are shown; a non-blank activity under four
-                    // characters throws.
-                    return String.IsNullOrWhiteSpace(activity) ? "0" : activity.Substring(0, 4);
+                    // Only the first four characters are shown; a shorter activity is shown whole.
+                    return String.IsNullOrWhiteSpace(activity) ? "0" : activity.Substring(0, Math.Min(4, activity.Length));
                 default:
                     return String.IsNullOrWhiteSpace(activity) ? "0" : activity;
             }

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Windows;
 using System.Windows.Data;
 using BaseLibrary.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -35,7 +36,7 @@ public partial class DataListViewModel
         _priceService = golfPriceService;
         GolfClub readyClub = new GolfClub()
         {
-            ID = MongoDB.Bson.ObjectId.GenerateNewId().ToString(),
+            ID = "000000000000000000003315",
             Name = "Beispielclub Nord",
             DgvNr = 3315,
             CreatedOn = DateTime.UtcNow,
@@ -132,7 +133,7 @@ public partial class DataListViewModel
 
         GolfClub readyClub2 = new GolfClub()
         {
-            ID = MongoDB.Bson.ObjectId.GenerateNewId().ToString(),
+            ID = "000000000000000000002208",
             Name = "Beispielclub Süd",
             DgvNr = 2208,
             CreatedOn = DateTime.UtcNow,
@@ -180,22 +181,27 @@ public partial class DataListViewModel
         };
 
         // Both sample clubs are written synchronously before the active clubs are loaded, so the
-        // load below sees them. Each run generates new IDs, so the samples are created again on
-        // every construction.
+        // load below sees them. Their IDs are fixed, so a later construction replaces the same two
+        // clubs instead of adding more.
         _priceService.CreateClubAsync(readyClub).Await();
         _priceService.CreateClubAsync(readyClub2).Await();
 
         // Loading completes asynchronously; Items and FilteredItems stay null until
-        // OnCompletedCallback runs, and anything that touches Items before then meets a null.
+        // OnCompletedCallback (or, on failure, OnErrorCallback) runs, so search and create check
+        // for them.
         _priceService.GetAllActiveClubsAsync().ExtendedAwait(OnCompletedCallback, OnErrorCallback);
 
         CreateCommand = new DelegateCommand(ExecuteCreate);
         EditCommand = new DelegateCommand(ExecuteEdit, CanExecuteEdit);
     }
 
+    /// <summary>
+    /// A failed load leaves an empty list, so the commands still work, and says why.
+    /// </summary>
     private void OnErrorCallback(Exception obj)
     {
-
+        OnCompletedCallback([]);
+        MessageBox.Show(obj.Message);
     }
 
     /// <summary>
@@ -243,14 +249,14 @@ public partial class DataListViewModel
     private void ExecuteCreate()
     {
         // The new club exists only in Items until Save is run for it; it has no ID and no
-        // CreatedOn set here.
+        // CreatedOn set here. Before the load has completed there is no list to add it to.
         GolfClub newClub = new()
         {
             DgvNr = 1000,
             Name = "Clubname",
             PriceSchedules = []
         };
-        Items.Add(newClub);
+        Items?.Add(newClub);
     }
 
     private void ExecuteEdit()

@@ -49,8 +49,10 @@ public class MessageControlViewModel : ViewModelBase, IMessageControlViewModel
 
         // The card number is passed as both bounds of the range and the dates are left open, so
         // all of that one card's records are requested; an empty type keeps every type.
-        FilterData = await Task.Run(() => _dataService.GetListData(string.Empty, auswahlMandant, cardNumber, cardNumber,
+        var data = await Task.Run(() => _dataService.GetListData(string.Empty, auswahlMandant, cardNumber, cardNumber,
             DateTime.MinValue, DateTime.MaxValue, null, null));
+        // A load that a newer card overtook is dropped, so its rows never show under that card.
+        if (cardNumber == CardNumber && auswahlMandant == Acceptance) FilterData = data;
     }
 
     public List<IData>? FilterData

@@ -199,30 +199,39 @@ public class SellingViewModel : ViewModelBase, ISellingViewModel
         });
     }
 
-    public async void SellFenroLinMini() => ShowSale(await _dataService.SellFenroLinMini(CardNumber, Customer), 23701002);
+    public void SellFenroLinMini() => ShowSale(_dataService.SellFenroLinMini(CardNumber, Customer), 23701002);
 
-    public async void SellFenroLinMaxi() => ShowSale(await _dataService.SellFenroLinMaxi(CardNumber, Customer), 23701002);
+    public void SellFenroLinMaxi() => ShowSale(_dataService.SellFenroLinMaxi(CardNumber, Customer), 23701002);
 
     /// <summary>
     /// A card with a chip gets its stock record rewritten; a virtual card gets the rounds entered.
     /// </summary>
-    public async void SellFenroLinFlexi() => ShowSale(_virtualCard
-        ? await _dataService.SellFenroLinFlexi(CardNumber, Customer, Rounds, Rounds)
-        : await _dataService.SellFenroLinFlexi(CardNumber, Customer), 23701003);
+    public void SellFenroLinFlexi() => ShowSale(_virtualCard
+        ? _dataService.SellFenroLinFlexi(CardNumber, Customer, Rounds, Rounds)
+        : _dataService.SellFenroLinFlexi(CardNumber, Customer), 23701003);
 
-    public async void SellWeltaBexCard() => ShowSale(await _dataService.SellWeltaBexCard(CardNumber, Customer), 21379010);
+    public void SellWeltaBexCard() => ShowSale(_dataService.SellWeltaBexCard(CardNumber, Customer), 21379010);
 
-    public async void SellGardeVexCard() =>
-        ShowSale(await _dataService.SellGardeVexCard(CardNumber, Customer, _metaTag.SellPrice, _metaTag.DiscountedPrice), 43636301);
+    public void SellGardeVexCard() =>
+        ShowSale(_dataService.SellGardeVexCard(CardNumber, Customer, _metaTag.SellPrice, _metaTag.DiscountedPrice), 43636301);
 
     /// <summary>
-    /// Shows the result and the customer's PIN; a sold card is not sold again.
+    /// Shows the result and the customer's PIN; a sold card is not sold again. A sale that
+    /// failed on the way (a store not reached) shows why.
     /// </summary>
-    private void ShowSale((bool sold, string text) sale, int acceptance)
+    private async void ShowSale(Task<(bool sold, string text)> sell, int acceptance)
     {
-        _canSell = !sale.sold;
-        Message = sale.sold ? $"Karte {CardNumber} verkauft" : sale.text;
-        Pin = sale.sold ? _dataService.GetKundenPin(int.Parse(CardNumber), acceptance) : string.Empty;
+        try
+        {
+            var sale = await sell;
+            _canSell = !sale.sold;
+            Message = sale.sold ? $"Karte {CardNumber} verkauft" : sale.text;
+            Pin = sale.sold ? _dataService.GetKundenPin(int.Parse(CardNumber), acceptance) : string.Empty;
+        }
+        catch (Exception ex)
+        {
+            Message = "Verkauf fehlgeschlagen: " + ex.Message;
+        }
     }
 
     private bool IsShown => _parentRegionManager.Regions[KnownRegionNames.MainContentRegion].ActiveViews.Contains(View);

@@ -151,8 +151,8 @@ namespace Terminal.Services
                     string strcardnr = string.Empty;
 
 
-                    // Null is returned only when the card returns no buffer; GetCardMetaData does
-                    // not check for null.
+                    // Null is returned only when the card returns no buffer; GetCardMetaData then
+                    // fails the read.
                     if (!ConvertToASCII(out strcardnr, byteBuffer))
                     {
                         return null;
@@ -175,8 +175,8 @@ namespace Terminal.Services
             CardMetaData card = new CardMetaData();
 
             // PadLeft only adds '0' when the block text is shorter than 16 characters, and it
-            // never truncates. A null result throws NullReferenceException here.
-            string acceptance = ReadBlock(1).PadLeft(16, '0');
+            // never truncates. A card that gave no data (e.g. removed during the read) is not read.
+            string acceptance = (ReadBlock(1) ?? throw new Exception("READ BLOCK failed.")).PadLeft(16, '0');
 
             // The acceptance text is stored with its characters in reverse order.
             acceptance = StringHelper.ReverseString(acceptance);

@@ -178,9 +178,13 @@ public partial class App : PrismApplication
         splashScreen.Close(TimeSpan.FromSeconds(1));
     }
 
+    /// <summary>
+    /// Without its settings or databases the program cannot work, so it ends after the message.
+    /// </summary>
     private void HandleStartupError(Exception ex)
     {
         MessageBox.Show("Fehler beim Anwendungsstart: " + ex.Message);
+        Shutdown(1);
     }
 
     public bool DebugSoftware { get; set; }
@@ -194,7 +198,7 @@ public partial class App : PrismApplication
             #region Shell
             var shellViewModel = this.Container.Resolve<IShellViewModel>();
             var shellView = shellViewModel.View;
-            // Throws if the view model's View is not a ShellView; the catch then returns null.
+            // Throws if the view model's View is not a ShellView; the catch then ends the program.
             ShellView rShell = (ShellView)shellView;
 
             #endregion
@@ -205,8 +209,10 @@ public partial class App : PrismApplication
         catch (Exception ex)
         {
 
-            MessageBox.Show(ex.Message + "n" + ex.StackTrace);
+            MessageBox.Show(ex.Message + "\n" + ex.StackTrace);
 
+            // No main window to show, so the program ends.
+            Shutdown(1);
             return null;
         }
     }

@@ -85,8 +85,10 @@ namespace GroupBooking.ViewModels
         private void ResetExecute()
         {
             // cnt stays 0, so val is read from each guest in turn and every checkbox is flipped on
-            // its own rather than set to one shared value.
-            var vgt = SelectedGroup.Groups;
+            // its own rather than set to one shared value. With no group (or the caption row)
+            // selected there is nothing to flip.
+            var vgt = SelectedGroup?.Groups;
+            if (vgt == null) return;
             var val = false;
             var cnt = 0;
             foreach (var group in vgt)
@@ -228,7 +230,8 @@ namespace GroupBooking.ViewModels
         }
 
         /// <summary>
-        /// Setting a group refreshes the count on the invert button.
+        /// Setting a group refreshes the count on the invert button; no group or the caption row
+        /// (which has no guests) counts 0.
         /// </summary>
         public CommissionGroupContainer SelectedGroup
         {
@@ -236,7 +239,7 @@ namespace GroupBooking.ViewModels
             set
             {
                 SetProperty(ref _selectedGroup, value);
-                SelectionCounter = $"Auswahl ({value.Groups.Where(t => t.IsCustomerChecked).Count()}) umkehren";
+                SelectionCounter = $"Auswahl ({value?.Groups?.Where(t => t.IsCustomerChecked).Count() ?? 0}) umkehren";
             }
         }
 

@@ -140,9 +140,8 @@ namespace SettingViews.ViewModels
         /// </summary>
         private void SaveProxyExecute()
         {
-            // The stored reader choice is cleared on every save, whatever reader is selected.
-            _activeReader = string.Empty;
-            _navigationController.ConfigurationRoot["Terminal:Auswahl"] = _activeReader;
+            // The selected reader becomes the stored reader choice.
+            _navigationController.ConfigurationRoot["Terminal:Auswahl"] = ActiveReader;
             _station.NinerRounds = NinerRounds;
             _navigationController.Is9RoundsAllowed = NinerRounds;
             _dataService.UpdateStation(_station);

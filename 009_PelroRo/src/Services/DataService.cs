@@ -796,7 +796,7 @@ public class DataService : IDataService
                 // ignored
             }
             var card = int.Parse(cardNumber);
-            ChangeOrAddCardEntry(cardNumber, currentCustomer, 23701002, context);
+            await ChangeOrAddCardEntry(cardNumber, currentCustomer, 23701002, context);
 
             var k = context.Datas.Where(t => t.Acceptance == 23701002 && t.CardNumber == card)
                 .OrderByDescending(t => t.AccessDate).FirstOrDefault();
@@ -907,7 +907,7 @@ public class DataService : IDataService
                 Price = 9900,
                 RestRounds = 5.00m
             };
-            ChangeOrAddCardEntry(cardNumber, currentCustomer, 23701003, context);
+            await ChangeOrAddCardEntry(cardNumber, currentCustomer, 23701003, context);
             var k = context.Datas.FirstOrDefault(t => t.Acceptance == 23701003 && t.CardNumber == dVk.CardNumber);
             if (k != null)
             {
@@ -935,10 +935,10 @@ public class DataService : IDataService
     }
 
     /// <summary>
-    /// Creates or updates the SQL card and then its document-store copy for a sale. This is async
-    /// void, so callers continue before the document-store part finishes.
+    /// Creates or updates the SQL card and then its document-store copy for a sale. Callers await
+    /// it, so a failed save fails the sale.
     /// </summary>
-    private async void ChangeOrAddCardEntry(string cardNumber, ICustomer currentCustomer, int acceptance,
+    private async Task ChangeOrAddCardEntry(string cardNumber, ICustomer currentCustomer, int acceptance,
         BrilaLiaContext context)
     {
         var card = int.Parse(cardNumber);
@@ -1104,7 +1104,7 @@ public class DataService : IDataService
                 Price = 18500,
                 RestRounds = 5.00m
             };
-            ChangeOrAddCardEntry(cardNumber, currentCustomer, 23701002, context);
+            await ChangeOrAddCardEntry(cardNumber, currentCustomer, 23701002, context);
             var k = context.Datas.FirstOrDefault(t => t.Acceptance == 23701002 && t.CardNumber == dVk.CardNumber);
             if (k != null)
             {
@@ -1275,7 +1275,8 @@ public class DataService : IDataService
             // Umbuchen, weil die lekzte Banuchung im Folgejahr erfolgt.
             validTill = new(DateTime.Now.Year,10,31);
         }
-        if (validTill.Value < DateTime.Today)
+        // A card with no validity date stored (none, nor an extended one) has not expired.
+        if (validTill < DateTime.Today)
         {
             return new CardStatusResponse()
             {
@@ -1522,7 +1523,8 @@ public class DataService : IDataService
             }
             catch (Exception ex)
             {
-                // ignored
+                // Nothing was sold, so there is no PIN to hand out.
+                return (false, ex.Message);
             }
             return (true, dVk.KundenPin);
         }
@@ -1632,7 +1634,8 @@ public class DataService : IDataService
             Access = (DateTime)d.AccessDate,
             Dgv = d.ClubId.Value,
             Inactive = false,
-            Price = d.Price.Value,
+            // Cents in SQL, a decimal amount in the document store, as in UpdateFenroLinMongo.
+            Price = d.Price.Value / 100.00m,
             ClubName = d.ClubLabel,
             DataType = d.DataType == "3"?EnumDataType.FullRound:EnumDataType.HalfRound,
             DiscountPrice = d.Discount,
@@ -1756,7 +1759,7 @@ public class DataService : IDataService
                 Price = 13900,
                 RestRounds = restRounds
             };
-            ChangeOrAddCardEntry(cardNumber, currentCustomer, 21379010, context);
+            await ChangeOrAddCardEntry(cardNumber, currentCustomer, 21379010, context);
             var k = context.Datas.FirstOrDefault(t => t.Acceptance == 21379010 && t.CardNumber == dVk.CardNumber);
             if (k != null)
             {
@@ -1825,7 +1828,7 @@ public class DataService : IDataService
                 Price = 13900,
                 RestRounds = 4.00m
             };
-            ChangeOrAddCardEntry(cardNumber, currentCustomer, 21379010, context);
+            await ChangeOrAddCardEntry(cardNumber, currentCustomer, 21379010, context);
             var k = context.Datas.FirstOrDefault(t => t.Acceptance == 21379010 && t.CardNumber == dVk.CardNumber);
             if (k != null)
             {
@@ -1893,7 +1896,7 @@ public class DataService : IDataService
                 Price = (int)(metaTagSellPrice*100),
                 RestRounds = 120.00m
             };
-            ChangeOrAddCardEntry(cardNumber, currentCustomer, 43636301, context);
+            await ChangeOrAddCardEntry(cardNumber, currentCustomer, 43636301, context);
 
             // Only a "K" record is removed; earlier "V" records stay as history.
             var k = context.Datas.FirstOrDefault(t => t.DataType == "K" && t.Acceptance == 43636301 && t.CardNumber == dVk.CardNumber);

@@ -221,9 +221,9 @@ public class SubDataService
 
                 if (cardEntry == null)
                 {
-                    // Not awaited: the entry may be saved after this method returns, and its
-                    // exceptions are not observed here.
-                    CreateCardEntry(acc, clubId);
+                    // Awaited, so the entry is stored before the next lookup and a failed save
+                    // reaches the caller.
+                    await CreateCardEntry(acc, clubId);
                 }
                 mandatesList.Add(newMandate);
             }

@@ -86,7 +86,8 @@ namespace ClearingViews.Views
                 tbPfandAnzahl.Text = "0";
                 tbPfandpreis.Text = $"{0m:#,##0.00}";
                 // rabatt only enters the formulas for "26122001", where it is an amount per net
-                // sale. The other branches compute their deductions directly.
+                // sale. The other branches compute their deductions directly (10 € per net sale for
+                // "23701002"). "von Clearing" is always the negative of "an Clearing".
                 float rabatt = 0;
                 switch (model.CurrentStation.Acceptance)
                 {
@@ -151,7 +152,7 @@ namespace ClearingViews.Views
                         {
                             if (model.CurrentStation.Acceptance == "23701002")
                             {
-                                Clearing1 = Convert.ToSingle(tbVerkaufspreis.Text) - int.Parse(tbVerkauftAnzahl.Text) * 1000 - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
+                                Clearing1 = Convert.ToSingle(tbVerkaufspreis.Text) - int.Parse(tbVerkauftAnzahl.Text) * 10 - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
                             }
                             else
                             {
@@ -180,21 +181,21 @@ namespace ClearingViews.Views
                         if (model.CurrentStation.Acceptance == "23701001" || model.CurrentStation.Acceptance == "23701004")
                         {
                             if (model.CurrentStation.Acceptance == "23701001")
-                                Clearing2 = Convert.ToSingle(tbPfandpreis.Text) + Convert.ToSingle(tbRundenpreis.Text) - (Convert.ToSingle(tbVerkaufspreis.Text) / 100 * 40);
+                                Clearing2 = Convert.ToSingle(tbRundenpreis.Text) - (Convert.ToSingle(tbVerkaufspreis.Text) / 100 * 50) - Convert.ToSingle(tbPfandpreis.Text);
                             else
                             {
-                                Clearing2 = Convert.ToSingle(tbPfandpreis.Text) + Convert.ToSingle(tbRundenpreis.Text) - (Convert.ToSingle(tbVerkaufspreis.Text) / 2);
+                                Clearing2 = Convert.ToSingle(tbRundenpreis.Text) - (Convert.ToSingle(tbVerkaufspreis.Text) / 2) - Convert.ToSingle(tbPfandpreis.Text);
                             }
                         }
                         else
                         {
                             if (model.CurrentStation.Acceptance == "23701002")
                             {
-                                Clearing2 = Convert.ToSingle(tbPfandpreis.Text) + Convert.ToSingle(tbRundenpreis.Text) - Convert.ToSingle(tbVerkaufspreis.Text) - int.Parse(tbVerkauftAnzahl.Text) * 1000;
+                                Clearing2 = Convert.ToSingle(tbRundenpreis.Text) + int.Parse(tbVerkauftAnzahl.Text) * 10 - Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbPfandpreis.Text);
                             }
                             else
                             {
-                                Clearing2 = Convert.ToSingle(tbPfandpreis.Text) + Convert.ToSingle(tbRundenpreis.Text) - Convert.ToSingle(tbVerkaufspreis.Text);
+                                Clearing2 = Convert.ToSingle(tbRundenpreis.Text) - Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbPfandpreis.Text);
                             }
                         }
                     }

@@ -174,9 +174,14 @@ namespace StatisticViews.ViewModels
             int? club = null;
             if(!String.IsNullOrWhiteSpace(ClubStart))
             {
-                // int.Parse throws FormatException on non-numeric club text, before any query
-                // starts.
-                club = int.Parse(ClubStart);
+                // Non-numeric club text stops the filter before any query starts.
+                if (!int.TryParse(ClubStart, out var clubNr))
+                {
+                    StatusMessage = "Club-Nr. ist keine Zahl";
+                    IsWorking = false;
+                    return;
+                }
+                club = clubNr;
             }
             using (BackgroundWorker worker = new BackgroundWorker())
             {
@@ -190,8 +195,8 @@ namespace StatisticViews.ViewModels
                 worker.RunWorkerCompleted += (s, e) =>
                 {
                     // `as` yields null for any other result type, and the else branch then shows
-                    // zero count and sum.
-                    FilterData = e.Result as List<IData>;
+                    // zero count and sum; so does a failed query, whose error is shown.
+                    FilterData = e.Error == null ? e.Result as List<IData> : null;
                     if(FilterData != null)
                     {
                         // Prices are summed in hundredths: a total of 2550 becomes 25.50.
@@ -203,7 +208,7 @@ namespace StatisticViews.ViewModels
                         Summe = 0.00M;
                         Anzahl = 0;
                     }
-                    StatusMessage = "Vorgang beendet";
+                    StatusMessage = e.Error == null ? "Vorgang beendet" : "Datenabruf fehlgeschlagen: " + e.Error.Message;
                     IsWorking = false;
                 };
                 worker.RunWorkerAsync();

@@ -221,8 +221,8 @@ namespace BuchungsbelegLibrary.Selling
             var i = 0;
             var p = GetBookingReceiptPath();
             var newFile = string.Empty;
-            var footerLiefer = new StreamReader(GetTemplatePath() + @"\FooterLiefer.rtf");
-            var footerLieferAboPlus = new StreamReader(GetTemplatePath() + @"\FooterLieferABOplus.rtf");
+            using var footerLiefer = new StreamReader(GetTemplatePath() + @"\FooterLiefer.rtf");
+            using var footerLieferAboPlus = new StreamReader(GetTemplatePath() + @"\FooterLieferABOplus.rtf");
             var sFooterLiefer = footerLiefer.ReadToEnd();
             var sFooterLieferPlus = footerLieferAboPlus.ReadToEnd();
             var vorname = string.Empty;
@@ -402,14 +402,16 @@ namespace BuchungsbelegLibrary.Selling
                 }
             }
 
-            // Opens only the last receipt written. If no line was active, newFile stays empty, and
-            // the start failure is swallowed.
-            PrintFormattedDocument(newFile);
+            // A batch run opens only the last receipt written; a single receipt was opened when it
+            // was saved. If no line was active, newFile stays empty, and the start failure is
+            // swallowed.
+            if (_maxCounter > 1) PrintFormattedDocument(newFile);
         }
 
         private string GetNextBookingNumber()
         {
-            var t = $"{DateTime.Today.Year:0000}-{DateTime.Today.Month:00}{DateTime.Today.Day:00}-{_lfnr:0000}";
+            // Each call takes the next number, so receipts of one run never share a file.
+            var t = $"{DateTime.Today.Year:0000}-{DateTime.Today.Month:00}{DateTime.Today.Day:00}-{_lfnr++:0000}";
             return t;
         }
 

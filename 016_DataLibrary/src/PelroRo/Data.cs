@@ -34,7 +34,6 @@ public class Data : Entity, ICreatedOn, IModifiedOn
     /// types.
     /// </summary>
     [BsonRepresentation(BsonType.String)]
-    [JsonConverter(typeof(JsonStringEnumConverter))]
     public string DataType { get; set; } = "R18";
 
     /// <summary>
@@ -70,8 +69,7 @@ public class Data : Entity, ICreatedOn, IModifiedOn
     /// <summary>
     /// When the field is missing in a stored document it reads as 0, not null.
     /// </summary>
-    [BsonDefaultValue(0)]
-    public decimal? Price { get; set; }
+    public decimal? Price { get; set; } = 0;
      
     public decimal? DiscountPrice { get; set; }
     [BsonIgnoreIfNull] public int? PId { get; set; }

@@ -61,11 +61,11 @@ public class Customer : IEntity, ICreatedOn, IModifiedOn
         return $"{CustomerId}";
     }
     /// <summary>
-    /// A CustomerId of 0 counts as unset.
+    /// A customer without an ID gets one (from its CustomerId) on save; a stored ID is kept.
     /// </summary>
     public bool HasDefaultID()
     {
-        return CustomerId == 0;
+        return string.IsNullOrEmpty(ID);
     }
     public string AlertRemarks { get; set; }
 }

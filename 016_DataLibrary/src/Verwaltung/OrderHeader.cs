@@ -62,16 +62,16 @@ namespace DataLibrary.Verwaltung
         public decimal OrderShippingAmount { get; set; }
 
         /// <summary>
-        /// async void: callers cannot await this, and Total is only raised after the add completes,
-        /// so reading Total right after the call may not include the order yet.
+        /// Total is raised once the add completes, so callers await this before saving the header;
+        /// a failed add reaches them.
         /// </summary>
-        public async void AddOrder(Order order)
+        public async Task AddOrder(Order order)
         {
             await Orders.AddAsync(order);
             Total += order.OrderValue;
         }
 
-        public async void RemoveOrderReference(Order order)
+        public async Task RemoveOrderReference(Order order)
         {
             // The order's back reference is cleared before removing it from the relation; Total is
             // reduced only after the removal completes.

@@ -304,11 +304,22 @@ public partial class ShellViewModel : ViewModelBase, IShellViewModel
 
         Top = 0;
         Left = 0;
-        if (widthTemp > 1280){Width = 1280;}
+        if (widthTemp > 1280){Width = 1280;} else {Width = widthTemp;}
         Height = 768;
         MaxHeight = SystemParameters.MaximizedPrimaryScreenHeight;
 
-        _updateTimer = new Timer(async _ => await CheckUpdateAvailable());
+        // A failed check (e.g. the database not reached) offers no update; the next one runs ten
+        // minutes later.
+        _updateTimer = new Timer(async _ =>
+        {
+            try
+            {
+                await CheckUpdateAvailable();
+            }
+            catch (Exception)
+            {
+            }
+        });
         _updateTimer.Change(TimeSpan.Zero, TimeSpan.FromMinutes(10));
     }
     
@@ -418,6 +429,7 @@ public partial class ShellViewModel : ViewModelBase, IShellViewModel
                     {
                         _hWnd = (int)t.MainWindowHandle;
                         ShowWindow(_hWnd, SW_MINIMIZED);
+                        t.Dispose();
                     }
 
                     break;

@@ -234,8 +234,9 @@ public partial class ShellView : Window, IShellView
             ((IShellViewModel)ViewModel).IsRegisterChecked = true;
             _controller.StartAction = "RegisterViewModel";
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            MessageBox.Show("Die Buchungsseite konnte nicht geöffnet werden: " + ex.Message);
         }
 
         ((IShellViewModel)ViewModel).SetAssemblyVersion();

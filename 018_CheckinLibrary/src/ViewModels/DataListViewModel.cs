@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using BrilaLia.Base.Interfaces;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Windows;
 using System.Windows.Data;
 using Prism.Commands;
 using MongoDB.Bson;
@@ -79,7 +80,8 @@ public partial class DataListViewModel
         _priceSchedules.Add(priceScheduleHarzUndHeide);
 
         // The club list arrives through the callbacks, not as a return value. Until
-        // OnCompletedCallback runs, Items and FilteredItems stay null.
+        // OnCompletedCallback (or, on failure, OnErrorCallback) runs, Items and FilteredItems stay
+        // null, so search and create check for them.
         _priceService.GetAllActiveClubsAsync()
             .ExtendedAwait(OnCompletedCallback, OnErrorCallback);
 
@@ -769,9 +771,13 @@ public partial class DataListViewModel
         return dailySchedule;
     }
 
+    /// <summary>
+    /// A failed load leaves an empty list, so the commands still work, and says why.
+    /// </summary>
     private void OnErrorCallback(Exception obj)
     {
-
+        OnCompletedCallback([]);
+        MessageBox.Show(obj.Message);
     }
 
     /// <summary>
@@ -809,7 +815,8 @@ public partial class DataListViewModel
             SetProperty(ref _searchText, value);
 
             // Re-runs FilterItems over every item, so each keystroke re-filters the whole list.
-            FilteredItems.Refresh();
+            // Text typed before the load has completed is applied once the view exists.
+            FilteredItems?.Refresh();
         }
     }
 
@@ -842,7 +849,7 @@ public partial class DataListViewModel
 
     /// <summary>
     /// The new club has no ID and an empty schedule list. It only appears in Items and is not
-    /// stored until Save runs on it.
+    /// stored until Save runs on it. Before the load has completed there is no list to add it to.
     /// </summary>
     private void ExecuteCreate()
     {
@@ -853,7 +860,7 @@ public partial class DataListViewModel
             PriceSchedules  = []
         };
         
-        Items.Add(item);
+        Items?.Add(item);
     }
 
     private void ExecuteEdit()

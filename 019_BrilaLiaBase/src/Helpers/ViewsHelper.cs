@@ -5,9 +5,12 @@ namespace BrilaLia.Base.Helpers;
 
 public static class ViewsHelper
 {
+    /// <summary>
+    /// Deactivating removes a view from ActiveViews, so the loop runs over a copy of it.
+    /// </summary>
     public static void DeactivateActiveViews(this IRegion region)
     {
-        foreach (var view in region.ActiveViews)
+        foreach (var view in region.ActiveViews.ToList())
         {
             region.Deactivate(view);
         }
@@ -18,7 +21,7 @@ public static class ViewsHelper
     /// </summary>
     public static void DeactivateActiveView<T>(this IRegion region)
     {
-        foreach (IView view in region.ActiveViews)
+        foreach (IView view in region.ActiveViews.ToList())
         {
             if (view is T)
             {

@@ -27,6 +27,8 @@ public class ClubAdvantageAndOccupancyTests
     {
         var inactive = await _service.CreateClubAsync(new GolfClub { Name = "Alter Club", DgvNr = 1001, IsActive = false, PriceSchedules = [] });
         var vm = new DataListViewModel(null, _service);
+        vm.SearchText = string.Empty;
+        vm.CreateCommand.Execute();
         Assert.True(await Reader.WaitFor(() => vm.Items != null));
         Assert.DoesNotContain(vm.Items, c => c.ID == inactive.ID);
 
@@ -37,6 +39,7 @@ public class ClubAdvantageAndOccupancyTests
         await vm.SaveCommand.ExecuteAsync(club);
         Assert.False(string.IsNullOrEmpty(club.ID));
         Assert.Equal("Sommersaison 2025", (await _service.GetClubByIdAsync(club.ID)).PriceSchedules.Single().Name);
+        Assert.Equal(40.00m, await _service.GetPrice(club.ID, Monday.AddHours(18), RoundType.NonGpsCompatible));
 
         vm.SearchText = club.Name[^36..].ToUpperInvariant();
         Assert.Equal(new[] { club }, Shown(vm));

@@ -95,6 +95,19 @@ public class DataServiceTests
         Assert.Equal((accessAllowed, sold, restRounds), (response.IsAccessAllowed, response.ExistSoldData, response.RestRounds));
     }
 
+    [Fact]
+    public async Task GetCardMetaData_takes_a_card_without_a_validity_date_as_not_expired()
+    {
+        var card = Databases.NextCardNumber();
+        var row = Databases.Card(FenroLin, card);
+        row.ValidTill = null;
+        await Databases.Add(row, Databases.Record(FenroLin, card, "V", 5, DateTime.Now.AddHours(-1), clubId: 99));
+
+        var response = await _service.GetCardMetaData(new CardMetaData { Acceptance = "23701002", CardNumber = card.ToString() });
+
+        Assert.True(response.IsAccessAllowed);
+    }
+
     /// <summary>9 holes cost the 9-hole price and half a round; the register test books 18.</summary>
     [Fact]
     public async Task BookingAccess_for_a_card_records_9_holes_as_half_a_round()
@@ -141,7 +154,7 @@ public class DataServiceTests
     [Theory]
     [InlineData("3", EnumDataType.FullRound)]
     [InlineData("9", EnumDataType.HalfRound)]
-    public async Task SaveManuallAccess_records_18_holes_as_a_full_round_in_the_document_store(string holes, EnumDataType expected)
+    public async Task SaveManuallAccess_records_the_round_and_its_price_in_euros_in_the_document_store(string holes, EnumDataType expected)
     {
         await Prices.Value;
         var card = Databases.NextCardNumber();
@@ -149,9 +162,9 @@ public class DataServiceTests
 
         await _service.SaveManuallAccess(holes, "23701002", card.ToString(), 0, DateTime.Today, "Hand", "Hanna");
 
-        var id = Newest(FenroLin, card).Id;
-        var mirrored = await DB.Find<MongoData>().Match(t => t.PId == id).ExecuteSingleAsync();
-        Assert.Equal(expected, mirrored.DataType);
+        var booking = Newest(FenroLin, card);
+        var mirrored = await DB.Find<MongoData>().Match(t => t.PId == booking.Id).ExecuteSingleAsync();
+        Assert.Equal((expected, booking.Price / 100m), (mirrored.DataType, mirrored.Price));
     }
 
     [Theory]

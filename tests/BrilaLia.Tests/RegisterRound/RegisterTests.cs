@@ -2,6 +2,8 @@ using BrilaLia.Base.Events;
 using BrilaLia.Base.Interfaces;
 using BrilaLia.Base.Regions;
 using BrilaLia.Tests.Infrastructure;
+using GroupBooking.ViewModels;
+using GroupBooking.Views;
 using PelroRo.Services;
 using Prism.Container.Unity;
 using Prism.Dialogs;
@@ -22,8 +24,8 @@ namespace BrilaLia.Tests.RegisterRound;
 
 /// <summary>
 /// The register screen (job 6) reads the card put on the reader and books on it; the manual
-/// booking (job 7) books on a typed card number; the station settings (job 13) decide whether
-/// the register offers 9 holes. The round is chosen in the ChooseRound dialog,
+/// booking (job 7) books on a typed card number; the group booking (job 8) lists a programme's
+/// groups; the station settings (job 13) decide whether the register offers 9 holes. The round is chosen in the ChooseRound dialog,
 /// answered by a double of the dialog service. Each test works under a club of its own.
 /// </summary>
 [Xunit.Collection("Databases")]
@@ -127,12 +129,32 @@ public class RegisterTests
         Assert.False(_dialogs.Is9Allowed);
 
         settings.NinerRounds = true;
+        settings.ActiveReader = "Cherry Smartcard Terminal TC 13xx-CL 1";
         settings.SaveProxyCommand.Execute(null);
         register.BookCommand.Execute();
         Assert.True(_dialogs.Is9Allowed);
-        Assert.Equal(string.Empty, _controller.ConfigurationRoot["Terminal:Auswahl"]);
+        Assert.Equal("Cherry Smartcard Terminal TC 13xx-CL 1", _controller.ConfigurationRoot["Terminal:Auswahl"]);
         Assert.True(await Reader.WaitFor(() => NinerRounds(_club).All(t => t == true)));
         Assert.Equal(new bool?[] { false }, NinerRounds(_club + 1));
+    }
+
+    [Fact]
+    public async Task GroupBooking_ListsTheGroupBelowItsCaptionAndInvertsItsGuests()
+    {
+        var card = NextCardNumber();
+        await Add(Card(FenroLin, card, groupNr: _club), Record(FenroLin, card, "V", 5, DateTime.Now.AddMinutes(-5)));
+        var vm = new GroupBookingViewModel(new ViewDouble(), null, _events, null, _service, _controller);
+
+        vm.ResetCommand.Execute(null);
+        await vm.InitializeCommissionGroups();
+        vm.SelectedGroup = vm.Groups[0];
+        Assert.Equal(("Gruppenname", "Auswahl (0) umkehren"), (vm.SelectedGroup.GroupName, vm.SelectionCounter));
+
+        vm.SelectedGroup = vm.Groups.Single(t => t.GroupNr == _club);
+        Assert.Equal([card.ToString()], vm.SelectedGroup.Groups.Select(t => t.CardNumber));
+        Assert.Equal("Auswahl (1) umkehren", vm.SelectionCounter);
+        vm.ResetCommand.Execute(null);
+        Assert.Equal("Auswahl (0) umkehren", vm.SelectionCounter);
     }
 
     private RegisterViewModel NewRegisterViewModel()
@@ -163,7 +185,7 @@ public class RegisterTests
         return context.Stations.Where(t => t.ClubId == club).Select(t => t.NinerRounds).ToList();
     }
 
-    private sealed class ViewDouble : IRegisterView, ICardNumberControlView, IManualBookView, ISingleMandantBookView, ISettingView
+    private sealed class ViewDouble : IRegisterView, ICardNumberControlView, IManualBookView, ISingleMandantBookView, ISettingView, IGroupBookingView
     {
         public IViewModelFirst ViewModel { get; set; }
     }

@@ -65,6 +65,30 @@ public class StatisticsAndClearingTests
     }
 
     [Fact]
+    public async Task StatisticFilter_ReportsAClubThatIsNoNumberAndAQueryThatFailed()
+    {
+        var vm = NewStatisticViewModel();
+        vm.ClubStart = "Deich";
+        vm.ExecuteFilterCommand.Execute(null);
+        Assert.Equal(("Club-Nr. ist keine Zahl", false), (vm.StatusMessage, vm.IsWorking));
+
+        vm.ClubStart = _club.ToString();
+        var connection = Environment.GetEnvironmentVariable("ConnectionStrings__BrilaLia");
+        Environment.SetEnvironmentVariable("ConnectionStrings__BrilaLia", "Host=127.0.0.1;Port=1;Username=postgres");
+        try
+        {
+            vm.ExecuteFilterCommand.Execute(null);
+            Assert.True(await Reader.WaitFor(() => !vm.IsWorking));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("ConnectionStrings__BrilaLia", connection);
+        }
+        Assert.StartsWith("Datenabruf fehlgeschlagen", vm.StatusMessage);
+        Assert.Equal((null, 0), (vm.FilterData, vm.Anzahl));
+    }
+
+    [Fact]
     public async Task ExcelExport_WritesTheMappedHeadingsAndOneRowPerRecord()
     {
         await Databases.Add(Row(4001, "3", 4500, Day.AddHours(9)), Row(4002, "V", 19900, Day.AddHours(8)));

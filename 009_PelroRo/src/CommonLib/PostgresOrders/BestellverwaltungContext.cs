@@ -20,11 +20,14 @@ public class BestellverwaltungContext : DbContext
     public virtual DbSet<StandardBank> StandardBank { get; set; }
 
     /// <summary>
-    /// Runs on every context instance, including ones built with injected options, so this
-    /// connection string is applied on top of any options passed in.
+    /// The connection string ConnectionStrings:Bestellverwaltung comes from the settings, unless
+    /// options were passed in.
     /// </summary>
     protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
-=> optionsBuilder.UseNpgsql("Host=db.example;Database=Bestellverwaltung;Username=postgres;Password=<password>");
+    {
+        if (!optionsBuilder.IsConfigured)
+            optionsBuilder.UseNpgsql(PelroRo.Contexts.AppSettings.ConnectionString("Bestellverwaltung"));
+    }
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {

@@ -43,10 +43,9 @@ public class CheckinData : Entity, ICreatedOn, IModifiedOn
     public string? Pz { get; set; }
 
     /// <summary>
-    /// The enum string converter is applied to a string property; DataTypeRep resolves it through
-    /// the registry by this value.
+    /// A plain string key, written to JSON as it is; DataTypeRep resolves it through the registry
+    /// by this value.
     /// </summary>
-    [JsonConverter(typeof(JsonStringEnumConverter))]
     [BsonRepresentation(MongoDB.Bson.BsonType.String)]
     public string DataType { get; set; }
 
@@ -79,8 +78,7 @@ public class CheckinData : Entity, ICreatedOn, IModifiedOn
     /// <summary>
     /// A missing element deserializes as 0, not null.
     /// </summary>
-    [BsonDefaultValue(0)]
-    public decimal? Price { get; set; }
+    public decimal? Price { get; set; } = 0;
     public decimal? DiscountPrice { get; set; }
 
     [BsonIgnoreIfNull]

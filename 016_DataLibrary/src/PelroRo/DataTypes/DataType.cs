@@ -10,6 +10,7 @@ public class DataType : Entity
 {
     public string Kuerzel { get; set; }
     public string Beschreibung { get; set; }
+    public bool ClientSearchable { get; set; }
 
     [BsonDateTimeOptions(Kind = DateTimeKind.Local)]
     public DateTime? ErstelltAm { get; set; }

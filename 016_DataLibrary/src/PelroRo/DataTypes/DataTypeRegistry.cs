@@ -114,6 +114,7 @@ public sealed class DataTypeRegistry : IDisposable
         {
             Kuerzel = definition.Kuerzel,
             Beschreibung = definition.Beschreibung,
+            ClientSearchable = definition.ClientSearchable,
             ErstelltAm = definition.ErstelltAm
         };
 
@@ -129,11 +130,12 @@ public sealed class DataTypeRegistry : IDisposable
         {
             foreach (var dynamicType in dynamicTypes)
             {
-                // Loaded types are marked clientSearchable, but IsDynamisch stays false, so
-                // DeleteDynamicType refuses to delete them after a reload.
+                // Loaded types are user-defined, so DeleteDynamicType can still remove them after a
+                // reload; they keep the searchable flag they were stored with.
                 var definition = new DataTypeDefinition(
                     dynamicType.Kuerzel,
                     dynamicType.Beschreibung,
+                    dynamicType.ClientSearchable,
                     true
                 )
                 {
