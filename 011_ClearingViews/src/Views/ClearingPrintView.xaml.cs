@@ -85,9 +85,9 @@ namespace ClearingViews.Views
                 // GetData returns rounds ("3", "9") and sales ("V") only, so there are no deposits.
                 tbPfandAnzahl.Text = "0";
                 tbPfandpreis.Text = $"{0m:#,##0.00}";
-                // rabatt only enters the formulas for "26122001", where it is an amount per net
-                // sale. The other branches compute their deductions directly (10 € per net sale for
-                // "23701002"). "von Clearing" is always the negative of "an Clearing".
+                // rabatt is an amount per net sale in the formulas for "26122001" and "23701002"; the
+                // percentage branches compute their deductions directly. "von Clearing" is always the
+                // negative of "an Clearing".
                 float rabatt = 0;
                 switch (model.CurrentStation.Acceptance)
                 {
@@ -107,6 +107,7 @@ namespace ClearingViews.Views
                         break;
                     case "23701002":
                         tbRabatt.Text = "10,00 €";
+                        rabatt = 10;
                         break;
                     default:
                         tbRabatt.Text = "n.a.";
@@ -152,7 +153,7 @@ namespace ClearingViews.Views
                         {
                             if (model.CurrentStation.Acceptance == "23701002")
                             {
-                                Clearing1 = Convert.ToSingle(tbVerkaufspreis.Text) - int.Parse(tbVerkauftAnzahl.Text) * 10 - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
+                                Clearing1 = Convert.ToSingle(tbVerkaufspreis.Text) - int.Parse(tbVerkauftAnzahl.Text) * rabatt - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
                             }
                             else
                             {
@@ -191,7 +192,7 @@ namespace ClearingViews.Views
                         {
                             if (model.CurrentStation.Acceptance == "23701002")
                             {
-                                Clearing2 = Convert.ToSingle(tbRundenpreis.Text) + int.Parse(tbVerkauftAnzahl.Text) * 10 - Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbPfandpreis.Text);
+                                Clearing2 = Convert.ToSingle(tbRundenpreis.Text) + int.Parse(tbVerkauftAnzahl.Text) * rabatt - Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbPfandpreis.Text);
                             }
                             else
                             {
