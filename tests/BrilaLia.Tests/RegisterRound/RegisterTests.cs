@@ -25,8 +25,9 @@ namespace BrilaLia.Tests.RegisterRound;
 /// <summary>
 /// The register screen (job 6) reads the card put on the reader and books on it; the manual
 /// booking (job 7) books on a typed card number; the group booking (job 8) lists a programme's
-/// groups; the station settings (job 13) decide whether the register offers 9 holes. The round is chosen in the ChooseRound dialog,
-/// answered by a double of the dialog service. Each test works under a club of its own.
+/// groups; the station settings (job 13) decide whether the register offers 9 holes. The round is
+/// chosen in the ChooseRound dialog, answered by a double of the dialog service. Each test works
+/// under a club of its own.
 /// </summary>
 [Xunit.Collection("Databases")]
 public class RegisterTests
