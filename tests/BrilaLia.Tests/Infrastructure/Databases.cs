@@ -36,7 +36,7 @@ public sealed class Databases : IAsyncLifetime
 
         var server = Environment.GetEnvironmentVariable("BRILALIA_TEST_PG")
                      ?? throw new InvalidOperationException("BRILALIA_TEST_PG names no PostgreSQL server.");
-        var contexts = Path.Combine(RepositoryRoot(), "009_PelroRo", "src", "Contexts");
+        var contexts = Path.Combine(RepositoryRoot(), "PelroRo", "Contexts");
         Environment.SetEnvironmentVariable("ConnectionStrings__BrilaLia",
             await CreateDatabase(server, "brilalia_test", Path.Combine(contexts, "BrilaLia", "brilalia.sql")));
         Environment.SetEnvironmentVariable("ConnectionStrings__Golfverwaltung",
