@@ -1,4 +1,4 @@
--- Sample rows for a local run of the program as club 43013 (017_Start/appsettings.json):
+-- Sample rows for a local run of the program as club 43013 (Start/appsettings.json):
 -- the club's label (SubDataService.GetStationLabel) and one station per programme it offers
 -- (DataService.GetStation matches ClubId and Acceptance as text), the programmes being those of
 -- Golfverwaltung sample.sql and the seed's GolfCustomer: KüstenCard and GardeVex.
