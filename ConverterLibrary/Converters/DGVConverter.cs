@@ -11,10 +11,10 @@ namespace ConverterLibrary.Converters
         /// <summary>
         /// Holds the last values array so ConvertBack can return one slot per bound source.
         /// </summary>
-        object[] temp;
+        object[] lastValues;
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            temp = values;
+            lastValues = values;
             string activity = values[0] as string;
             // The second binding must supply a boxed int; any other type throws here.
             int zuordnung = (int)values[1];
@@ -39,11 +39,11 @@ namespace ConverterLibrary.Converters
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
         {
             // Every source gets UnsetValue, so no bound source is written back.
-            temp[0] = DependencyProperty.UnsetValue;
-            temp[1] = DependencyProperty.UnsetValue;
-            temp[2] = DependencyProperty.UnsetValue;
-            temp[3] = DependencyProperty.UnsetValue;
-            return temp;
+            lastValues[0] = DependencyProperty.UnsetValue;
+            lastValues[1] = DependencyProperty.UnsetValue;
+            lastValues[2] = DependencyProperty.UnsetValue;
+            lastValues[3] = DependencyProperty.UnsetValue;
+            return lastValues;
         }
     }
 }
