@@ -13,8 +13,8 @@ using Unity;
 namespace BrilaLia.Tests.Screens;
 
 /// <summary>
-/// Choosing the card programme (job 12): the Mandant screen lists the club's programmes as tiles,
-/// and the tile clicked becomes the controller's programme. The station settings (job 13) are
+/// Choosing the card programme: the Mandant screen lists the club's programmes as tiles,
+/// and the tile clicked becomes the controller's programme. The station settings are
 /// shown on the register screen's choice, in RegisterTests. Each test works under a club of its own.
 /// </summary>
 [Collection("Databases")]
