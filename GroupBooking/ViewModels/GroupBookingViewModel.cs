@@ -87,11 +87,11 @@ namespace GroupBooking.ViewModels
             // cnt stays 0, so val is read from each guest in turn and every checkbox is flipped on
             // its own rather than set to one shared value. With no group (or the caption row)
             // selected there is nothing to flip.
-            var vgt = SelectedGroup?.Groups;
-            if (vgt == null) return;
+            var groups = SelectedGroup?.Groups;
+            if (groups == null) return;
             var val = false;
             var cnt = 0;
-            foreach (var group in vgt)
+            foreach (var group in groups)
             {
                 if (cnt == 0)
                 {
@@ -102,7 +102,7 @@ namespace GroupBooking.ViewModels
             }
 
             // Example: 5 guests with 3 now checked gives "Auswahl (3) umkehren".
-            SelectionCounter = $"Auswahl ({vgt.Where(t => t.IsCustomerChecked).Count()}) umkehren";
+            SelectionCounter = $"Auswahl ({groups.Where(t => t.IsCustomerChecked).Count()}) umkehren";
         }
 
         private async Task<IEnumerable<CommissionGroupContainer>> GetCommissionGroups()
