@@ -115,7 +115,7 @@ namespace GroupBooking.ViewModels
         private async Task<List<CommissionGroupContainer>>
             MakeGroupCommissionerContainer(List<IGroup> groups)
         {
-            var lst = new List<CommissionGroupContainer>();
+            var containers = new List<CommissionGroupContainer>();
             // Groups with a null GroupNr sort first and are treated as group 0 below.
             foreach (var group in groups.OrderBy(t => t.GroupNr))
             {
@@ -174,7 +174,7 @@ namespace GroupBooking.ViewModels
                     // the card. Guests with rounds left start checked.
                     if (customer != null)
                     {
-                        var cscs = new CommissionGroup()
+                        var commissionGroup = new CommissionGroup()
                         {
                             CardNumber = card.CardNumber.ToString(),
                             Name = (cardMeta.FirstName + " " + cardMeta.Name).Trim(),
@@ -185,12 +185,12 @@ namespace GroupBooking.ViewModels
                             Title = "KüstenCard"
                         };
                         // Checked before Nr is assigned, so the numbering stays gapless.
-                        if (cscs.RestRoundsTotal == 0)
+                        if (commissionGroup.RestRoundsTotal == 0)
                         {
                             continue;
                         }
-                        cscs.Nr = ++nr;
-                        container.Groups.Add(cscs);
+                        commissionGroup.Nr = ++nr;
+                        container.Groups.Add(commissionGroup);
                     }
                     else
                     {
@@ -211,10 +211,10 @@ namespace GroupBooking.ViewModels
                 // Groups with no listed guest are left out.
                 if (container.Groups.Count > 0)
                 {
-                    lst.Add(container);
+                    containers.Add(container);
                 }
             }
-            return lst;
+            return containers;
         }
 
         public string Message
