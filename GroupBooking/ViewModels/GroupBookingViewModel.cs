@@ -27,7 +27,7 @@ namespace GroupBooking.ViewModels
         private readonly INavigationController _navigationController;
         private IRegionManager _scopedRegionManager;
         /// <summary>
-        /// Acceptance codes matched against each card in MakeGroupCommissionerContainer to pick its
+        /// Acceptance codes matched against each card in MakeCommissionGroupContainers to pick its
         /// MandantType.
         /// </summary>
         private const int FenroLin = 23701002;
@@ -109,11 +109,11 @@ namespace GroupBooking.ViewModels
         {
             // Acceptance must be numeric text; int.Parse throws FormatException otherwise.
             var groups = await _dataService.GetGroups(int.Parse(_navigationController.Mandant.Acceptance));
-            return await MakeGroupCommissionerContainer(groups);
+            return await MakeCommissionGroupContainers(groups);
         }
 
         private async Task<List<CommissionGroupContainer>>
-            MakeGroupCommissionerContainer(List<IGroup> groups)
+            MakeCommissionGroupContainers(List<IGroup> groups)
         {
             var containers = new List<CommissionGroupContainer>();
             // Groups with a null GroupNr sort first and are treated as group 0 below.
