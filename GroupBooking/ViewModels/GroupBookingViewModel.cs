@@ -60,8 +60,8 @@ namespace GroupBooking.ViewModels
                 GroupName = "Gruppenname",
                 Commissioner = "Hotel",
             });
-            var grpCont = await GetCommissionGroups();
-            foreach (var grp in grpCont) Groups.Add(grp);
+            var containers = await GetCommissionGroups();
+            foreach (var container in containers) Groups.Add(container);
         }
 
         private ICommand _cancelCommand;
