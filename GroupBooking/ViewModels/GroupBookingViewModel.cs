@@ -157,7 +157,7 @@ namespace GroupBooking.ViewModels
                         case FenroLin:
                             // Exactly 5 rounds left marks a Maxi card and any other nonzero count
                             // a Mini, e.g. 3 gives Mini.
-                            mandant = restRounds == (decimal)5 ? MandantType.FenroLinMaxi : MandantType.FenroLinMini;
+                            mandant = restRounds == 5 ? MandantType.FenroLinMaxi : MandantType.FenroLinMini;
                             break;
                         case FenroLinFlexi:
                             mandant = MandantType.FenroLinFlexi;
