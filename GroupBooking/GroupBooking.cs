@@ -20,12 +20,12 @@ namespace GroupBooking
             FrameworkElement element = container as FrameworkElement;
             if (element != null && item != null && item is CommissionGroupContainer)
             {
-                CommissionGroupContainer vm = item as CommissionGroupContainer;
-                if (vm != null)
+                CommissionGroupContainer groupContainer = item as CommissionGroupContainer;
+                if (groupContainer != null)
                 {
                     // Only the caption row built in InitializeCommissionGroups leaves GroupNr
                     // null; loaded groups always get a value, 0 when the source has none.
-                    if (vm.GroupNr == null)
+                    if (groupContainer.GroupNr == null)
                     {
                         return element.FindResource("CommissionGroupHeader") as DataTemplate;
                     }
