@@ -208,9 +208,9 @@ public partial class DataListViewModel
     /// Replaces the whole collection rather than adding to it, so any previous view and its filter
     /// are dropped and rebuilt.
     /// </summary>
-    private void OnCompletedCallback(List<GolfClub> its)
+    private void OnCompletedCallback(List<GolfClub> clubs)
     {
-        Items = new ObservableCollection<GolfClub>(its);
+        Items = new ObservableCollection<GolfClub>(clubs);
 
         // The default view is the shared ICollectionView WPF keeps for this collection, so setting
         // Filter here also filters every other binding to Items. Because it wraps Items, Add and
