@@ -34,7 +34,7 @@ public partial class DataListViewModel
     {
         _dataService = dataService;
         _priceService = golfPriceService;
-        GolfClub readyClub = new GolfClub()
+        GolfClub northClub = new GolfClub()
         {
             ID = "000000000000000000003315",
             Name = "Beispielclub Nord",
@@ -131,7 +131,7 @@ public partial class DataListViewModel
     ]
         };
 
-        GolfClub readyClub2 = new GolfClub()
+        GolfClub southClub = new GolfClub()
         {
             ID = "000000000000000000002208",
             Name = "Beispielclub Süd",
@@ -183,8 +183,8 @@ public partial class DataListViewModel
         // Both sample clubs are written synchronously before the active clubs are loaded, so the
         // load below sees them. Their IDs are fixed, so a later construction replaces the same two
         // clubs instead of adding more.
-        _priceService.CreateClubAsync(readyClub).Await();
-        _priceService.CreateClubAsync(readyClub2).Await();
+        _priceService.CreateClubAsync(northClub).Await();
+        _priceService.CreateClubAsync(southClub).Await();
 
         // Loading completes asynchronously; Items and FilteredItems stay null until
         // OnCompletedCallback (or, on failure, OnErrorCallback) runs, so search and create check
