@@ -34,7 +34,7 @@ public class DataService : IDataService
 
     private readonly IWebApi _api;
     private readonly SubDataService _subDataService;
-    private string _getStationLabel = null!;
+    private string _stationLabel = null!;
     private int _clubId;
     private string _cur = string.Empty;
 
@@ -73,7 +73,7 @@ public class DataService : IDataService
                 History = string.Empty,
                 AccessDate = DateTime.Now,
                 BillId = 0,
-                ClubLabel = _getStationLabel,
+                ClubLabel = _stationLabel,
             };
             // MaxRounds is taken from the newest existing record. The initializer value is only a
             // placeholder, and 0 (no records, or a read error) falls back to 5.
@@ -261,7 +261,7 @@ public class DataService : IDataService
             History = string.Empty,
             AccessDate = accessDate,
             BillId = 0,
-            ClubLabel = _getStationLabel,
+            ClubLabel = _stationLabel,
             NewPriceValue = await _subDataService.GetPrice(acceptance, dataType, _clubId),
             SoldDate = await _subDataService.GetSoldDate(cardNumber, acceptance),
             ValidDate = ((dynamic)dataVirtual).MaxRounds >= 4.0m ? DateTime.Today.AddYears(1) : null
@@ -741,7 +741,7 @@ public class DataService : IDataService
             {
                 kM.DataType = EnumDataType.V;
                 kM.Dgv = _clubId;
-                kM.ClubName = _getStationLabel;
+                kM.ClubName = _stationLabel;
                 kM.FirstName = k.FirstName;
                 kM.LastName = k.LastName;
                 kM.AccessDate = k.AccessDate.Value.ToDate();
@@ -785,7 +785,7 @@ public class DataService : IDataService
         await using BrilaLiaContext context = new();
         try
         {
-            var cust = _subDataService.CreateNewCustomer(currentCustomer, 23701002, _getStationLabel, _clubId);
+            var cust = _subDataService.CreateNewCustomer(currentCustomer, 23701002, _stationLabel, _clubId);
             context.Customers.Add(cust);
             try
             {
@@ -805,7 +805,7 @@ public class DataService : IDataService
                 k.AccessDate = DateTime.Now;
                 k.DataType = "V";
                 k.ClubId = _clubId;
-                k.ClubLabel = _getStationLabel;
+                k.ClubLabel = _stationLabel;
                 k.FirstName = currentCustomer.FirstName;
                 k.LastName = currentCustomer.LastName;
                 k.CustId = cust.CustId;
@@ -842,7 +842,7 @@ public class DataService : IDataService
                 BillId = 0,
                 CardNumber = int.Parse(cardNumber),
                 ClubId = _clubId,
-                ClubLabel = _getStationLabel,
+                ClubLabel = _stationLabel,
                 FirstName = currentCustomer.FirstName,
                 LastName = currentCustomer.LastName,
                 Created = DateTime.Now,
@@ -874,7 +874,7 @@ public class DataService : IDataService
         await using BrilaLiaContext context = new();
         try
         {
-            var cust = _subDataService.CreateNewCustomer(currentCustomer, 23701003, _getStationLabel, _clubId);
+            var cust = _subDataService.CreateNewCustomer(currentCustomer, 23701003, _stationLabel, _clubId);
             context.Customers.Add(cust);
             try
             {
@@ -893,7 +893,7 @@ public class DataService : IDataService
                 BillId = 0,
                 CardNumber = int.Parse(cardNumber),
                 ClubId = _clubId,
-                ClubLabel = _getStationLabel,
+                ClubLabel = _stationLabel,
                 FirstName = currentCustomer.FirstName,
                 LastName = currentCustomer.LastName,
                 Created = DateTime.Now,
@@ -914,7 +914,7 @@ public class DataService : IDataService
                 k.AccessDate = DateTime.Now;
                 k.DataType = "V";
                 k.ClubId = _clubId;
-                k.ClubLabel = _getStationLabel;
+                k.ClubLabel = _stationLabel;
                 k.FirstName = currentCustomer.FirstName;
                 k.LastName = currentCustomer.LastName;
                 k.CustId = cust.CustId;
@@ -956,7 +956,7 @@ public class DataService : IDataService
             };
             c.CardNumber = int.Parse(cardNumber);
             c.ClubId = _clubId;
-            c.ClubName = _getStationLabel;
+            c.ClubName = _stationLabel;
             c.FirstName = currentCustomer.FirstName;
             c.ValidFrom = DateTime.Now.Date;
             // New validity starts today and lasts one year, except 43636301, which ends on 31
@@ -985,7 +985,7 @@ public class DataService : IDataService
                 ClosedIn = 0,
                 ClubId = _clubId,
                 Acceptance = acceptance,
-                ClubName = _getStationLabel,
+                ClubName = _stationLabel,
                 FirstName = currentCustomer.FirstName,
                 ValidFrom = DateTime.Now.Date,
                 ValidTill = acceptance switch 
@@ -1005,7 +1005,7 @@ public class DataService : IDataService
         {
             cM.CardNumber = int.Parse(cardNumber);
             cM.ClubId = _clubId;
-            cM.ClubName = _getStationLabel;
+            cM.ClubName = _stationLabel;
             cM.FirstName = currentCustomer.FirstName;
             cM.ValidFrom = c.ValidFrom.GetValueOrDefault();
             // Document-store dates are written three hours past midnight, as in
@@ -1026,7 +1026,7 @@ public class DataService : IDataService
                 IsClosed = false,
                 ClubId = _clubId,
                 Acceptance = acceptance,
-                ClubName = _getStationLabel,
+                ClubName = _stationLabel,
                 FirstName = currentCustomer.FirstName,
                 ValidFrom = DateTime.Now.Date,
                 ValidTill = c.ValidTill.GetValueOrDefault().AddHours(3).ToDate(),
@@ -1049,7 +1049,7 @@ public class DataService : IDataService
             {
                 cM.CardNumber = int.Parse(cardNumber);
                 cM.ClubId = _clubId;
-                cM.ClubName = _getStationLabel;
+                cM.ClubName = _stationLabel;
                 cM.FirstName = currentCustomer.FirstName;
                 cM.ValidFrom = DateTime.Now.Date;
                 cM.ValidTill = c.ValidTill.GetValueOrDefault().AddHours(3).ToDate();
@@ -1071,7 +1071,7 @@ public class DataService : IDataService
         await using BrilaLiaContext context = new();
         try
         {
-            var cust = _subDataService.CreateNewCustomer(currentCustomer, 23701002, _getStationLabel, _clubId);
+            var cust = _subDataService.CreateNewCustomer(currentCustomer, 23701002, _stationLabel, _clubId);
             context.Customers.Add(cust);
             try
             {
@@ -1090,7 +1090,7 @@ public class DataService : IDataService
                 BillId = 0,
                 CardNumber = int.Parse(cardNumber),
                 ClubId = _clubId,
-                ClubLabel = _getStationLabel,
+                ClubLabel = _stationLabel,
                 FirstName = currentCustomer.FirstName,
                 LastName = currentCustomer.LastName,
                 Created = DateTime.Now,
@@ -1111,7 +1111,7 @@ public class DataService : IDataService
                 k.AccessDate = DateTime.Now;
                 k.DataType = "V";
                 k.ClubId = _clubId;
-                k.ClubLabel = _getStationLabel;
+                k.ClubLabel = _stationLabel;
                 k.FirstName = currentCustomer.FirstName;
                 k.LastName = currentCustomer.LastName;
                 k.CustId = cust.CustId;
@@ -1480,7 +1480,7 @@ public class DataService : IDataService
         await using BrilaLiaContext context = new();
         try
         {
-            var cust = _subDataService.CreateNewCustomer(currentCustomer, 23701003, _getStationLabel, _clubId);
+            var cust = _subDataService.CreateNewCustomer(currentCustomer, 23701003, _stationLabel, _clubId);
             var card = int.Parse(cardNumber);
             var c = context.Cards.FirstOrDefault(t => t.Acceptance == 23701003 && t.CardNumber == card);
             if (c != null) c.ValidTill = DateTime.Today.AddYears(1);
@@ -1502,7 +1502,7 @@ public class DataService : IDataService
                 BillId = 0,
                 CardNumber = int.Parse(cardNumber),
                 ClubId = _clubId,
-                ClubLabel = _getStationLabel,
+                ClubLabel = _stationLabel,
                 FirstName = currentCustomer.FirstName,
                 LastName = currentCustomer.LastName,
                 Created = DateTime.Now,
@@ -1723,7 +1723,7 @@ public class DataService : IDataService
         await using BrilaLiaContext context = new();
         try
         {
-            var cust = _subDataService.CreateNewCustomer(currentCustomer, 21379010, _getStationLabel, _clubId);
+            var cust = _subDataService.CreateNewCustomer(currentCustomer, 21379010, _stationLabel, _clubId);
             var card = int.Parse(cardNumber);
             var c = context.Cards.FirstOrDefault(t => t.Acceptance == 21379010 && t.CardNumber == card);
             if (c != null) c.ValidTill = DateTime.Today.AddYears(1);
@@ -1745,7 +1745,7 @@ public class DataService : IDataService
                 BillId = 0,
                 CardNumber = int.Parse(cardNumber),
                 ClubId = _clubId,
-                ClubLabel = _getStationLabel,
+                ClubLabel = _stationLabel,
                 FirstName = currentCustomer.FirstName,
                 LastName = currentCustomer.LastName,
                 Created = DateTime.Now,
@@ -1766,7 +1766,7 @@ public class DataService : IDataService
                 k.AccessDate = DateTime.Now;
                 k.DataType = "V";
                 k.ClubId = _clubId;
-                k.ClubLabel = _getStationLabel;
+                k.ClubLabel = _stationLabel;
                 k.FirstName = currentCustomer.FirstName;
                 k.LastName = currentCustomer.LastName;
                 k.CustId = cust.CustId;
@@ -1795,7 +1795,7 @@ public class DataService : IDataService
         await using BrilaLiaContext context = new();
         try
         {
-            var cust = _subDataService.CreateNewCustomer(currentCustomer, 21379010, _getStationLabel, _clubId);
+            var cust = _subDataService.CreateNewCustomer(currentCustomer, 21379010, _stationLabel, _clubId);
             context.Customers.Add(cust);
             try
             {
@@ -1814,7 +1814,7 @@ public class DataService : IDataService
                 BillId = 0,
                 CardNumber = int.Parse(cardNumber),
                 ClubId = _clubId,
-                ClubLabel = _getStationLabel,
+                ClubLabel = _stationLabel,
                 FirstName = currentCustomer.FirstName,
                 LastName = currentCustomer.LastName,
                 Created = DateTime.Now,
@@ -1835,7 +1835,7 @@ public class DataService : IDataService
                 k.AccessDate = DateTime.Now;
                 k.DataType = "V";
                 k.ClubId = _clubId;
-                k.ClubLabel = _getStationLabel;
+                k.ClubLabel = _stationLabel;
                 k.FirstName = currentCustomer.FirstName;
                 k.LastName = currentCustomer.LastName;
                 k.CustId = cust.CustId;
@@ -1864,7 +1864,7 @@ public class DataService : IDataService
         await using BrilaLiaContext context = new();
         try
         {
-            var cust = _subDataService.CreateNewCustomer(currentCustomer, 43636301, _getStationLabel, _clubId);
+            var cust = _subDataService.CreateNewCustomer(currentCustomer, 43636301, _stationLabel, _clubId);
             context.Customers.Add(cust);
             try
             {
@@ -1882,7 +1882,7 @@ public class DataService : IDataService
                 BillId = 0,
                 CardNumber = int.Parse(cardNumber),
                 ClubId = _clubId,
-                ClubLabel = _getStationLabel,
+                ClubLabel = _stationLabel,
                 FirstName = currentCustomer.FirstName,
                 LastName = currentCustomer.LastName,
                 Created = DateTime.Now,
@@ -1945,7 +1945,7 @@ public class DataService : IDataService
     public async void Initialize(int clubId)
     {
         _clubId = _navigationController.ClubId;
-        _getStationLabel = await _subDataService.GetStationLabel(_clubId);
+        _stationLabel = await _subDataService.GetStationLabel(_clubId);
     }
 
     public async Task<Mandate[]> GetMandates(int clubId)

@@ -351,7 +351,7 @@ public class SubDataService
     /// Optional text fields become empty strings, and a missing country defaults to "Deutschland".
     /// Each call creates a new CustId GUID.
     /// </summary>
-    public Customer CreateNewCustomer(ICustomer currentCustomer, int acceptance, string getStationLabel, int clubId)
+    public Customer CreateNewCustomer(ICustomer currentCustomer, int acceptance, string stationLabel, int clubId)
     {
         var customer = new Customer
         {
@@ -363,7 +363,7 @@ public class SubDataService
             Street = currentCustomer.Street ?? string.Empty,
             Telefon = currentCustomer.Telefon ?? string.Empty,
             City = currentCustomer.City ?? string.Empty,
-            Club = getStationLabel,
+            Club = stationLabel,
             ClubId = clubId,
             CustId = Guid.NewGuid().ToString(),
             HouseNumber = currentCustomer.HouseNumber ?? string.Empty,
