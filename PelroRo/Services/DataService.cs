@@ -644,7 +644,7 @@ public class DataService : IDataService
             // DataTYpe != K
             if (mandant == 0)
             {
-                return FilterByNonAcceptance(trim, cardNumberStart, cardNumberEnd, dateStart, dateEnd, clubId, context, lst);
+                return FilterAllAcceptances(trim, cardNumberStart, cardNumberEnd, dateStart, dateEnd, clubId, context, lst);
             }
             try
             {
@@ -652,11 +652,11 @@ public class DataService : IDataService
 
                 if (clubId != null)
                 {
-                    lst2 = Filter(mandant, cardNumberStart, cardNumberEnd, dateStart, dateEnd, clubId, context);
+                    lst2 = FilterByAcceptanceAndClub(mandant, cardNumberStart, cardNumberEnd, dateStart, dateEnd, clubId, context);
                 }
                 else
                 { 
-                    lst2 = FilterPlusClubId(mandant, cardNumberStart, cardNumberEnd, dateStart, dateEnd, context);
+                    lst2 = FilterByAcceptance(mandant, cardNumberStart, cardNumberEnd, dateStart, dateEnd, context);
                 }
 
                 // Es kann ein einzelner DataType abgefragt werden oder alle
@@ -676,7 +676,7 @@ public class DataService : IDataService
         }
     }
 
-    private static List<IData> FilterByNonAcceptance(string trim, int? cardNumberStart, int? cardNumberEnd,
+    private static List<IData> FilterAllAcceptances(string trim, int? cardNumberStart, int? cardNumberEnd,
         DateTime dateStart, DateTime dateEnd, int? clubId, BrilaLiaContext context, List<IData> lst)
     {
         // nach Club Filtern
@@ -708,7 +708,7 @@ public class DataService : IDataService
         return lst;
     }
 
-    private static List<Data> FilterPlusClubId(int mandant, int? cardNumberStart, int? cardNumberEnd,
+    private static List<Data> FilterByAcceptance(int mandant, int? cardNumberStart, int? cardNumberEnd,
         DateTime dateStart, DateTime dateEnd, BrilaLiaContext context)
     {
         var lst2 = context.Datas.Where(t =>
@@ -720,7 +720,7 @@ public class DataService : IDataService
         return lst2;
     }
 
-    private static List<Data> Filter(int mandant, int? cardNumberStart, int? cardNumberEnd, DateTime dateStart,
+    private static List<Data> FilterByAcceptanceAndClub(int mandant, int? cardNumberStart, int? cardNumberEnd, DateTime dateStart,
         DateTime dateEnd, [DisallowNull] int? clubId, BrilaLiaContext context)
     {
         var lst2 = context.Datas.Where(t =>
