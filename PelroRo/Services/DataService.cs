@@ -28,7 +28,7 @@ public class DataService : IDataService
     private readonly INavigationController _navigationController;
 
     private const decimal ReducedRoundThreshold = 4.0m;
-    private const decimal FullRoundReduction = 1.00m;
+    private const decimal FullRoundReduction = 1.0m;
     private const decimal HalfRoundReduction = 0.5m;
 
 
@@ -63,7 +63,7 @@ public class DataService : IDataService
                 NewPriceValue = sa == "3" ? resultPrice.FullFieldPrice : resultPrice.ReducedFieldPrice,
                 Remarks = string.Empty,
                 MaxRounds = 5,
-                RestRounds = await GetRestRounds(int.Parse(commissionGroup.CardNumber), int.Parse(mandant.Acceptance)) - (sa == "9" ? 0.5m : 1.0m),
+                RestRounds = await GetRestRounds(int.Parse(commissionGroup.CardNumber), int.Parse(mandant.Acceptance)) - (sa == "9" ? HalfRoundReduction : FullRoundReduction),
                 Acceptance = int.Parse(mandant.Acceptance),
                 Created = DateTime.Now,
                 Discount = 0.0m,
@@ -83,7 +83,7 @@ public class DataService : IDataService
             {
                 // A one-year ValidDate is set only while at least 4 rounds remain; otherwise it
                 // stays null.
-                d.ValidDate = d.RestRounds >= 4.0m ? DateTime.Today.AddYears(1) : null;
+                d.ValidDate = d.RestRounds >= ReducedRoundThreshold ? DateTime.Today.AddYears(1) : null;
             }
             else
             {
@@ -251,7 +251,7 @@ public class DataService : IDataService
             Price = await _subDataService.GetPrice(acceptance, dataType, _clubId),
             Remarks = string.Empty,
             MaxRounds = ((dynamic)dataVirtual).MaxRounds,
-            RestRounds = await GetRestRounds(cardNumber, acceptance) - (dataType == "9" ? 0.5m : 1.0m),
+            RestRounds = await GetRestRounds(cardNumber, acceptance) - (dataType == "9" ? HalfRoundReduction : FullRoundReduction),
             Acceptance = acceptance,
             Created = DateTime.Now,
             Discount = 0.0m,
@@ -264,7 +264,7 @@ public class DataService : IDataService
             ClubLabel = _stationLabel,
             NewPriceValue = await _subDataService.GetPrice(acceptance, dataType, _clubId),
             SoldDate = await _subDataService.GetSoldDate(cardNumber, acceptance),
-            ValidDate = ((dynamic)dataVirtual).MaxRounds >= 4.0m ? DateTime.Today.AddYears(1) : null
+            ValidDate = ((dynamic)dataVirtual).MaxRounds >= ReducedRoundThreshold ? DateTime.Today.AddYears(1) : null
         };
 
         return newData;
@@ -276,7 +276,7 @@ public class DataService : IDataService
         // when RestRounds is exactly one step below MaxRounds. For example, MaxRounds 5 gives 4.5
         // after a 9-hole booking or 4.0 after an 18-hole one. Later bookings leave the card's
         // dates alone.
-        if (newData.RestRounds == newData.MaxRounds - 0.5m || newData.RestRounds == newData.MaxRounds - 1.0m)
+        if (newData.RestRounds == newData.MaxRounds - HalfRoundReduction || newData.RestRounds == newData.MaxRounds - FullRoundReduction)
         {
             var card = context.Cards.FirstOrDefault(t => t.Acceptance == acceptance && t.CardNumber == cardNumber);
             if (card != null)
@@ -1605,7 +1605,7 @@ public class DataService : IDataService
             ClubId = _clubId,
             Price = await _subDataService.GetPrice(acceptanceCode, dataType, _clubId),
             Remarks = string.Empty,
-            RestRounds = await GetRestRounds(cardNum, acceptanceCode) - (dataType == "9" ? 0.5m : 1.0m),
+            RestRounds = await GetRestRounds(cardNum, acceptanceCode) - (dataType == "9" ? HalfRoundReduction : FullRoundReduction),
             Acceptance = acceptanceCode,
             Created = currentTime,
             Discount = 0.0m,
@@ -1618,7 +1618,7 @@ public class DataService : IDataService
         // MaxRounds falls back to 5 when no earlier record exists, as in BookingAccess.
         d.MaxRounds = Convert.ToInt32(await GetMaxRounds(cardNum, acceptanceCode));
         if (d.MaxRounds == 0) d.MaxRounds = 5;
-        d.ValidDate = d.RestRounds >= 4.0m ? DateTime.Today.AddYears(1):null;
+        d.ValidDate = d.RestRounds >= ReducedRoundThreshold ? DateTime.Today.AddYears(1):null;
         context.Datas.Add(d);
         var state = context.Entry(d).State;
         // The SQL save must come first so that d.Id exists; the document-store copy links to it
