@@ -199,7 +199,7 @@ public class DataService : IDataService
             var idx = GetIdx(ref dataType, acceptance, 0);
             var cardNumberParsed = int.Parse(cardNumber);
             var dataVirtual = _subDataService.GetVk(acceptance, cardNumber);
-            var existingData = context.Datas.FirstOrDefault(t => t.Acceptance == acceptance && t.CardNumber == cardNumberParsed && t.DataType == "K");
+            var existingData = context.Datas.FirstOrDefault(t => t.Acceptance == acceptance && t.CardNumber == cardNumberParsed && t.DataType == DataTypeK);
             if (dataVirtual == null && existingData != null)
             {
                 UpdateExistingData(existingData, lastName, firstName);
@@ -1332,7 +1332,7 @@ public class DataService : IDataService
             playedItGroup = new Data
             {
                 CardNumber = int.Parse(cardMeta.CardNumber),
-                DataType = "K",
+                DataType = DataTypeK,
                 Acceptance = 43636301
             };
         }
@@ -1899,7 +1899,7 @@ public class DataService : IDataService
             await ChangeOrAddCardEntry(cardNumber, currentCustomer, 43636301, context);
 
             // Only a "K" record is removed; earlier "V" records stay as history.
-            var k = context.Datas.FirstOrDefault(t => t.DataType == "K" && t.Acceptance == 43636301 && t.CardNumber == dVk.CardNumber);
+            var k = context.Datas.FirstOrDefault(t => t.DataType == DataTypeK && t.Acceptance == 43636301 && t.CardNumber == dVk.CardNumber);
             if (k != null)
             {
                 context.Datas.Remove(k);
