@@ -139,7 +139,7 @@ public class DataService : IDataService
                 {
                     // The document-store ValidTill is written three hours past midnight of today,
                     // while DateOfExpiry and DateOfExtendedExpiry get the plain date.
-                    var updateResult = await DB.Update<MongoModels.Card>()
+                    await DB.Update<MongoModels.Card>()
                         .Match(t => t.CardNumber == card.CardNumber).Match(t => t.Acceptance == card.Acceptance)
                         .Modify(t => t.ValidTill, new Date(card.ValidTill.Value.AddHours(3)))
                         .Modify(t => t.DateOfExpiry, card.ValidTill.Value.Date)
@@ -466,8 +466,7 @@ public class DataService : IDataService
     public List<Tuple<int, MandantType>> GetMandantenList()
     {
         // Running the load on the thread pool avoids waiting on the calling context.
-        var lst = Task.Run(async () => await _subDataService.GetMandanten(_clubId));
-        return lst.Result;
+        return Task.Run(async () => await _subDataService.GetMandanten(_clubId)).Result;
     }
 
     public async Task SaveGolfCustomer()
@@ -610,13 +609,12 @@ public class DataService : IDataService
 
     public async Task<List<ICard>> GetCardsByGroup(int group)
     {
-        var grp = group;
         await using BrilaLiaContext context = new();
         try
         {
             // Closed cards are left out.
             return context.Cards
-                .Where(t => t.GroupNr.HasValue && t.GroupNr == grp && t.Closed == false)
+                .Where(t => t.GroupNr.HasValue && t.GroupNr == group && t.Closed == false)
                 .OrderBy(t => t.CardNumber).ToList().ConvertAll(input => (ICard)input);
         }
         finally
@@ -711,25 +709,23 @@ public class DataService : IDataService
     private static List<Data> FilterByAcceptance(int mandant, int? cardNumberStart, int? cardNumberEnd,
         DateTime dateStart, DateTime dateEnd, BrilaLiaContext context)
     {
-        var lst2 = context.Datas.Where(t =>
+        return context.Datas.Where(t =>
                 t.Acceptance == mandant && 
                 (t.DataType == "3" || t.DataType == "9" || t.DataType == "V") &&
                 t.AccessDate.Value.Date >= dateStart.Date && t.AccessDate.Value.Date <= dateEnd.Date &&
                 t.CardNumber >= cardNumberStart && t.CardNumber <= cardNumberEnd)
             .OrderByDescending(t => t.AccessDate).ToList();
-        return lst2;
     }
 
     private static List<Data> FilterByAcceptanceAndClub(int mandant, int? cardNumberStart, int? cardNumberEnd, DateTime dateStart,
         DateTime dateEnd, [DisallowNull] int? clubId, BrilaLiaContext context)
     {
-        var lst2 = context.Datas.Where(t =>
+        return context.Datas.Where(t =>
                 t.Acceptance == mandant && t.ClubId == clubId &&
                 (t.DataType == "3" || t.DataType == "9" || t.DataType == "V") &&
                 t.AccessDate.Value.Date >= dateStart.Date && t.AccessDate.Value.Date <= dateEnd.Date &&
                 t.CardNumber >= cardNumberStart && t.CardNumber <= cardNumberEnd)
             .OrderByDescending(t => t.AccessDate).ToList();
-        return lst2;
     }
     
     private async Task UpdateFenroLinMongo(Data k)
@@ -791,7 +787,7 @@ public class DataService : IDataService
             {
                 context.SaveChanges();
             }
-            catch (Exception er)
+            catch (Exception)
             {
                 // ignored
             }
@@ -813,7 +809,7 @@ public class DataService : IDataService
                 k.Email = currentCustomer.Email;
                 k.MaxRounds = 3;
                 k.RestRounds = 3.00m;
-                k.Price = 11900;
+                k.Price = cost;
                 k.NewPriceValue = cost;
                 k.KundenPin = KundenPin(23701002, int.Parse(cardNumber));
                 context.SaveChanges();
@@ -827,7 +823,7 @@ public class DataService : IDataService
                 {
                     // ignored
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     // ignored
                 }
@@ -852,8 +848,8 @@ public class DataService : IDataService
                 Kartentyp = "KüstenCard virtuell",
                 KundenPin = KundenPin(23701002, int.Parse(cardNumber)),
                 MaxRounds = 3,
-                NewPriceValue = (decimal)11900.00,
-                Price = 11900,
+                NewPriceValue = cost,
+                Price = cost,
                 RestRounds = 3.00m,
             };
             context.Add(dVk);
@@ -903,7 +899,7 @@ public class DataService : IDataService
                 Kartentyp = "KüstenCard flexi",
                 KundenPin = KundenPin(23701003, int.Parse(cardNumber)),
                 MaxRounds = 5,
-                NewPriceValue = (decimal)9900.00,
+                NewPriceValue = 9900m,
                 Price = 9900,
                 RestRounds = 5.00m
             };
@@ -1077,7 +1073,7 @@ public class DataService : IDataService
             {
                 context.SaveChanges();
             }
-            catch (Exception er)
+            catch (Exception)
             {
                 // ignored
             }
@@ -1100,7 +1096,7 @@ public class DataService : IDataService
                 Kartentyp = "KüstenCard virtuell",
                 KundenPin = KundenPin(23701002, int.Parse(cardNumber)),
                 MaxRounds = 5,
-                NewPriceValue = (decimal)18500.00,
+                NewPriceValue = 18500m,
                 Price = 18500,
                 RestRounds = 5.00m
             };
@@ -1127,7 +1123,7 @@ public class DataService : IDataService
                 {
                     // ignored
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     // ignored
                 }
@@ -1374,16 +1370,14 @@ public class DataService : IDataService
     /// </summary>
     private bool ExistVk(CardMetaData cardMeta)
     {
-        var cardVk = _subDataService.GetVk(int.Parse(cardMeta.Acceptance), cardMeta.CardNumber);
-        return cardVk != null;
+        return _subDataService.GetVk(int.Parse(cardMeta.Acceptance), cardMeta.CardNumber) != null;
     }
     /// <summary>
     /// Checks whether a "K" record exists.
     /// </summary>
     private bool ExistK(CardMetaData cardMeta)
     {
-        var cardVk = _subDataService.GetK(int.Parse(cardMeta.Acceptance), cardMeta.CardNumber);
-        return cardVk != null;
+        return _subDataService.GetK(int.Parse(cardMeta.Acceptance), cardMeta.CardNumber) != null;
     }
 
     /// <summary>
@@ -1489,7 +1483,7 @@ public class DataService : IDataService
             {
                 context.SaveChanges();
             }
-            catch (Exception er)
+            catch (Exception)
             {
                 // ignored
             }
@@ -1512,7 +1506,7 @@ public class DataService : IDataService
                 Kartentyp = "KüstenCard virtuell",
                 KundenPin = KundenPin(23701003, int.Parse(cardNumber)),
                 MaxRounds = maxRounds,
-                NewPriceValue = (decimal)9900.00,
+                NewPriceValue = 9900m,
                 Price = 9900,
                 RestRounds = restRounds
             };
@@ -1594,7 +1588,7 @@ public class DataService : IDataService
 
     private async Task AddNewDataRecord(string dataType, int acceptanceCode, int cardNum, string lastName, string firstName, DateTime currentTime, BrilaLiaContext context)
     {
-        Data newData = new()
+        Data d = new()
         {
             AccessDate = currentTime,
             CardNumber = cardNum,
@@ -1614,13 +1608,11 @@ public class DataService : IDataService
             SoldDate = await _subDataService.GetSoldDate(cardNum, acceptanceCode)
         };
         
-        Data d = newData;
         // MaxRounds falls back to 5 when no earlier record exists, as in BookingAccess.
         d.MaxRounds = Convert.ToInt32(await GetMaxRounds(cardNum, acceptanceCode));
         if (d.MaxRounds == 0) d.MaxRounds = 5;
         d.ValidDate = d.RestRounds >= ReducedRoundThreshold ? DateTime.Today.AddYears(1):null;
         context.Datas.Add(d);
-        var state = context.Entry(d).State;
         // The SQL save must come first so that d.Id exists; the document-store copy links to it
         // through PId.
         context.SaveChanges(true);
@@ -1755,7 +1747,7 @@ public class DataService : IDataService
                 Kartentyp = "Heide-Golf-Card",
                 KundenPin = KundenPin(21379010, int.Parse(cardNumber)),
                 MaxRounds = maxRounds,
-                NewPriceValue = (decimal)13900.00,
+                NewPriceValue = 13900m,
                 Price = 13900,
                 RestRounds = restRounds
             };
@@ -1824,7 +1816,7 @@ public class DataService : IDataService
                 Kartentyp = "Heide-Golf-Card",
                 KundenPin = KundenPin(21379010, int.Parse(cardNumber)),
                 MaxRounds = 4,
-                NewPriceValue = (decimal)13900.00,
+                NewPriceValue = 13900m,
                 Price = 13900,
                 RestRounds = 4.00m
             };
@@ -2007,7 +1999,7 @@ public class DataService : IDataService
 
     public Dictionary<string, string> GetAppRefs()
     {
-        var lst = new Dictionary<string, string>
+        return new Dictionary<string, string>
         {
             { "21379001", "3091"},
             { "21379002", "3092"},
@@ -2018,7 +2010,6 @@ public class DataService : IDataService
             { "23701003", "5713"},
             { "43636301",  "6301"}
         };
-        return lst;
     }
    
     /// <summary>

@@ -324,8 +324,7 @@ public class SubDataService
 
         await using var context = new BrilaLiaContext();
 
-        var res = context.Cards.FirstOrDefault(t => t.CardNumber == card && t.Acceptance == acceptance);
-        return res;
+        return context.Cards.FirstOrDefault(t => t.CardNumber == card && t.Acceptance == acceptance);
     }
 
     /// <summary>
