@@ -37,7 +37,7 @@ namespace PelroRo.Services
                 .OrderByDescending(t => t.Id)
                 .FirstOrDefault();
             // Newest data row for this card; a "V" row here means the card counts as already sold.
-            var kVorNothing = _context.Datas.Where(t => t.Acceptance == Acceptance && t.CardNumber == _cardNumber).OrderByDescending(t => t.AccessDate).FirstOrDefault();
+            var newestData = _context.Datas.Where(t => t.Acceptance == Acceptance && t.CardNumber == _cardNumber).OrderByDescending(t => t.AccessDate).FirstOrDefault();
 
             // The customer is built before any check, so it is queued even when the card turns out
             // to be already sold.
@@ -63,11 +63,11 @@ namespace PelroRo.Services
             // SaveChanges.
             _context.Customers.Add(cust);
 
-            if (kVorNothing != null)
+            if (newestData != null)
             {
                 // Returns false only when the newest row is a sale; any other newest row, or none,
                 // returns true.
-                if (kVorNothing.DataType == "V")
+                if (newestData.DataType == "V")
                 {
                     return (false, string.Empty);
                 }

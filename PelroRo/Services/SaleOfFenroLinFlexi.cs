@@ -34,7 +34,7 @@ namespace PelroRo.Services
             var card = _context.Cards.Where(t => t.Acceptance == Acceptance && t.CardNumber == _cardNumber)
                 .OrderByDescending(t => t.Id)
                 .FirstOrDefault();
-            var kVorNothing = _context.Datas.Where(t => t.Acceptance == Acceptance && t.CardNumber == _cardNumber).OrderByDescending(t => t.AccessDate).FirstOrDefault();
+            var newestData = _context.Datas.Where(t => t.Acceptance == Acceptance && t.CardNumber == _cardNumber).OrderByDescending(t => t.AccessDate).FirstOrDefault();
 
             Customer cust = subDataService.CreateNewCustomer(_customer, Acceptance, clubLabel, clubId);
 
@@ -45,10 +45,10 @@ namespace PelroRo.Services
             // Queued before the sold check, so it is added even when false is returned.
             _context.Customers.Add(cust);
 
-            if (kVorNothing != null)
+            if (newestData != null)
             {
                 // A newest row of type "V" means already sold and gives false; otherwise true.
-                if (kVorNothing.DataType == "V")
+                if (newestData.DataType == "V")
                 {
                     return (false, string.Empty);
                 }

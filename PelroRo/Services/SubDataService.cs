@@ -89,8 +89,8 @@ public class SubDataService
     {
         await using var context = new BrilaLiaContext();
 
-        var rr = context.Clubs.SingleOrDefault(t => t.ClubId == clubId);
-        return rr?.ClubLabel ?? string.Empty;
+        var club = context.Clubs.SingleOrDefault(t => t.ClubId == clubId);
+        return club?.ClubLabel ?? string.Empty;
     }
 
     /// <summary>
@@ -111,16 +111,16 @@ public class SubDataService
             return (1.0M, null);
         if (lastRounds.Any(t => t.ClubId == clubId))
         {
-            var clubByTypeX = CalculateClubByTypeXForRounds(lastRounds, clubId, acceptance);
+            var roundsAtClub = CalculateRoundsAtClub(lastRounds, clubId, acceptance);
             var lastAccessDate = GetLastAccessDateForClub(lastRounds, clubId);
 
             // For 23701003 exactly one 18-hole round there returns 1.0; two or more fall through
             // to 0.0.
-            if (IsAcceptance23701003(acceptance, clubByTypeX))
+            if (IsOneFlexiRoundAtClub(acceptance, roundsAtClub))
             {
                 return (1.0M, lastAccessDate);
             }
-            if (clubByTypeX < 1.00M)
+            if (roundsAtClub < 1.00M)
             {
                 return (0.5M, lastAccessDate);
             }
@@ -141,12 +141,12 @@ public class SubDataService
     /// </summary>
     private static List<Data> GetLastRounds(BrilaLiaContext context, int acceptance, int card)
     {
-        var tempResult = context.Datas
+        var records = context.Datas
             .Where(t => t.Acceptance == acceptance && t.CardNumber == card)
             .OrderByDescending(t => t.AccessDate)
             .ToList();
 
-        return tempResult.TakeWhile(t => t.DataType != "V" && t.DataType != "K").ToList();
+        return records.TakeWhile(t => t.DataType != "V" && t.DataType != "K").ToList();
     }
 
     private static bool NoValidRoundsFound(IEnumerable<Data> lastRounds, int acceptance)
@@ -154,11 +154,11 @@ public class SubDataService
         return lastRounds == null || !lastRounds.Any() || acceptance == 43636301;
     }
 
-    private static decimal CalculateClubByTypeXForRounds(IEnumerable<Data> lastRounds, int clubId, int acceptance)
+    private static decimal CalculateRoundsAtClub(IEnumerable<Data> lastRounds, int clubId, int acceptance)
     {
         var roundsClubByType3 = CountRoundsByType(lastRounds, clubId, "3");
         var roundsClubByType9 = CountRoundsByType(lastRounds, clubId, "9");
-        return CalculateClubByTypeX(roundsClubByType3, roundsClubByType9, acceptance);
+        return CalculateWeightedRounds(roundsClubByType3, roundsClubByType9, acceptance);
     }
 
     private static DateTime? GetLastAccessDateForClub(IEnumerable<Data> lastRounds, int clubId)
@@ -172,16 +172,16 @@ public class SubDataService
         return lastRounds.Count(t => t.ClubId == clubId && t.DataType == dataType);
     }
 
-    private static decimal CalculateClubByTypeX(int roundsClubByType3, int roundsClubByType9, int acceptance)
+    private static decimal CalculateWeightedRounds(int roundsClubByType3, int roundsClubByType9, int acceptance)
     {
         // 18-hole rounds count 1 and 9-hole rounds 0.5; for example, one "3" and one "9" give 1.5.
         // For 23701003 only "3" rows count.
         return acceptance != 23701003 ? roundsClubByType3 + 0.5M * roundsClubByType9 : roundsClubByType3;
     }
 
-    private static bool IsAcceptance23701003(int acceptance, decimal clubByTypeX)
+    private static bool IsOneFlexiRoundAtClub(int acceptance, decimal roundsAtClub)
     {
-        return acceptance == 23701003 && clubByTypeX == 1.00M;
+        return acceptance == 23701003 && roundsAtClub == 1.00M;
     }
 
     #region Mandate
