@@ -196,7 +196,7 @@ public class DataService : IDataService
     public async Task<bool> BookingAccess(string cardNumber, string dataType, string lastName, string firstName, string email, int acceptance)
     {
         using BrilaLiaContext context = new();
-            var idx = GetIdx(ref dataType, acceptance, 0);
+            var recordCount = GetRecordCount(ref dataType, acceptance, 0);
             var cardNumberParsed = int.Parse(cardNumber);
             var dataVirtual = _subDataService.GetVk(acceptance, cardNumber);
             var existingData = context.Datas.FirstOrDefault(t => t.Acceptance == acceptance && t.CardNumber == cardNumberParsed && t.DataType == DataTypeK);
@@ -210,7 +210,7 @@ public class DataService : IDataService
             {
                 return false; // Keine Virtuelle || K-Data, Karte verkaufen
             }
-            for (var i = 0; i < idx; i++)
+            for (var i = 0; i < recordCount; i++)
             {
                 // Each record gets an AccessDate one second later than the one before.
                 // GetRestRounds reads the newest record by AccessDate, so the second record of a
@@ -290,32 +290,32 @@ public class DataService : IDataService
 
     /// <summary>
     /// Returns how many booking records one counter booking writes for this acceptance. An
-    /// acceptance not listed here returns the passed-in idx, which callers pass as 0, so no record
-    /// is written at all.
+    /// acceptance not listed here returns the passed-in recordCount, which callers pass as 0, so no
+    /// record is written at all.
     /// </summary>
-    private static int GetIdx(ref string sa, int acceptance, int idx)
+    private static int GetRecordCount(ref string sa, int acceptance, int recordCount)
     {
         switch (acceptance)
         {
             case 23701002:
-                idx = 1;
+                recordCount = 1;
                 break;
             case 23701003:
                 // For 23701003 an 18-hole booking ("3") is written as two records, each deducting
                 // one round. A 9-hole request is stored as a single "3" record, so it also deducts
                 // a full round.
-                idx = sa == "3" ? 2 : 1;
+                recordCount = sa == "3" ? 2 : 1;
                 // Bookung verwendet 9 Loch Länge, aber abspeichern tun wir 3
                 if (sa == "9") sa = "3";
                 break;
             case 21379010:
-                idx = 1;
+                recordCount = 1;
                 break;
             case 43636301:
-                idx = 1;
+                recordCount = 1;
                 break;
         }
-        return idx;
+        return recordCount;
     }
     
     /// <summary>
@@ -364,20 +364,20 @@ public class DataService : IDataService
         {
             if (acceptance != 43636301)
             {
-                var lstR = context.Datas.Where(t => t.Acceptance == acceptance && t.CardNumber == cardNumber)
+                var records = context.Datas.Where(t => t.Acceptance == acceptance && t.CardNumber == cardNumber)
                     .OrderByDescending(t => t.AccessDate).Select(tu => new { tu.DataType, tu.AccessDate, tu.RestRounds }).ToList();
-                if (lstR.Any())
+                if (records.Any())
                 {
-                    return lstR[0].RestRounds;
+                    return records[0].RestRounds;
                 }
             }
             else
             {
-                var lstR = context.Datas.Where(t => t.Acceptance == acceptance && t.CardNumber == cardNumber && t.AccessDate > currentYear)
+                var records = context.Datas.Where(t => t.Acceptance == acceptance && t.CardNumber == cardNumber && t.AccessDate > currentYear)
                     .OrderByDescending(t => t.AccessDate).Select(tu => new { tu.DataType, tu.AccessDate, tu.RestRounds }).ToList();
-                if( lstR.Any() )
+                if( records.Any() )
                 {
-                    return lstR[0].RestRounds;
+                    return records[0].RestRounds;
                 }
             }
             return 0.0m;
@@ -548,23 +548,23 @@ public class DataService : IDataService
 
         try
         {
-            var result1 = context.Cards
+            var groups = context.Cards
                 .Where(t => t.Acceptance == acceptance && t.GroupNr.HasValue && t.GroupNr > 0)
                 .Select(t => new HelperGroup
                 {
                     GroupName = t.Group,
                     GroupNr = t.GroupNr
                 }).ToList();
-            var result2 = result1
+            var distinctGroups = groups
                 .DistinctBy(t => t.GroupNr).ToList();
-            foreach (var t in result2)
+            foreach (var t in distinctGroups)
             {
                 t.Cards = context.Cards
                     .Where(tt => tt.Acceptance == acceptance && tt.GroupNr == t.GroupNr)
                     .Select(tt => tt.CardNumber).OrderBy(b => b).ToList();
 
             }
-            result = result2.ConvertAll(input => (IGroup)input);
+            result = distinctGroups.ConvertAll(input => (IGroup)input);
         }
         catch(AggregateException)
         {
@@ -646,15 +646,15 @@ public class DataService : IDataService
             }
             try
             {
-                var lst2 = new List<Data>()!;
+                var records = new List<Data>()!;
 
                 if (clubId != null)
                 {
-                    lst2 = FilterByAcceptanceAndClub(mandant, cardNumberStart, cardNumberEnd, dateStart, dateEnd, clubId, context);
+                    records = FilterByAcceptanceAndClub(mandant, cardNumberStart, cardNumberEnd, dateStart, dateEnd, clubId, context);
                 }
                 else
                 { 
-                    lst2 = FilterByAcceptance(mandant, cardNumberStart, cardNumberEnd, dateStart, dateEnd, context);
+                    records = FilterByAcceptance(mandant, cardNumberStart, cardNumberEnd, dateStart, dateEnd, context);
                 }
 
                 // Es kann ein einzelner DataType abgefragt werden oder alle
@@ -662,9 +662,9 @@ public class DataService : IDataService
                 {
                     // trim narrows the result to one data type after the query; blank keeps all
                     // three types.
-                    lst2 = lst2.Where(t => t.DataType == trim).ToList();
+                    records = records.Where(t => t.DataType == trim).ToList();
                 }
-                lst.AddRange(lst2!);
+                lst.AddRange(records!);
                 return lst;
             }
             catch
@@ -678,10 +678,10 @@ public class DataService : IDataService
         DateTime dateStart, DateTime dateEnd, int? clubId, BrilaLiaContext context, List<IData> lst)
     {
         // nach Club Filtern
-        List<Data> lst4 = null;
+        List<Data> records = null;
         if (clubId != null)
         {
-            lst4 = context.Datas.Where(t =>
+            records = context.Datas.Where(t =>
                     t.ClubId == clubId &&
                     (t.DataType == "3" || t.DataType == "9" || t.DataType == "V") &&
                     t.AccessDate.Value.Date >= dateStart.Date && t.AccessDate.Value.Date <= dateEnd.Date &&
@@ -690,7 +690,7 @@ public class DataService : IDataService
         }
         else
         {
-            lst4 = context.Datas.Where(t =>
+            records = context.Datas.Where(t =>
                     (t.DataType == "3" || t.DataType == "9" || t.DataType == "V") &&
                     t.AccessDate.Value.Date >= dateStart.Date && t.AccessDate.Value.Date <= dateEnd.Date &&
                     t.CardNumber >= cardNumberStart && t.CardNumber <= cardNumberEnd)
@@ -699,10 +699,10 @@ public class DataService : IDataService
 
         if (!string.IsNullOrWhiteSpace(trim))
         {
-            lst4 = lst4.Where(t => t.DataType == trim).ToList();
+            records = records.Where(t => t.DataType == trim).ToList();
         }
 
-        lst.AddRange(lst4!);
+        lst.AddRange(records!);
         return lst;
     }
 
@@ -732,33 +732,33 @@ public class DataService : IDataService
     {
         try
         {
-            var kM = await DB.Find<MongoModels.Data>().Match(t => t.PId == k.Id).ExecuteSingleAsync();
-            if (kM != null)
+            var mongoData = await DB.Find<MongoModels.Data>().Match(t => t.PId == k.Id).ExecuteSingleAsync();
+            if (mongoData != null)
             {
-                kM.DataType = EnumDataType.V;
-                kM.Dgv = _clubId;
-                kM.ClubName = _stationLabel;
-                kM.FirstName = k.FirstName;
-                kM.LastName = k.LastName;
-                kM.AccessDate = k.AccessDate.Value.ToDate();
-                kM.Access = k.AccessDate.Value;
-                kM.NewAccessDate = k.AccessDate.Value;
-                kM.Inactive = false;
+                mongoData.DataType = EnumDataType.V;
+                mongoData.Dgv = _clubId;
+                mongoData.ClubName = _stationLabel;
+                mongoData.FirstName = k.FirstName;
+                mongoData.LastName = k.LastName;
+                mongoData.AccessDate = k.AccessDate.Value.ToDate();
+                mongoData.Access = k.AccessDate.Value;
+                mongoData.NewAccessDate = k.AccessDate.Value;
+                mongoData.Inactive = false;
                 // Prices are stored in cents in SQL and as decimal amounts in the document store.
                 // For example, 11900 becomes 119.00.
-                kM.Price = k.Price / 100.00m;
-                kM.DiscountPrice = k.Price / 100.00m;
-                kM.MaxRounds = k.MaxRounds;
-                kM.RestRounds = k.RestRounds;
-                var cM = await kM.Card.ToEntityAsync();
-                cM.SoldDate = DateTime.Today.AddHours(3).ToDate();
-                cM.CardType = EnumCardType.DigitalCard;
-                cM.MaxRounds = k.MaxRounds;
-                cM.RestRounds = k.RestRounds;
-                cM.Email = k.Email;
-                cM.AppPin = k.KundenPin;
-                await cM.SaveAsync();
-                await kM.SaveAsync();
+                mongoData.Price = k.Price / 100.00m;
+                mongoData.DiscountPrice = k.Price / 100.00m;
+                mongoData.MaxRounds = k.MaxRounds;
+                mongoData.RestRounds = k.RestRounds;
+                var mongoCard = await mongoData.Card.ToEntityAsync();
+                mongoCard.SoldDate = DateTime.Today.AddHours(3).ToDate();
+                mongoCard.CardType = EnumCardType.DigitalCard;
+                mongoCard.MaxRounds = k.MaxRounds;
+                mongoCard.RestRounds = k.RestRounds;
+                mongoCard.Email = k.Email;
+                mongoCard.AppPin = k.KundenPin;
+                await mongoCard.SaveAsync();
+                await mongoData.SaveAsync();
             }
         }
         catch (AggregateException)
@@ -995,26 +995,26 @@ public class DataService : IDataService
             context.Add(c);
         }
         context.SaveChanges();
-        var cM = await DB.Find<MongoModels.Card>().Match(t => t.Acceptance == acceptance && t.CardNumber == c.CardNumber)
+        var mongoCard = await DB.Find<MongoModels.Card>().Match(t => t.Acceptance == acceptance && t.CardNumber == c.CardNumber)
             .ExecuteSingleAsync();
-        if (cM != null)
+        if (mongoCard != null)
         {
-            cM.CardNumber = int.Parse(cardNumber);
-            cM.ClubId = _clubId;
-            cM.ClubName = _stationLabel;
-            cM.FirstName = currentCustomer.FirstName;
-            cM.ValidFrom = c.ValidFrom.GetValueOrDefault();
+            mongoCard.CardNumber = int.Parse(cardNumber);
+            mongoCard.ClubId = _clubId;
+            mongoCard.ClubName = _stationLabel;
+            mongoCard.FirstName = currentCustomer.FirstName;
+            mongoCard.ValidFrom = c.ValidFrom.GetValueOrDefault();
             // Document-store dates are written three hours past midnight, as in
             // SetValidTillDateRoundsNull.
-            cM.ValidTill = c.ValidTill.GetValueOrDefault().AddHours(3).ToDate();
-            cM.ValidDate = c.ValidFrom.GetValueOrDefault().AddHours(3).ToDate();
-            cM.DateOfExpiry = DateTime.Now.Date;
-            cM.LastName = currentCustomer.LastName;
+            mongoCard.ValidTill = c.ValidTill.GetValueOrDefault().AddHours(3).ToDate();
+            mongoCard.ValidDate = c.ValidFrom.GetValueOrDefault().AddHours(3).ToDate();
+            mongoCard.DateOfExpiry = DateTime.Now.Date;
+            mongoCard.LastName = currentCustomer.LastName;
         }
         else
         {
             var mandate = await DB.Find<MongoModels.Mandate>().Match(t => t.Acceptance == acceptance).ExecuteSingleAsync();
-            cM = new MongoModels.Card()
+            mongoCard = new MongoModels.Card()
             {
                 CardType = EnumCardType.Card,
                 Mandate = mandate,
@@ -1034,27 +1034,27 @@ public class DataService : IDataService
 
         try
         {
-            await cM.SaveAsync();
+            await mongoCard.SaveAsync();
         }
         catch (MongoBulkWriteException)
         {
-            cM = await DB.Find<MongoModels.Card>()
+            mongoCard = await DB.Find<MongoModels.Card>()
                 .Match(t => t.Acceptance == acceptance && t.CardNumber == c.CardNumber)
                 .ExecuteSingleAsync();
-            if (cM != null)
+            if (mongoCard != null)
             {
-                cM.CardNumber = int.Parse(cardNumber);
-                cM.ClubId = _clubId;
-                cM.ClubName = _stationLabel;
-                cM.FirstName = currentCustomer.FirstName;
-                cM.ValidFrom = DateTime.Now.Date;
-                cM.ValidTill = c.ValidTill.GetValueOrDefault().AddHours(3).ToDate();
-                cM.ValidDate = c.ValidFrom.GetValueOrDefault().AddHours(3).ToDate();
-                cM.DateOfExpiry = DateTime.Now.Date;
-                cM.LastName = currentCustomer.LastName;
+                mongoCard.CardNumber = int.Parse(cardNumber);
+                mongoCard.ClubId = _clubId;
+                mongoCard.ClubName = _stationLabel;
+                mongoCard.FirstName = currentCustomer.FirstName;
+                mongoCard.ValidFrom = DateTime.Now.Date;
+                mongoCard.ValidTill = c.ValidTill.GetValueOrDefault().AddHours(3).ToDate();
+                mongoCard.ValidDate = c.ValidFrom.GetValueOrDefault().AddHours(3).ToDate();
+                mongoCard.DateOfExpiry = DateTime.Now.Date;
+                mongoCard.LastName = currentCustomer.LastName;
             }
 
-            await cM.SaveAsync();
+            await mongoCard.SaveAsync();
         }
     }
 
@@ -1182,14 +1182,14 @@ public class DataService : IDataService
             else
                 fullRoundPossible = true;
         }
-        var playedItGroup = _subDataService.GetK(int.Parse(cardMeta.Acceptance), cardMeta.CardNumber);
-        if (playedItGroup != null)
+        var kRecord = _subDataService.GetK(int.Parse(cardMeta.Acceptance), cardMeta.CardNumber);
+        if (kRecord != null)
         {
-            clubId = playedItGroup.ClubId;
+            clubId = kRecord.ClubId;
             // The club counts as already played only when the "K" record's ClubId has more than
             // five digits and is not 780078. In that case the response hides the name and shows
             // the changer.
-            isClubAlreadyPlayed = playedItGroup.ClubId is not null && playedItGroup.ClubId.ToString().Length > 5 && playedItGroup.ClubId != 780078;
+            isClubAlreadyPlayed = kRecord.ClubId is not null && kRecord.ClubId.ToString().Length > 5 && kRecord.ClubId != 780078;
         }
         
         var email = string.Empty;
@@ -1282,7 +1282,7 @@ public class DataService : IDataService
                 Email = email,
                 ValidTill = validTill?.Date,
                 ValidFrom = sold?.Date,
-                ExistSoldData = playedItGroup == null,
+                ExistSoldData = kRecord == null,
                 Message = $"Karte ist abgelaufen am {validTill:dd.MM.yyyy}",
                 Name = lastRecord?.LastName ?? string.Empty,
                 FirstName = lastRecord?.FirstName ?? string.Empty,               
@@ -1298,7 +1298,7 @@ public class DataService : IDataService
                 Email = email,
                 ValidTill = validTill?.Date,
                 ValidFrom = sold?.Date,
-                ExistSoldData = playedItGroup == null,
+                ExistSoldData = kRecord == null,
                 Message = $"Karte gesperrt: {card!.ClosedReason}",
                 Name = lastRecord?.LastName ?? string.Empty,
                 FirstName = lastRecord?.FirstName ?? string.Empty
@@ -1316,7 +1316,7 @@ public class DataService : IDataService
                 Email = email,
                 ValidTill = validTill?.Date,
                 ValidFrom = sold?.Date,
-                ExistSoldData = playedItGroup == null,
+                ExistSoldData = kRecord == null,
                 Message = $"Im Club wurde schon am {playedDate:dd.MM.yyyy} gespielt",
                 Name = lastRecord?.LastName??string.Empty,
                 FirstName = lastRecord?.FirstName??string.Empty,
@@ -1325,7 +1325,7 @@ public class DataService : IDataService
         }
         if (cardMeta.Acceptance == "43636301" && selling)
         {
-            playedItGroup = new Data
+            kRecord = new Data
             {
                 CardNumber = int.Parse(cardMeta.CardNumber),
                 DataType = DataTypeK,
@@ -1349,7 +1349,7 @@ public class DataService : IDataService
             Is9LochRoundsAllowed = true,
             Email = email,
             RestRounds = restRounds,
-            ExistSoldData = playedItGroup == null,
+            ExistSoldData = kRecord == null,
             MaxAccesses = lastRecord?.MaxRounds ?? 0,
             MaxClubAccesses = maxRounds,
         };
@@ -1558,8 +1558,8 @@ public class DataService : IDataService
     }
 
     /// <summary>
-    /// Mirrors GetIdx for manual entries: two records for an 18-hole "3" on 23701003, one in every
-    /// other case. Unlike GetIdx, it does not rewrite "9" to "3".
+    /// Mirrors GetRecordCount for manual entries: two records for an 18-hole "3" on 23701003, one in
+    /// every other case. Unlike GetRecordCount, it does not rewrite "9" to "3".
     /// </summary>
     private int CalculateOccurrences(string dataType, int acceptanceCode)
     {
@@ -1616,7 +1616,7 @@ public class DataService : IDataService
         // The SQL save must come first so that d.Id exists; the document-store copy links to it
         // through PId.
         context.SaveChanges(true);
-        var sendViaRest = new MongoModels.Data()
+        var mongoData = new MongoModels.Data()
         {
             Acceptance = d.Acceptance,
             MaxRounds = d.MaxRounds,
@@ -1636,7 +1636,7 @@ public class DataService : IDataService
             NewAccessDate = (DateTime)d.AccessDate,
             PId = d.Id
         };
-        await sendViaRest.SaveAsync();
+        await mongoData.SaveAsync();
         // Closing an exhausted card runs after both stores hold the record, and its errors are
         // swallowed.
         try
@@ -1657,18 +1657,18 @@ public class DataService : IDataService
     /// Increments the mandant's GueltigkeitV counter and returns it as a whole number. Without a
     /// mandant it returns minutes and seconds of the current time; for example, 5:07 gives "5077".
     /// </summary>
-    public async Task<string> GetNextFree(int a)
+    public async Task<string> GetNextFree(int mandant)
     {
-        string ma = a.ToString();
+        string strMandant = mandant.ToString();
         await using BrilaLiaContext context = new();
         try
         {
-            var man = context.Mandants.FirstOrDefault(t => t.Mandant1 == ma);
-            if (man != null)
+            var mandantRow = context.Mandants.FirstOrDefault(t => t.Mandant1 == strMandant);
+            if (mandantRow != null)
             {
-                man.GueltigkeitV += 1.00m;
+                mandantRow.GueltigkeitV += 1.00m;
                 await context.SaveChangesAsync();
-                return Convert.ToInt32(man.GueltigkeitV).ToString();
+                return Convert.ToInt32(mandantRow.GueltigkeitV).ToString();
             }
 
             // Format "msss" is minute, two-digit seconds, then seconds again.
@@ -2085,7 +2085,7 @@ public class DataService : IDataService
     /// The first call for a club stores a disabled state, so it returns false. True requires an
     /// available, not-installed, enabled update for this instance with a non-blank URL.
     /// </summary>
-    public async Task<(bool, SoftwareState?)> CheckUpdate(int clubId, int instancdId)
+    public async Task<(bool, SoftwareState?)> CheckUpdate(int clubId, int instanceId)
     {
         var softwareState = await DB.Find<SoftwareState>().Match(t => t.ClubId == clubId && t.SoftwareName == "BrilaLia Pelroro").ExecuteSingleAsync();
         if (softwareState == null)
@@ -2093,7 +2093,7 @@ public class DataService : IDataService
             softwareState = new SoftwareState()
             {
                 ClubId = clubId,
-                InstanceId = instancdId,
+                InstanceId = instanceId,
                 SoftwareName = "BrilaLia Pelroro",
                 IsInstalled = false,
                 IsUpdateAvailable = false,
@@ -2106,7 +2106,7 @@ public class DataService : IDataService
             await softwareState.SaveAsync();
         }
         if (softwareState?.IsUpdateAvailable == true && softwareState.IsInstalled == false &&
-            softwareState.IsEnabled && softwareState.InstanceId == instancdId &&
+            softwareState.IsEnabled && softwareState.InstanceId == instanceId &&
             !string.IsNullOrWhiteSpace(softwareState.UpdateUrl))
         {
             return (true, softwareState);
