@@ -43,7 +43,7 @@ namespace StatisticViews.ViewModels
             set => SetProperty(ref _scopedRegionManager, value);
         }
 
-        public ICommand ResetCommand => _resetComamnd ?? (_resetComamnd = new DelegateCommand(ResetExecute));
+        public ICommand ResetCommand => _resetCommand ?? (_resetCommand = new DelegateCommand(ResetExecute));
         public ICommand ExecuteFilterCommand => _executeFilterCommand ?? (_executeFilterCommand = new DelegateCommand(ExecuteFilterExecute));
         public ICommand ExportCommand => _exportCommand ?? (_exportCommand = new DelegateCommand(ExportExecute));
         public ICommand ShowHelpCommand => _showHelpCommand ?? (_showHelpCommand = new DelegateCommand(ShowHelpExecute));
@@ -58,7 +58,7 @@ namespace StatisticViews.ViewModels
 
         #region private memebers
         private Prism.Navigation.Regions.IRegionManager _scopedRegionManager;
-        private ICommand _resetComamnd;
+        private ICommand _resetCommand;
         private ICommand _executeFilterCommand;
         private ICommand _exportCommand;
         private ICommand _showHelpCommand;
