@@ -56,7 +56,7 @@ namespace StatisticViews.ViewModels
         }
         #endregion
 
-        #region private memebers
+        #region private members
         private Prism.Navigation.Regions.IRegionManager _scopedRegionManager;
         private ICommand _resetCommand;
         private ICommand _executeFilterCommand;
@@ -245,7 +245,7 @@ namespace StatisticViews.ViewModels
 
         #endregion
 
-        #region public mehods
+        #region public methods
 
         public IView View { get; set; }
         #endregion
