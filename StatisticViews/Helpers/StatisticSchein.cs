@@ -13,7 +13,7 @@ namespace StatisticViews.Helpers
         /// inch.
         /// </summary>
         private const double PaperSizeWidth = 768;
-        private const double PaperSizeHeight = (double)1_152;
+        private const double PaperSizeHeight = 1152;
         private const double SideMargin = 18.24;
         private const double TopMargin = 0;
         public FixedDocument CreateDocument(StatisticViewModel model)

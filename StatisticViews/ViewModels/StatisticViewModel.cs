@@ -95,7 +95,7 @@ namespace StatisticViews.ViewModels
             _selectedItem = "Alle";
             FillLegend();
             View = view;
-            View.ViewModel = (IViewModelFirst)this;
+            View.ViewModel = this;
             InitializeMandanten();
         }
         #endregion

@@ -54,7 +54,7 @@ namespace StatisticViews.Views
                     tbFirstName = { Text = data.FirstName },
                     tbDate = { Text = $"{data.AccessDate.GetValueOrDefault():dd.MM.yyyy HH:mm:ss}"},
                     tbClub = { Text = data.ClubId.ToString() },
-                    tbPrice = { Text = $"{((decimal?)data.Price / 100.00M):#,##0.00}" }
+                    tbPrice = { Text = $"{(data.Price / 100.00M):#,##0.00}" }
                 };
                 stData.Children.Add(row);
             }
