@@ -222,8 +222,7 @@ namespace StatisticViews.ViewModels
         private void ExportExecute()
         {
             IsWorking = true;
-            string path = @"C:\";
-            ExportExcel(path);
+            ExportExcel(@"C:\");
             IsWorking = false;
             MessageBox.Show("Export ist beendet!", "", MessageBoxButton.OK, MessageBoxImage.Information);
         }
