@@ -22,9 +22,9 @@ namespace StatisticViews.Helpers
             document.DocumentPaginator.PageSize = new Size(PaperSizeWidth, PaperSizeHeight);
             // One page per 40 records, rounded up: 85 records give 3 pages. With no data, the
             // document has no pages.
-            int paperNumber = (model.FilterData?.Count ?? 0) / 40;
-            if ((model.FilterData?.Count ?? 0) % 40 > 0) paperNumber += 1;
-            for (int i = 0; i < paperNumber; i++)
+            int pageCount = (model.FilterData?.Count ?? 0) / 40;
+            if ((model.FilterData?.Count ?? 0) % 40 > 0) pageCount += 1;
+            for (int i = 0; i < pageCount; i++)
             {
                 PageContent pageContent = new PageContent();
                 FixedPage page = CreatePage();

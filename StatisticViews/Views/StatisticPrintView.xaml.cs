@@ -37,9 +37,9 @@ namespace StatisticViews.Views
                 model.FilterData = new List<IData>();
             }
             // Rounds up: 85 records at 40 per page give 2 full pages plus 1 partial page, so 3.
-            int paperNumber = model.FilterData.Count / numberPerPage;
-            if (model.FilterData.Count % numberPerPage > 0) paperNumber += 1;
-            tbPage.Text = $"Seite {page+1} von {paperNumber}";
+            int pageCount = model.FilterData.Count / numberPerPage;
+            if (model.FilterData.Count % numberPerPage > 0) pageCount += 1;
+            tbPage.Text = $"Seite {page+1} von {pageCount}";
             tbDate.Text = $"{DateTime.Now:dd.MM.yyyy}";
             var records = model.FilterData.Skip(page*numberPerPage).Take(numberPerPage);
             foreach(var data in records)
