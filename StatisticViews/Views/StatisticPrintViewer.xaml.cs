@@ -35,8 +35,8 @@ namespace StatisticViews.Views
         private void WindowLoaded(object sender, RoutedEventArgs e)
         {
             StatisticSchein schein = new StatisticSchein();
-            documentViewer1.Document = schein.CreateDocument(model).DocumentPaginator.Source;
-            textBlock1.Text = String.Format("Statistik vom {0:dd.MM.yyyy}", DateTime.Now);
+            documentViewer.Document = schein.CreateDocument(model).DocumentPaginator.Source;
+            titleText.Text = String.Format("Statistik vom {0:dd.MM.yyyy}", DateTime.Now);
         }
 
         /// <summary>
@@ -48,16 +48,16 @@ namespace StatisticViews.Views
             PrintDialog printDialog = new PrintDialog();
             printDialog.PageRangeSelection = PageRangeSelection.UserPages;
             printDialog.UserPageRangeEnabled = true;
-            printDialog.PageRange = new PageRange(1, documentViewer1.Document.DocumentPaginator.PageCount);
+            printDialog.PageRange = new PageRange(1, documentViewer.Document.DocumentPaginator.PageCount);
             // If the dialog is cancelled, nothing is printed.
             if(printDialog.ShowDialog().Value)
             {
-                DocumentPaginator paginator = documentViewer1.Document.DocumentPaginator;
+                DocumentPaginator paginator = documentViewer.Document.DocumentPaginator;
                 // Only a user page selection is wrapped to the chosen range. Any other choice
                 // prints the full paginator.
                 if (printDialog.PageRangeSelection == PageRangeSelection.UserPages)
                 {
-                    paginator = new PageRangeDocumentPaginator(documentViewer1.Document.DocumentPaginator, printDialog.PageRange);
+                    paginator = new PageRangeDocumentPaginator(documentViewer.Document.DocumentPaginator, printDialog.PageRange);
                 }
                 printDialog.PrintDocument(paginator, "Statistik");
             }
