@@ -118,8 +118,8 @@ public class ClearingSchein : IClearingSchein
         page.Background = Brushes.White;
 
         // Ensure page is set to some default size
-        page.Width = 768;
-        page.Height = 1152;
+        page.Width = PaperSizeWidth;
+        page.Height = PaperSizeHeight;
         return page;
     }
 
