@@ -114,26 +114,26 @@ namespace ClearingViews.Views
                         break;
                 }
 
-                float Clearing1 = 0;    // an Clearing
-                float Clearing2 = 0;    // von Clearing
+                float toClearing = 0;    // an Clearing
+                float fromClearing = 0;    // von Clearing
                 // Amounts are parsed back from the formatted display texts. They are in euros,
                 // rounded to two decimals, and depend on the culture's separators. When sales plus
-                // deposits exceed rounds, Clearing1 is computed; otherwise Clearing2 is.
+                // deposits exceed rounds, toClearing is computed; otherwise fromClearing is.
                 if (Convert.ToSingle(tbVerkaufspreis.Text) + Convert.ToSingle(tbPfandpreis.Text) > Convert.ToSingle(tbRundenpreis.Text))
                 {
-                    Clearing2 = 0;
+                    fromClearing = 0;
                     if (model.CurrentStation.Acceptance == "26122001")
                     {
                         if (Convert.ToSingle(tbVerkaufspreis.Text) > 0)
                         {
                             // Deducts rabatt per net sale, and only when the sales total is
                             // positive. For example, 3 net sales at 5 reduce the amount by 15.
-                            Clearing1 = Convert.ToSingle(tbVerkaufspreis.Text) - int.Parse(tbVerkauftAnzahl.Text) * rabatt
+                            toClearing = Convert.ToSingle(tbVerkaufspreis.Text) - int.Parse(tbVerkauftAnzahl.Text) * rabatt
                                       - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
                         }
                         else
                         {
-                            Clearing1 = Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbRundenpreis.Text)
+                            toClearing = Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbRundenpreis.Text)
                                       + Convert.ToSingle(tbPfandpreis.Text);
                         }
                     }
@@ -143,21 +143,21 @@ namespace ClearingViews.Views
                         {
                             // 50% Rabatt - 23701001
                             if (model.CurrentStation.Acceptance == "23701001")
-                                Clearing1 = (Convert.ToSingle(tbVerkaufspreis.Text) / 100 * 50) - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
+                                toClearing = (Convert.ToSingle(tbVerkaufspreis.Text) / 100 * 50) - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
                             else
                             {
-                                Clearing1 = (Convert.ToSingle(tbVerkaufspreis.Text) / 2) - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
+                                toClearing = (Convert.ToSingle(tbVerkaufspreis.Text) / 2) - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
                             }
                         }
                         else
                         {
                             if (model.CurrentStation.Acceptance == "23701002")
                             {
-                                Clearing1 = Convert.ToSingle(tbVerkaufspreis.Text) - int.Parse(tbVerkauftAnzahl.Text) * rabatt - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
+                                toClearing = Convert.ToSingle(tbVerkaufspreis.Text) - int.Parse(tbVerkauftAnzahl.Text) * rabatt - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
                             }
                             else
                             {
-                                Clearing1 = Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
+                                toClearing = Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbRundenpreis.Text) + Convert.ToSingle(tbPfandpreis.Text);
                             }
                         }
                     }
@@ -168,12 +168,12 @@ namespace ClearingViews.Views
                     {
                         if (Convert.ToSingle(tbVerkaufspreis.Text) > 0)
                         {
-                            Clearing2 = Convert.ToSingle(tbRundenpreis.Text) + int.Parse(tbVerkauftAnzahl.Text) * rabatt
+                            fromClearing = Convert.ToSingle(tbRundenpreis.Text) + int.Parse(tbVerkauftAnzahl.Text) * rabatt
                                       - Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbPfandpreis.Text);
                         }
                         else
                         {
-                            Clearing2 = Convert.ToSingle(tbRundenpreis.Text) - Convert.ToSingle(tbVerkaufspreis.Text)
+                            fromClearing = Convert.ToSingle(tbRundenpreis.Text) - Convert.ToSingle(tbVerkaufspreis.Text)
                                       - Convert.ToSingle(tbPfandpreis.Text);
                         }
                     }
@@ -182,39 +182,39 @@ namespace ClearingViews.Views
                         if (model.CurrentStation.Acceptance == "23701001" || model.CurrentStation.Acceptance == "23701004")
                         {
                             if (model.CurrentStation.Acceptance == "23701001")
-                                Clearing2 = Convert.ToSingle(tbRundenpreis.Text) - (Convert.ToSingle(tbVerkaufspreis.Text) / 100 * 50) - Convert.ToSingle(tbPfandpreis.Text);
+                                fromClearing = Convert.ToSingle(tbRundenpreis.Text) - (Convert.ToSingle(tbVerkaufspreis.Text) / 100 * 50) - Convert.ToSingle(tbPfandpreis.Text);
                             else
                             {
-                                Clearing2 = Convert.ToSingle(tbRundenpreis.Text) - (Convert.ToSingle(tbVerkaufspreis.Text) / 2) - Convert.ToSingle(tbPfandpreis.Text);
+                                fromClearing = Convert.ToSingle(tbRundenpreis.Text) - (Convert.ToSingle(tbVerkaufspreis.Text) / 2) - Convert.ToSingle(tbPfandpreis.Text);
                             }
                         }
                         else
                         {
                             if (model.CurrentStation.Acceptance == "23701002")
                             {
-                                Clearing2 = Convert.ToSingle(tbRundenpreis.Text) + int.Parse(tbVerkauftAnzahl.Text) * rabatt - Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbPfandpreis.Text);
+                                fromClearing = Convert.ToSingle(tbRundenpreis.Text) + int.Parse(tbVerkauftAnzahl.Text) * rabatt - Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbPfandpreis.Text);
                             }
                             else
                             {
-                                Clearing2 = Convert.ToSingle(tbRundenpreis.Text) - Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbPfandpreis.Text);
+                                fromClearing = Convert.ToSingle(tbRundenpreis.Text) - Convert.ToSingle(tbVerkaufspreis.Text) - Convert.ToSingle(tbPfandpreis.Text);
                             }
                         }
                     }
-                    // In this branch Clearing1 is zeroed, so only Clearing2 can drive the output.
-                    Clearing1 = 0;
+                    // In this branch toClearing is zeroed, so only fromClearing can drive the output.
+                    toClearing = 0;
                 }
 
                 // If neither amount is positive, for example when everything balances exactly, the
                 // direction label and amount stay empty.
-                if (Clearing1 > 0)
+                if (toClearing > 0)
                 {
                     tbClearingDirection.Text = "an Clearing:";
-                    tbClearing.Text = $"{Clearing1:#,##0.00}";
+                    tbClearing.Text = $"{toClearing:#,##0.00}";
                 }
-                else if (Clearing2 > 0)
+                else if (fromClearing > 0)
                 {
                     tbClearingDirection.Text = "von Clearing:";
-                    tbClearing.Text = $"{Clearing2:#,##0.00}";
+                    tbClearing.Text = $"{fromClearing:#,##0.00}";
                 }
             }
             // Without MwSt, the label and value are blanked so that row prints empty.
