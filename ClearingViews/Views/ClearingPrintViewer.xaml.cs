@@ -33,8 +33,8 @@ namespace ClearingViews.Views
         {
             IClearingSchein schein = _containerProvider.Resolve<IClearingSchein>();
 
-            documentViewer1.Document = schein.CreateDocument(model).DocumentPaginator.Source;
-            textBlock1.Text = $"Clearing vom {DateTime.Now:dd.MM.yyyy}";
+            documentViewer.Document = schein.CreateDocument(model).DocumentPaginator.Source;
+            titleText.Text = $"Clearing vom {DateTime.Now:dd.MM.yyyy}";
         }
 
         private void OnPrint(object sender, ExecutedRoutedEventArgs e)
@@ -44,17 +44,17 @@ namespace ClearingViews.Views
             {
                 PageRangeSelection = PageRangeSelection.UserPages,
                 UserPageRangeEnabled = true,
-                PageRange = new PageRange(1, documentViewer1.Document.DocumentPaginator.PageCount),
+                PageRange = new PageRange(1, documentViewer.Document.DocumentPaginator.PageCount),
             };
             // ShowDialog returns false when the user cancels, and then nothing is printed.
             if (printDialog.ShowDialog().Value)
             {
-                DocumentPaginator documentPaginator = documentViewer1.Document.DocumentPaginator;
+                DocumentPaginator documentPaginator = documentViewer.Document.DocumentPaginator;
                 // Only a user page range needs the wrapping paginator. Any other selection prints
                 // the full document.
                 if (printDialog.PageRangeSelection == PageRangeSelection.UserPages)
                 {
-                    documentPaginator = new PageRangeDocumentPaginator(documentViewer1.Document.DocumentPaginator, printDialog.PageRange);
+                    documentPaginator = new PageRangeDocumentPaginator(documentViewer.Document.DocumentPaginator, printDialog.PageRange);
                 }
                 printDialog.PrintDocument(documentPaginator, "Clearing");
             }
