@@ -6,6 +6,7 @@ using SellingCards.Views;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
+using BrilaLia.Base.Enumerations;
 using BrilaLia.Base.Events;
 using BrilaLia.Base.Interfaces;
 using BrilaLia.Base.Regions;
@@ -39,7 +40,7 @@ namespace SellingCards.ViewModels
 
             // int.Parse throws on a non-numeric or out-of-range acceptance code. The club id is
             // passed only for acceptance "43636301"; every other code queries with null.
-            var metas = await _dataService.GetMeta(int.Parse(acceptance), false, acceptance == "43636301" ? clubId : null);
+            var metas = await _dataService.GetMeta(int.Parse(acceptance), false, acceptance == MandantType.GardeVex.Acceptance ? clubId : null);
 
             foreach (var meta in metas)
             {
