@@ -17,7 +17,7 @@ namespace DataLibrary
 {
     public class DataAccess : IDataAccess
     {
-        private const string UrlCardCeckUrlName = "CardCheckUrl";
+        private const string CardCheckUrlName = "CardCheckUrl";
         private const string Software = "BrilaLia Pelroro";
         /// <summary>
         /// Returns records whose CreatedOn falls on the calendar day of date, read as local time:
@@ -36,7 +36,7 @@ namespace DataLibrary
         /// Creates a disabled state record for the club on first call, so that call always reports
         /// no update.
         /// </summary>
-        public async Task<(bool, SoftwareState?)> CheckUpdate(int clubId, int instancdId)
+        public async Task<(bool, SoftwareState?)> CheckUpdate(int clubId, int instanceId)
         {
             var softwareState = await DB.Find<SoftwareState>().Match<SoftwareState>(t => t.ClubId == clubId && t.SoftwareName == Software).ExecuteSingleAsync();
             if (softwareState == null)
@@ -44,7 +44,7 @@ namespace DataLibrary
                 softwareState = new SoftwareState()
                 {
                     ClubId = clubId,
-                    InstanceId = instancdId,
+                    InstanceId = instanceId,
                     SoftwareName = Software,
                     IsInstalled = false,
                     IsUpdateAvailable = false,
@@ -58,7 +58,7 @@ namespace DataLibrary
             }
             // An update is offered only to the instance named in the record, when it is enabled,
             // not yet installed and has an update URL.
-            if (softwareState != null && softwareState.IsUpdateAvailable && !softwareState.IsInstalled && softwareState.IsEnabled && softwareState.InstanceId == instancdId && !string.IsNullOrWhiteSpace(softwareState.UpdateUrl))
+            if (softwareState != null && softwareState.IsUpdateAvailable && !softwareState.IsInstalled && softwareState.IsEnabled && softwareState.InstanceId == instanceId && !string.IsNullOrWhiteSpace(softwareState.UpdateUrl))
             {
                 return (true, softwareState);
             }
@@ -81,7 +81,7 @@ namespace DataLibrary
         /// </summary>
         public async Task<string> GetCardCheckUrl(int acceptance)
         {
-            var url = await DB.Find<CommonUrl>().Match<CommonUrl>(t => t.ClubId == 0 && t.UrlName == UrlCardCeckUrlName).ExecuteSingleAsync();
+            var url = await DB.Find<CommonUrl>().Match<CommonUrl>(t => t.ClubId == 0 && t.UrlName == CardCheckUrlName).ExecuteSingleAsync();
             if (url == null)
             {
                 url = new CommonUrl()
@@ -89,7 +89,7 @@ namespace DataLibrary
                     Acceptance = null,
                     ClubId = 0,
                     SoftwareName = Software,
-                    UrlName = UrlCardCeckUrlName,
+                    UrlName = CardCheckUrlName,
                     Url = @"https://cardcheck.example/de/112844-Kartenauskunft-Card-Check"
                 };
                 await url.SaveAsync();
