@@ -17,9 +17,9 @@ public interface IDataAccess
     /// <summary>
     /// The discount type may be null, so callers can pass no type at all.
     /// </summary>
-    Task<List<CheckinTerminals.Models.Discount>> GetSelectedDiscount(CheckinTerminals.Enums.DiscountType? student, string round);
+    Task<List<CheckinTerminals.Models.Discount>> GetSelectedDiscount(CheckinTerminals.Enums.DiscountType? discountType, string round);
     Task<CheckinTerminals.Models.GolfClub> GetGc(string dgv);
-    Task<bool> VerifyAsMember(int parse);
+    Task<bool> VerifyAsMember(int dgv);
 
     Task<List<Pelroro.Data>> GetDocumentsForDay(DateTime date);
 }
