@@ -102,33 +102,33 @@ namespace DataLibrary
         /// </summary>
         private int GetDayIndex()
         {
-            var iSDayToday = DateTime.Now.DayOfWeek;
-            int num = 0;
-            switch (iSDayToday)
+            var today = DateTime.Now.DayOfWeek;
+            int dayIndex = 0;
+            switch (today)
             {
                 case DayOfWeek.Monday:
-                    num = 0;
+                    dayIndex = 0;
                     break;
                 case DayOfWeek.Tuesday:
-                    num = 1;
+                    dayIndex = 1;
                     break;
                 case DayOfWeek.Wednesday:
-                    num = 2;
+                    dayIndex = 2;
                     break;
                 case DayOfWeek.Thursday:
-                    num = 3;
+                    dayIndex = 3;
                     break;
                 case DayOfWeek.Friday:
-                    num = 4;
+                    dayIndex = 4;
                     break;
                 case DayOfWeek.Saturday:
-                    num = 5;
+                    dayIndex = 5;
                     break;
                 case DayOfWeek.Sunday:
-                    num = 6;
+                    dayIndex = 6;
                     break;
             }
-            return num;
+            return dayIndex;
         }
         /// <summary>
         /// Reads the current time slot from the first price schedule of the active club named
