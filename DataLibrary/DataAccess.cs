@@ -29,8 +29,7 @@ namespace DataLibrary
             DateTime localDate = DateTime.SpecifyKind(date.Date, DateTimeKind.Local);
             DateTime nextDay = localDate.AddDays(1);
             FilterDefinition<Pelroro.Data> filter = Builders<Pelroro.Data>.Filter.And(Builders<Pelroro.Data>.Filter.Gte("CreatedOn", localDate), Builders<Pelroro.Data>.Filter.Lt("CreatedOn", nextDay));
-            var data = await DB.Collection<Pelroro.Data>().Find(filter).ToListAsync();
-            return data;
+            return await DB.Collection<Pelroro.Data>().Find(filter).ToListAsync();
         }
         /// <summary>
         /// Creates a disabled state record for the club on first call, so that call always reports
@@ -70,10 +69,8 @@ namespace DataLibrary
         /// </summary>
         public async Task<Pelroro.Mandate[]> GetMandates(int clubId)
         {
-            Pelroro.Mandate[] mandates = [];
             var golfCustomer = await DB.Find<VCustomer>().Match<VCustomer>(t => t.DgvNr == clubId && t.Active == true).ExecuteSingleAsync();
-            mandates = golfCustomer?.Mandates ?? [];
-            return mandates;
+            return golfCustomer?.Mandates ?? [];
         }
         /// <summary>
         /// The acceptance argument is not used in the lookup; the shared club 0 entry is read and

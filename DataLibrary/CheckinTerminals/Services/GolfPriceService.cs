@@ -90,10 +90,7 @@ namespace DataLibrary.CheckinTerminals.Services
                 throw new InvalidOperationException("No price found for the specified round type");
 
             // applicableDiscounts is not applied; the base slot price is returned.
-            decimal finalPrice = roundPrice.Price;
-            
-
-            return finalPrice;
+            return roundPrice.Price;
         }
 
         /// <summary>
