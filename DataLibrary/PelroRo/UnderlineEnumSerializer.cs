@@ -55,8 +55,8 @@ public class UnderlineEnumSerializer<T>: SerializerBase<T> where T: struct
     {
         var rawValue = value.ToString();
 
-        foreach (var (key, value1) in _serializeReplaceDictionary)
-            rawValue = rawValue?.Replace(key, value1);
+        foreach (var (key, replacement) in _serializeReplaceDictionary)
+            rawValue = rawValue?.Replace(key, replacement);
 
         context.Writer.WriteString(rawValue);
     }
