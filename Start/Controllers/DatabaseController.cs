@@ -17,17 +17,16 @@ namespace Start.Controllers
             var list = collection.Find(t => t.App == app).ToList();
 
             // setting laden
-            var systemstartlist = list.First();
-            return systemstartlist;
+            return list.First();
 
         }
-        public static ConnSetting GetTemplateConnectionString(string atlasClusterLog)
+        public static ConnSetting GetTemplateConnectionString(string app)
         {
             var connectionString = PelroRo.Contexts.AppSettings.ConnectionString("ConnectionSettings");
             // The client is disposed on return, so the setting is read fully before that.
             using var mongoClient = new MongoClient(connectionString);
             var database = mongoClient.GetDatabase("ConnectionSettings");
-            return TemplateConnectionString(database, atlasClusterLog);
+            return TemplateConnectionString(database, app);
         }
 
         public static ConnSetting GetTemplateConnectionString(int clubId = 0)
