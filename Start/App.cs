@@ -197,13 +197,12 @@ public partial class App : PrismApplication
         {
             #region Shell
             var shellViewModel = this.Container.Resolve<IShellViewModel>();
-            var shellView = shellViewModel.View;
             // Throws if the view model's View is not a ShellView; the catch then ends the program.
-            ShellView rShell = (ShellView)shellView;
+            var shellView = (ShellView)shellViewModel.View;
 
             #endregion
 
-            return rShell;
+            return shellView;
         }
 
         catch (Exception ex)
