@@ -65,11 +65,11 @@ namespace Start.Controllers
             get => _mandant; set
             {
                 SetProperty(ref _mandant, value);
-                GetMandantLabel();
+                UpdateMandantLabel();
             }
         }
 
-        private void GetMandantLabel()
+        private void UpdateMandantLabel()
         {
             MandantLabel = _mandant.Name;
             _eventAggregator.GetEvent<CurrentMandateChanged>().Publish();
