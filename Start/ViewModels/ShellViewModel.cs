@@ -286,7 +286,7 @@ public partial class ShellViewModel : ViewModelBase, IShellViewModel
         Console.WriteLine("MillSek." + watch.ElapsedMilliseconds);
         Height = SystemParameters.MaximizedPrimaryScreenHeight - 50;
 
-        var widthTemp = SystemParameters.MaximizedPrimaryScreenWidth - 50;
+        var maxWidth = SystemParameters.MaximizedPrimaryScreenWidth - 50;
 
         if (_navigationController.ClubId == 3315){
             ClubAdvantageVisibility = Visibility.Visible;
@@ -300,11 +300,11 @@ public partial class ShellViewModel : ViewModelBase, IShellViewModel
         _eventAggregator.GetEvent<GotoRegisterRoundEvent>()
             .Subscribe(() => { RegisterViewExecute(); }, ThreadOption.UIThread);
         _eventAggregator.GetEvent<GotoEvent>()
-            .Subscribe(() => { SelllingViewAutoExecute(); }, ThreadOption.UIThread);
+            .Subscribe(() => { SellingViewAutoExecute(); }, ThreadOption.UIThread);
 
         Top = 0;
         Left = 0;
-        if (widthTemp > 1280){Width = 1280;} else {Width = widthTemp;}
+        if (maxWidth > 1280){Width = 1280;} else {Width = maxWidth;}
         Height = 768;
         MaxHeight = SystemParameters.MaximizedPrimaryScreenHeight;
 
@@ -396,9 +396,9 @@ public partial class ShellViewModel : ViewModelBase, IShellViewModel
         Process.Start(startInfo);
     }
 
-    private void SetMandantLabel(string obj)
+    private void SetMandantLabel(string label)
     {
-        MandantLabel = obj;
+        MandantLabel = label;
     }
 
     private async void LoadedExecute()
@@ -424,12 +424,12 @@ public partial class ShellViewModel : ViewModelBase, IShellViewModel
             {
                 case WindowState.Normal:
                 case WindowState.Maximized:
-                    var tProc = Process.GetProcessesByName("Buchungssoftware");
-                    foreach (var t in tProc)
+                    var processes = Process.GetProcessesByName("Buchungssoftware");
+                    foreach (var process in processes)
                     {
-                        _hWnd = (int)t.MainWindowHandle;
+                        _hWnd = (int)process.MainWindowHandle;
                         ShowWindow(_hWnd, SW_MINIMIZED);
-                        t.Dispose();
+                        process.Dispose();
                     }
 
                     break;
@@ -477,7 +477,7 @@ public partial class ShellViewModel : ViewModelBase, IShellViewModel
         viewModel.SwitchMandant();
     }
 
-    public void SelllingViewAutoExecute()
+    public void SellingViewAutoExecute()
     {
         var viewModel = _containerProvider.Resolve<ISellingViewModel>();
         var region = _regionManager.Regions[KnownRegionNames.MainContentRegion];
