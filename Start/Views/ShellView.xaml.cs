@@ -56,8 +56,8 @@ public partial class ShellView : Window, IShellView
         InitializeComponent();
 
         // StartSilent runs on its own thread, so the constructor does not wait for it.
-        Thread ws = new Thread(StartSilent);
-        ws.Start();
+        Thread startSilentThread = new Thread(StartSilent);
+        startSilentThread.Start();
 
         updaterModulePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "updater.exe");
 
@@ -79,12 +79,12 @@ public partial class ShellView : Window, IShellView
 
     private void BrilaLiaImage_MouseDown(object sender, MouseButtonEventArgs e)
     {
-        var ps = new ProcessStartInfo
+        var startInfo = new ProcessStartInfo
         {
             FileName = "http://www.vendor.example",
             UseShellExecute = true
         };
-        Process.Start(ps);
+        Process.Start(startInfo);
     }
 
     private void BrilaLiaImage_MouseEnter(object sender, MouseEventArgs e)
@@ -134,7 +134,7 @@ public partial class ShellView : Window, IShellView
                 // The WMI query may wait up to 20 seconds. Task.Run keeps that wait off the UI
                 // thread.
                 deviceSearcher.Options.Timeout = TimeSpan.FromSeconds(20);
-                var devices = await Task.Run(() =>
+                var readerDevice = await Task.Run(() =>
                     (from device in deviceSearcher.Get().Cast<ManagementObject>()
                     select new{
                         DeviceId = device["DeviceID"]?.ToString(),
@@ -147,11 +147,11 @@ public partial class ShellView : Window, IShellView
                     select device).FirstOrDefault()
                 );
 
-                if (devices is not null)
+                if (readerDevice is not null)
                 {
-                    model.CardReader = devices.Name ?? string.Empty;
-                    Console.WriteLine("SmartCard Reader DeviceID : " + devices.DeviceId);
-                    Console.WriteLine("SmartCard Reader Description: " + devices.Description);
+                    model.CardReader = readerDevice.Name ?? string.Empty;
+                    Console.WriteLine("SmartCard Reader DeviceID : " + readerDevice.DeviceId);
+                    Console.WriteLine("SmartCard Reader Description: " + readerDevice.Description);
                 }
                 else
                 {
@@ -217,20 +217,20 @@ public partial class ShellView : Window, IShellView
 
         try
         {
-            var view = _containerProvider.Resolve<IRegisterViewModel>();
+            var viewModel = _containerProvider.Resolve<IRegisterViewModel>();
             // Any reader name containing "TREIBER" in any letter case counts as the driver
             // warning, and it is shown on the register view.
             if (model.CardReader.ToUpper().Contains("TREIBER"))
-                view.ShowMessage(model.CardReader);
+                viewModel.ShowMessage(model.CardReader);
 
             var region = _regionManager.Regions[KnownRegionNames.MainContentRegion];
             ViewsHelper.DeactivateActiveViews(region);
             // The view is added with a scoped region manager, which is handed to the view model so
             // its child regions stay separate from the shell's regions.
-            var scopedRegionManager = region.Add(view.View, null, true);
-            region.Activate(view.View);
+            var scopedRegionManager = region.Add(viewModel.View, null, true);
+            region.Activate(viewModel.View);
 
-            view.ScopedRegionManager = scopedRegionManager;
+            viewModel.ScopedRegionManager = scopedRegionManager;
             ((IShellViewModel)ViewModel).IsRegisterChecked = true;
             _controller.StartAction = "RegisterViewModel";
         }
@@ -247,8 +247,8 @@ public partial class ShellView : Window, IShellView
 
     private List<string> GetSiliconPorts()
     {
-        List<ComPortInfo> siliconPorts = ComPortHelper.GetAvailablePorts();
-        return siliconPorts
+        List<ComPortInfo> availablePorts = ComPortHelper.GetAvailablePorts();
+        return availablePorts
                 .Where(p => p.IsSiliconDevice)
                 .Select(p => p.Port)
                 .ToList();
@@ -266,7 +266,7 @@ public partial class ShellView : Window, IShellView
         await dataService.SaveSetting("COM-Port", _controller.Kasse, port);
         _controller.TerminalService = terminal;
 
-        ITerminalReader resolvedTerminal = (ITerminalReader)_controller.TerminalService;
+        ITerminalReader resolvedTerminal = _controller.TerminalService;
         // The port is appended to the existing terminal name. For example "X" becomes "X (COM3)".
         // Calling this twice on the same instance would append it twice.
         resolvedTerminal.CurrentTerminal = $"{resolvedTerminal.CurrentTerminal} ({port})";
