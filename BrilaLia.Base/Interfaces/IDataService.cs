@@ -24,9 +24,9 @@ public interface IDataService
     /// Two overloads: a commission group booking under a mandant, or a single card booking under an
     /// acceptance.
     /// </summary>
-    Task<bool> BookingAccess(CommissionGroup commissionGroup, string sa, string name, string firstName, MandantType mandant);
+    Task<bool> BookingAccess(CommissionGroup commissionGroup, string dataType, string name, string firstName, MandantType mandant);
 
-    Task<bool> BookingAccess(string cardNumber, string sa, string name, string firstName, string email, int acceptance);
+    Task<bool> BookingAccess(string cardNumber, string dataType, string name, string firstName, string email, int acceptance);
 
     Task<CardStatusResponse> GetCardMetaData(CardMetaData cardMeta, bool selling = false);
 
@@ -39,17 +39,17 @@ public interface IDataService
 
     ICustomer GetCustomer(int customerNr);
 
-    string GetKundenPin(int? karten1, int toInt32);
+    string GetKundenPin(int? cardNumber, int acceptance);
 
-    Task<IStation> GetStation(int navigationControllerClubId, int mandant);
+    Task<IStation> GetStation(int clubId, int mandant);
 
     Task<List<IGroup>> GetGroups(int acceptance);
 
-    List<IData> GetData(int clubId, int mandant, bool b, int option, DateTime dateStart, DateTime dateEnd);
+    List<IData> GetData(int clubId, int mandant, bool mwst, int option, DateTime dateStart, DateTime dateEnd);
 
     Task<List<ICard>> GetCardsByGroup(int group);
 
-    List<IData> GetListData(string trim, int auswahlMandant, int? cardNumberStart, int? cardNumberEnd, DateTime dateStart, DateTime dateEnd, int? clubStart, int? i);
+    List<IData> GetListData(string dataType, int mandant, int? cardNumberStart, int? cardNumberEnd, DateTime dateStart, DateTime dateEnd, int? clubId, int? i);
 
     /// <summary>
     /// Sell methods return a success flag with a message for the user.
@@ -76,9 +76,9 @@ public interface IDataService
 
     Task<(bool, string)> SellFenroLinFlexi(string cardNumber, ICustomer currentCustomer);
 
-    Task<bool> SaveManuallAccess(string sa, string mandantLabel, string cardNumber, int clubId, DateTime selectedDate, string lastName, string firstName);
+    Task<bool> SaveManuallAccess(string dataType, string acceptance, string cardNumber, int clubId, DateTime selectedDate, string lastName, string firstName);
 
-    Task<string> GetNextFree(int v);
+    Task<string> GetNextFree(int mandant);
 
     void UpdateStation(IStation station);
 
@@ -95,7 +95,7 @@ public interface IDataService
 
     void Initialize(int clubId);
 
-    Task<Mandate[]> GetMandates(int navigationControllerClubId);
+    Task<Mandate[]> GetMandates(int clubId);
 
     public Dictionary<string, string> GetAppRefs();
     Task SetKey(string key, int kasse, object value);
@@ -114,5 +114,5 @@ public interface IDataService
     /// </summary>
     Task<List<(string soft, string hard, string cardType, decimal sellingAmount, decimal maxAmount, int acceptance, int? mandant, decimal restAmount)>> GetMeta(int acceptance, bool digital, int? clubId = null);
 
-    Task<(bool, SoftwareState)> CheckUpdate(int clubId, int instancdId);
+    Task<(bool, SoftwareState)> CheckUpdate(int clubId, int instanceId);
 }

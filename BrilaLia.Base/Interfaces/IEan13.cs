@@ -7,7 +7,7 @@ public interface IEan13
     /// <summary>
     /// Takes the code in three parts as character spans.
     /// </summary>
-    object Create(ReadOnlySpan<char> substring, ReadOnlySpan<char> s, ReadOnlySpan<char> substring1);
+    object Create(ReadOnlySpan<char> countryCode, ReadOnlySpan<char> manufacturerCode, ReadOnlySpan<char> productCode);
 
     /// <summary>
     /// Needs the dispatcher thread, since the bitmap is built for UI use.

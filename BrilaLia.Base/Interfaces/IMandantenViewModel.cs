@@ -9,5 +9,5 @@ public interface IMandantenViewModel : Regions.IViewModelFirst
 {
     IRegionManager ScopedRegionManager { get; set; }
 
-    void SelectMandantExecute(object v);
+    void SelectMandantExecute(object mandant);
 }

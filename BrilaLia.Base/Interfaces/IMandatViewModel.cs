@@ -9,5 +9,5 @@ public interface IMandatViewModel : Regions.IViewModelFirst
 {
     IRegionManager ScopedRegionManager { get; set; }
 
-    void SelectMandantExecute(object v);
+    void SelectMandantExecute(object mandant);
 }

@@ -9,7 +9,7 @@ public interface IManualBookViewModel : Regions.IViewModelFirst
 {
     IRegionManager ScopedRegionManager { get; set; }
 
-    void TextChangedExecute(string o);
+    void TextChangedExecute(string cardNumber);
 
     void SetGlobalParameter();
 }

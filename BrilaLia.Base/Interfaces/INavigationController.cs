@@ -58,5 +58,5 @@ public interface INavigationController
     /// <summary>
     /// Sets up club, terminal, baud rate and debug mode.
     /// </summary>
-    void Initialize(int v, int kasse, string baudrate, bool debug);
+    void Initialize(int clubId, int kasse, string baudrate, bool debug);
 }
