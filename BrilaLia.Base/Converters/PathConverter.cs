@@ -16,14 +16,14 @@ namespace BrilaLia.Base.Converters
             {
                 return null;
             }
-            string p = value.ToString();
+            string path = value.ToString();
             // Only one leading backslash is removed, so a doubled one leaves one behind.
-            if (p.StartsWith("\\"))
+            if (path.StartsWith("\\"))
             {
-                p = p.Substring(1);
+                path = path.Substring(1);
             }
-            // With an empty first part, Combine returns p unchanged.
-            return Path.Combine("",p);
+            // With an empty first part, Combine returns path unchanged.
+            return Path.Combine("",path);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
