@@ -26,7 +26,7 @@ namespace BuchungsbelegLibrary.Selling
 
         #region Public properties
 
-        public ObservableCollection<TempClass> Source { get; set; }
+        public ObservableCollection<OrderLine> Source { get; set; }
 
         #endregion Public properties
 
@@ -234,8 +234,8 @@ namespace BuchungsbelegLibrary.Selling
             // Number of hundred-line blocks, rounded up. For example, 250 lines give 3.
             var cs = (int)Math.Ceiling(Source.Count / 100d);
 
-            var karten = new List<TempClass>();
-            var auftragSame = new List<TempClass>();
+            var karten = new List<OrderLine>();
+            var auftragSame = new List<OrderLine>();
 
             var sourceBookingReceipts = Source;
             if (sourceBookingReceipts == null)
@@ -415,7 +415,7 @@ namespace BuchungsbelegLibrary.Selling
             return t;
         }
 
-        private void GetListSameOrder(ref List<TempClass> listeSameKunde, ref int i, TempClass currAuftrag, ObservableCollection<TempClass>? source)
+        private void GetListSameOrder(ref List<OrderLine> listeSameKunde, ref int i, OrderLine currAuftrag, ObservableCollection<OrderLine>? source)
         {
             if (source == null)
                 return;
@@ -427,7 +427,7 @@ namespace BuchungsbelegLibrary.Selling
             i = i + (listeSameKunde.Count - 1);
         }
 
-        private double DrawKarten(List<TempClass> listeSameKunde, int n, XRect rcFirma, XGraphics gfx, XFont font1, XRect rcAboLogo, double posY, XFont font, ICustomer k)
+        private double DrawKarten(List<OrderLine> listeSameKunde, int n, XRect rcFirma, XGraphics gfx, XFont font1, XRect rcAboLogo, double posY, XFont font, ICustomer k)
         {
             // The card range is inclusive from Karten1 to Karten2, with a null bound read as 0. If
             // both are null, one card numbered 0 is drawn. If Karten2 is below Karten1, no card is

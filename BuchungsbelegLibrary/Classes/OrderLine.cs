@@ -3,10 +3,11 @@ using System;
 namespace BuchungsbelegLibrary.Classes
 {
     /// <summary>
+    /// One line of an order; the active lines of one AuftragsNr make one booking receipt.
     /// Flat property bag with no validation or logic, so any string property may be null and
     /// numbers are not range-checked. Non-nullable fields read as zero when never set.
     /// </summary>
-    public class TempClass
+    public class OrderLine
     {
         public string Abrechnungsart { get; set; }
         public bool Aktiv { get; set; }
