@@ -281,7 +281,7 @@ namespace BuchungsbelegLibrary.Selling
 
                     if (journeyfee)
                     {
-                        var underJourneyFee = XImage.FromFile(Path.Combine((string)GetTemplatePath(), "GolfCardBerlin.jpg"));
+                        var underJourneyFee = XImage.FromFile(Path.Combine(GetTemplatePath(), "GolfCardBerlin.jpg"));
                         var rectUnderJourneyFee = new XRect(new XPoint(380, 25), new XSize(170, 107));
                         gfx.DrawImage(underJourneyFee, rectUnderJourneyFee);
                     }
@@ -294,11 +294,11 @@ namespace BuchungsbelegLibrary.Selling
                     {
                         gfx.DrawString("SolreNex GmbH · Beispielweg 1 · D-12345 Musterstadt", font6, XBrushes.Black, LeftPageBorder + rcAboLogo.X, rcAboLogo.Y - 30);
 
-                        var underLogo = XImage.FromFile(Path.Combine((string)GetTemplatePath(), "golfkueste.jpg"));
+                        var underLogo = XImage.FromFile(Path.Combine(GetTemplatePath(), "golfkueste.jpg"));
                         var rectUnderLogo = new XRect(new XPoint(0, 40), new XSize(gfx.PageSize.Width - 80, 105));
                         gfx.DrawImage(underLogo, rectUnderLogo);
 
-                        var underKuest = XImage.FromFile(Path.Combine((string)GetTemplatePath(), "golfkueste1.jpg"));
+                        var underKuest = XImage.FromFile(Path.Combine(GetTemplatePath(), "golfkueste1.jpg"));
                         var rect1 = new XRect(new XPoint(gfx.PageSize.Width - 200, gfx.PageSize.Height - 63), new XSize(112, 35));
                         gfx.DrawImage(underKuest, rect1);
 
@@ -411,8 +411,7 @@ namespace BuchungsbelegLibrary.Selling
         private string GetNextBookingNumber()
         {
             // Each call takes the next number, so receipts of one run never share a file.
-            var t = $"{DateTime.Today.Year:0000}-{DateTime.Today.Month:00}{DateTime.Today.Day:00}-{_lfnr++:0000}";
-            return t;
+            return $"{DateTime.Today.Year:0000}-{DateTime.Today.Month:00}{DateTime.Today.Day:00}-{_lfnr++:0000}";
         }
 
         private void GetListSameOrder(ref List<OrderLine> listeSameKunde, ref int i, OrderLine currAuftrag, ObservableCollection<OrderLine>? source)
@@ -476,12 +475,11 @@ namespace BuchungsbelegLibrary.Selling
             return posY;
         }
 
-        private object GetTemplatePath()
+        private string GetTemplatePath()
         {
             // The "Templates" setting is read as a string. Both footer RTF files and the logos are
             // expected in that folder.
-            var getValue = ReadSetting("Templates");
-            return getValue;
+            return ReadSetting("Templates");
         }
 
         private void PrintFormattedDocument(string file)
@@ -519,8 +517,7 @@ namespace BuchungsbelegLibrary.Selling
         {
             // Folder for the receipts, read from the "BookingReceiptPath" setting. Files are named
             // by receipt number with a ".pdf" extension.
-            var getValue = ReadSetting("BookingReceiptPath");
-            return getValue;
+            return ReadSetting("BookingReceiptPath");
         }
 
         /// <summary>
