@@ -277,13 +277,13 @@ namespace BuchungsbelegLibrary.Selling
 
                     // The extra header image is chosen when any line of the group matches the
                     // client number or has a card type containing "BERLIN", regardless of case.
-                    var journeyfee = auftragSame.Any(em => em.Mandant == 14669000 || em.Kartentyp.ToUpper().Contains("BERLIN"));
+                    var golfCardBerlin = auftragSame.Any(em => em.Mandant == 14669000 || em.Kartentyp.ToUpper().Contains("BERLIN"));
 
-                    if (journeyfee)
+                    if (golfCardBerlin)
                     {
-                        var underJourneyFee = XImage.FromFile(Path.Combine(GetTemplatePath(), "GolfCardBerlin.jpg"));
-                        var rectUnderJourneyFee = new XRect(new XPoint(380, 25), new XSize(170, 107));
-                        gfx.DrawImage(underJourneyFee, rectUnderJourneyFee);
+                        var imgGolfCardBerlin = XImage.FromFile(Path.Combine(GetTemplatePath(), "GolfCardBerlin.jpg"));
+                        var rectGolfCardBerlin = new XRect(new XPoint(380, 25), new XSize(170, 107));
+                        gfx.DrawImage(imgGolfCardBerlin, rectGolfCardBerlin);
                     }
 
                     var golfkueste = new long[] { 23701002, 23701003 };
@@ -305,29 +305,29 @@ namespace BuchungsbelegLibrary.Selling
                         float xAplusKuest = -2;
                         var rcFirmaKuest = new XRect(gfx.PageSize);
                         var optionsKuest = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Always);
-                        var font6KuestUnderline = new XFont("Arial", 7, XFontStyleEx.Regular, optionsKuest);
-                        var font6Bold = new XFont("Arial", 12, XFontStyleEx.Bold | XFontStyleEx.Underline, optionsKuest);
+                        var font7Kuest = new XFont("Arial", 7, XFontStyleEx.Regular, optionsKuest);
+                        var font12BoldUnderline = new XFont("Arial", 12, XFontStyleEx.Bold | XFontStyleEx.Underline, optionsKuest);
                         var rcAboLogo2Kuest = new XRect(new XPoint(rcFirmaKuest.X + xAplusKuest, rcFirmaKuest.Y + 342f), new XSize(240f, 130f));
                         // All footer rows share one base y: rect Y − 50 plus 36 line heights of
                         // the bold font. Each further row adds one line height of the small font.
                         // The columns sit at +0, +175 and +350 from the left border.
-                        gfx.DrawString("SolreNex GmbH · Abt. KüstenCard", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height));
-                        gfx.DrawString("Beispielweg 1 · D-12345 Musterstadt", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (1 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
-                        gfx.DrawString("Tel. (0 00) 000 00 00-0 · Fax -10", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (2 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
-                        gfx.DrawString("email: info@brilalia.example", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (3 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
-                        gfx.DrawString("www.brilalia.example", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (4 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
+                        gfx.DrawString("SolreNex GmbH · Abt. KüstenCard", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height));
+                        gfx.DrawString("Beispielweg 1 · D-12345 Musterstadt", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (1 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
+                        gfx.DrawString("Tel. (0 00) 000 00 00-0 · Fax -10", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (2 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
+                        gfx.DrawString("email: info@brilalia.example", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (3 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
+                        gfx.DrawString("www.brilalia.example", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (4 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
 
-                        gfx.DrawString("Geschäftsführer", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 175, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height));
-                        gfx.DrawString("Max Mustermann · Erika Musterfrau", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 175, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (1 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
-                        gfx.DrawString("AG Musterstadt HRB 000 000", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 175, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (2 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
-                        gfx.DrawString("Steuernummer 00 000 00000", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 175, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (3 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
-                        gfx.DrawString("Ust-IdNr. DE 000000000", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 175, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (4 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
+                        gfx.DrawString("Geschäftsführer", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 175, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height));
+                        gfx.DrawString("Max Mustermann · Erika Musterfrau", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 175, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (1 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
+                        gfx.DrawString("AG Musterstadt HRB 000 000", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 175, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (2 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
+                        gfx.DrawString("Steuernummer 00 000 00000", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 175, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (3 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
+                        gfx.DrawString("Ust-IdNr. DE 000000000", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 175, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (4 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
 
-                        gfx.DrawString("Beispielbank", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 350, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height));
-                        gfx.DrawString("Kto.-Nr. 00 000 000", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 350, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (1 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
-                        gfx.DrawString("BLZ 000 000 00", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 350, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (2 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
-                        gfx.DrawString("BIC XXXXDEXXXXX", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 350, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (3 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
-                        gfx.DrawString("IBAN DE00 0000 0000 0000 0000 00", font6KuestUnderline, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 350, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font6Bold).Height) + (4 * (float)gfx.MeasureString("BrilaLia", font6KuestUnderline).Height));
+                        gfx.DrawString("Beispielbank", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 350, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height));
+                        gfx.DrawString("Kto.-Nr. 00 000 000", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 350, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (1 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
+                        gfx.DrawString("BLZ 000 000 00", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 350, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (2 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
+                        gfx.DrawString("BIC XXXXDEXXXXX", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 350, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (3 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
+                        gfx.DrawString("IBAN DE00 0000 0000 0000 0000 00", font7Kuest, XBrushes.Black, LeftPageBorder + rcAboLogo2Kuest.X + 350, rcAboLogo2Kuest.Y - 50f + (36f * (float)gfx.MeasureString("Leistungszeitraum", font12BoldUnderline).Height) + (4 * (float)gfx.MeasureString("BrilaLia", font7Kuest).Height));
                     }
                     else
                     {
@@ -414,24 +414,24 @@ namespace BuchungsbelegLibrary.Selling
             return $"{DateTime.Today.Year:0000}-{DateTime.Today.Month:00}{DateTime.Today.Day:00}-{_lfnr++:0000}";
         }
 
-        private void GetListSameOrder(ref List<OrderLine> listeSameKunde, ref int i, OrderLine currAuftrag, ObservableCollection<OrderLine>? source)
+        private void GetListSameOrder(ref List<OrderLine> listeSameAuftrag, ref int i, OrderLine currAuftrag, ObservableCollection<OrderLine>? source)
         {
             if (source == null)
                 return;
-            listeSameKunde = source.Where(currAuftragSame => currAuftragSame.Aktiv).Where(currAuftragSame => currAuftragSame.AuftragsNr == currAuftrag.AuftragsNr).ToList();
+            listeSameAuftrag = source.Where(currAuftragSame => currAuftragSame.Aktiv).Where(currAuftragSame => currAuftragSame.AuftragsNr == currAuftrag.AuftragsNr).ToList();
             // Moves the caller's loop index past the rest of this order's lines so each order
             // yields one receipt. The group itself is taken from all active lines with the same
             // AuftragsNr, wherever they sit in the source. The skip only lands on the next order
             // when those lines follow each other.
-            i = i + (listeSameKunde.Count - 1);
+            i = i + (listeSameAuftrag.Count - 1);
         }
 
-        private double DrawKarten(List<OrderLine> listeSameKunde, int n, XRect rcFirma, XGraphics gfx, XFont font1, XRect rcAboLogo, double posY, XFont font, ICustomer k)
+        private double DrawKarten(List<OrderLine> listeSameAuftrag, int n, XRect rcFirma, XGraphics gfx, XFont font1, XRect rcAboLogo, double posY, XFont font, ICustomer k)
         {
             // The card range is inclusive from Karten1 to Karten2, with a null bound read as 0. If
             // both are null, one card numbered 0 is drawn. If Karten2 is below Karten1, no card is
             // drawn and posY is returned unchanged.
-            for (var i = listeSameKunde[n].Karten1 ?? 0; i < (listeSameKunde[n].Karten2 ?? 0) + 1; i++)
+            for (var i = listeSameAuftrag[n].Karten1 ?? 0; i < (listeSameAuftrag[n].Karten2 ?? 0) + 1; i++)
             {
                 // Builds the card's number body from i padded to 8 digits, dropping the first
                 // padded digit. For example, i = 1234567 gives "01234567", then "123" and "4567",
@@ -455,14 +455,14 @@ namespace BuchungsbelegLibrary.Selling
 
                 // Cuts the trailing space and the single check digit. The example above shows
                 // "1571 2123 4567".
-                if (listeSameKunde[n].Artikeltyp == "Karte")
+                if (listeSameAuftrag[n].Artikeltyp == "Karte")
                     gfx.DrawString("App-Code: " + eanCode.Substring(0, eanCode.Length - 2), font, XBrushes.Black, LeftPageBorder + rcFirma.X + 240, rcAboLogo.Y + posY + (n * 30));
 
                 posY = posY + 15;
 
                 // The PIN is looked up with the row's Karten1, not with i, so every card in the
                 // range gets the same PIN.
-                var pin = _dataService.GetKundenPin(listeSameKunde[n].Karten1, Convert.ToInt32(listeSameKunde[n].Mandant));
+                var pin = _dataService.GetKundenPin(listeSameAuftrag[n].Karten1, Convert.ToInt32(listeSameAuftrag[n].Mandant));
                 if (string.IsNullOrWhiteSpace(pin))
                 {
                     // Falls back to the customer id, left-padded to four characters. For example,
