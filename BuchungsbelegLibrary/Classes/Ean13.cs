@@ -32,11 +32,11 @@ namespace BuchungsbelegLibrary.Classes
         /// <summary>
         /// Takes the three parts, works out the check digit and returns the bar pattern.
         /// </summary>
-        public object Create(ReadOnlySpan<char> substring, ReadOnlySpan<char> s, ReadOnlySpan<char> substring1)
+        public object Create(ReadOnlySpan<char> countryCode, ReadOnlySpan<char> manufacturerCode, ReadOnlySpan<char> productCode)
         {
-            CountryCode = substring.ToString();
-            ManufacturerCode = s.ToString();
-            ProductCode = substring1.ToString();
+            CountryCode = countryCode.ToString();
+            ManufacturerCode = manufacturerCode.ToString();
+            ProductCode = productCode.ToString();
             var digits = CountryCode + ManufacturerCode + ProductCode;
 
             // Weights 1 and 3 alternate from the left; the check digit tops the sum up to a
