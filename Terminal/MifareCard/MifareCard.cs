@@ -26,14 +26,14 @@ namespace TerminalService.MifareCard
         /// FF 82 [key structure] [key number] 06 [key]: loads a 6-byte key into the reader's key
         /// slot.
         /// </summary>
-        public bool LoadKey(KeyStructure keyStructure, byte sectorNumber, byte[] key)
+        public bool LoadKey(KeyStructure keyStructure, byte keyNumber, byte[] key)
         {
             var loadKeyCmd = new CommandApdu(IsoCase.Case3Short, SCardProtocol.Any)
             {
                 CLA = CUSTOM_CLA,
                 Instruction = LOAD_KEY,
                 P1 = (byte)keyStructure,
-                P2 = sectorNumber,
+                P2 = keyNumber,
                 Data = key
             };
 

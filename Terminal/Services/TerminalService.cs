@@ -113,7 +113,7 @@ namespace Terminal.Services
                     // number 1.
                     bool keyLoaded1 = mifareCard.LoadKey(
                         keyStructure: KeyStructure.VolatileMemory,
-                        sectorNumber: 0x00,
+                        keyNumber: 0x00,
                         key: new byte[]
                         {
                             0x00, 0x00, 0x00, 0x00, 0x00, 0x00
@@ -121,7 +121,7 @@ namespace Terminal.Services
 
                     bool keyLoaded2 = mifareCard.LoadKey(
                         keyStructure: KeyStructure.VolatileMemory,
-                        sectorNumber: 0x01,
+                        keyNumber: 0x01,
                         key: new byte[]
                         {
                             0x00, 0x00, 0x00, 0x00, 0x00, 0x00
@@ -198,7 +198,7 @@ namespace Terminal.Services
 
                     bool keyLoaded1 = mifareCard.LoadKey(
                         keyStructure: KeyStructure.VolatileMemory,
-                        sectorNumber: 0x00,
+                        keyNumber: 0x00,
                         key: new byte[]
                         {
                             0x00, 0x00, 0x00, 0x00, 0x00, 0x00
@@ -206,7 +206,7 @@ namespace Terminal.Services
 
                     bool keyLoaded2 = mifareCard.LoadKey(
                         keyStructure: KeyStructure.VolatileMemory,
-                        sectorNumber: 0x01,
+                        keyNumber: 0x01,
                         key: new byte[]
                         {
                             0x00, 0x00, 0x00, 0x00, 0x00, 0x00
