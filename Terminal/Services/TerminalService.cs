@@ -214,9 +214,9 @@ namespace Terminal.Services
 
                     if (keyLoaded1 == false || keyLoaded2 == false) { throw new Exception("LOAD KEY failed."); }
 
-                    int blockNUm = 0x02;
+                    int blockNumber = 0x02;
                     MSB = 0x00;
-                    LSB = (byte)blockNUm;
+                    LSB = (byte)blockNumber;
 
                     bool authenticated = mifareCard.Authenticate(
                         blockMSB: MSB,
