@@ -6,7 +6,7 @@ using SmartcardLibrary.Manager;
 namespace BrilaLia.Tests.Terminal;
 
 /// <summary>
-/// Reading a MIFARE card through a PC/SC reader (jobs 2 and 18), as the shell joins them: the
+/// Reading a MIFARE card through a PC/SC reader as the shell joins them: the
 /// SmartCardManager finds the ACS reader and tells when a card is put on it, and the reader's
 /// TerminalService reads the card's number and programme.
 /// </summary>
