@@ -17,7 +17,7 @@ using MongoCard = PelroRo.MongoModels.Card;
 namespace BrilaLia.Tests.Selling;
 
 /// <summary>
-/// Selling a card (job 10) and the EAN-13 code of its booking receipt (job 11). The card is put
+/// Selling a card and the EAN-13 code of its booking receipt. The card is put
 /// on the reader and the selling screen reads it when the reader tells of it, then sells it to
 /// the customer with the card's owner and its MongoDB document; its buttons are the
 /// ones SellingButtonRegionViewModel builds (WPF buttons, so a double takes the call), and the
