@@ -10,7 +10,7 @@ using DataListViewModel = CheckinLibrary.ViewModels.DataListViewModel;
 namespace BrilaLia.Tests.CheckinTerminals;
 
 /// <summary>
-/// Club Advantage list (job 16) and occupancy plan (job 17). The club list is CheckinLibrary's
+/// Club Advantage list and occupancy plan. The club list is CheckinLibrary's
 /// DataListViewModel on the database that DB.InitAsync opened: it loads the active clubs, searches
 /// them by name, and creates, saves and deletes a club with its commands. The occupancy tests drive
 /// TimeSlotManagerViewModel.
