@@ -774,10 +774,10 @@ public partial class DataListViewModel
     /// <summary>
     /// A failed load leaves an empty list, so the commands still work, and says why.
     /// </summary>
-    private void OnErrorCallback(Exception obj)
+    private void OnErrorCallback(Exception exception)
     {
         OnCompletedCallback([]);
-        MessageBox.Show(obj.Message);
+        MessageBox.Show(exception.Message);
     }
 
     /// <summary>
@@ -785,9 +785,9 @@ public partial class DataListViewModel
     /// instance. The filter must be attached again each time, because the default view belongs to
     /// the specific collection object.
     /// </summary>
-    private void OnCompletedCallback(List<GolfClub> its)
+    private void OnCompletedCallback(List<GolfClub> clubs)
     {
-        Items = new ObservableCollection<GolfClub>(its);
+        Items = new ObservableCollection<GolfClub>(clubs);
         // GetDefaultView returns the one view WPF shares for this collection. Any other binding to
         // Items sees the same filter.
         FilteredItems = CollectionViewSource.GetDefaultView(Items);
@@ -887,9 +887,9 @@ public partial class DataListViewModel
         if (string.IsNullOrEmpty(SearchText))
             return true;
 
-        if (item is GolfClub customer)
+        if (item is GolfClub club)
         {
-            return customer.Name.Contains(SearchText, StringComparison.OrdinalIgnoreCase);
+            return club.Name.Contains(SearchText, StringComparison.OrdinalIgnoreCase);
         }
 
         return false;
