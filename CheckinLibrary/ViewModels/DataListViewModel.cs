@@ -130,7 +130,7 @@ public partial class DataListViewModel
         DailySchedule dailyScheduleSun
     )
     {
-        var priceSchedule = new PriceSchedule
+        return new PriceSchedule
         {
             Name                    = name,
             ValidFrom               = new DateTime(2025, 04, 01),
@@ -146,8 +146,6 @@ public partial class DataListViewModel
                 dailyScheduleSun
             ]
         };
-
-        return priceSchedule;
     }
 
     /// <summary>
@@ -161,7 +159,7 @@ public partial class DataListViewModel
         decimal price
     )
     {
-        var priceSchedule = new PriceSchedule
+        return new PriceSchedule
         {
             Name                    = name,
             ValidFrom               = new DateTime(2025, 04, 01),
@@ -313,8 +311,6 @@ public partial class DataListViewModel
             ]
 
         };
-
-        return priceSchedule;
     }
 
     /// <summary>
@@ -324,7 +320,7 @@ public partial class DataListViewModel
     /// </summary>
     private DailySchedule InitializePriceScheduleSunday()
     {
-        var dailySchedule = new DailySchedule
+        return new DailySchedule
         {
             DayOfWeek   = DayOfWeek.Sunday,
             TimeSlots = [
@@ -383,13 +379,11 @@ public partial class DataListViewModel
                 }
             ]
         };
-
-        return dailySchedule;
     }
 
     private DailySchedule InitializePriceScheduleSaturday()
     {
-        var dailySchedule = new DailySchedule
+        return new DailySchedule
         {
             DayOfWeek   = DayOfWeek.Saturday,
             TimeSlots = [
@@ -445,8 +439,6 @@ public partial class DataListViewModel
                 }
             ]
         };
-
-        return dailySchedule;
     }
 
     /// <summary>
@@ -455,7 +447,7 @@ public partial class DataListViewModel
     /// </summary>
     private DailySchedule InitializePriceScheduleFriday()
     {
-        var dailySchedule = new DailySchedule
+        return new DailySchedule
         {
             DayOfWeek   = DayOfWeek.Friday,
             TimeSlots = [
@@ -511,13 +503,11 @@ public partial class DataListViewModel
                 }
             ]
         };
-
-        return dailySchedule;
     }
 
     private DailySchedule InitializePriceScheduleThursday()
     {
-        var dailySchedule = new DailySchedule
+        return new DailySchedule
         {
             DayOfWeek   = DayOfWeek.Thursday,
             TimeSlots = [
@@ -573,13 +563,11 @@ public partial class DataListViewModel
                 }
             ]
         };
-
-        return dailySchedule;
     }
 
     private DailySchedule InitializePriceScheduleWednesday()
     {
-        var dailySchedule = new DailySchedule
+        return new DailySchedule
         {
             DayOfWeek   = DayOfWeek.Wednesday,
             TimeSlots = [
@@ -635,13 +623,11 @@ public partial class DataListViewModel
                 }
             ]
         };
-
-        return dailySchedule;
     }
 
     private DailySchedule InitializePriceScheduleTuesday()
     {
-        var dailySchedule = new DailySchedule
+        return new DailySchedule
         {
             DayOfWeek   = DayOfWeek.Tuesday,
             TimeSlots = [
@@ -697,8 +683,6 @@ public partial class DataListViewModel
                 }
             ]
         };
-
-        return dailySchedule;
     }
 
     /// <summary>
@@ -709,7 +693,7 @@ public partial class DataListViewModel
     /// </summary>
     private DailySchedule InitializePriceScheduleMonday()
     {
-        var dailySchedule = new DailySchedule
+        return new DailySchedule
         {
             DayOfWeek   = DayOfWeek.Monday,
             TimeSlots = [
@@ -767,8 +751,6 @@ public partial class DataListViewModel
                 }
             ]
         };
-
-        return dailySchedule;
     }
 
     /// <summary>
