@@ -20,7 +20,7 @@ public class DatabasesCollection : ICollectionFixture<Databases>
 /// <summary>
 /// The program's two stores, fresh for a test run: the MongoDB stand-in on a free port as the
 /// "BrilaLia" database of the static DB, and the PostgreSQL databases BrilaLia and Golfverwaltung
-/// (built from the SQL shipped in 009) on the server named by BRILALIA_TEST_PG, which
+/// (built from the SQL shipped in PelroRo) on the server named by BRILALIA_TEST_PG, which
 /// ConnectionStrings__BrilaLia / ConnectionStrings__Golfverwaltung point the contexts at.
 /// </summary>
 public sealed class Databases : IAsyncLifetime

@@ -23,9 +23,9 @@ using static BrilaLia.Tests.Infrastructure.Databases;
 namespace BrilaLia.Tests.RegisterRound;
 
 /// <summary>
-/// The register screen (job 6) reads the card put on the reader and books on it; the manual
-/// booking (job 7) books on a typed card number; the group booking (job 8) lists a programme's
-/// groups; the station settings (job 13) decide whether the register offers 9 holes. The round is
+/// The register screen reads the card put on the reader and books on it; the manual
+/// booking books on a typed card number; the group booking lists a programme's
+/// groups; the station settings decide whether the register offers 9 holes. The round is
 /// chosen in the ChooseRound dialog, answered by a double of the dialog service. Each test works
 /// under a club of its own.
 /// </summary>

@@ -13,7 +13,7 @@ using PelroRo.Services;
 namespace BrilaLia.Tests.Screens;
 
 /// <summary>
-/// Statistics (job 14) and clearing print (job 15). The statistics screen filters, sums and
+/// Statistics and clearing print. The statistics screen filters, sums and
 /// exports as its commands run; the clearing figures are worked out in a WPF view (ClearingSchein),
 /// so the clearing test drives the DataService.GetData call that view makes with the arguments it
 /// passes. Each test books its rows under a club of its own.
