@@ -45,7 +45,7 @@ public class DataService : IDataService
         _subDataService = new (this);
     }
 
-    public async Task<bool> BookingAccess(CommissionGroup commissionGroup, string sa, string name, string firstName, MandantType mandant)
+    public async Task<bool> BookingAccess(CommissionGroup commissionGroup, string dataType, string name, string firstName, MandantType mandant)
     {
         await using BrilaLiaContext context = new();
         try
@@ -54,16 +54,16 @@ public class DataService : IDataService
             var d = new Data()
             {
                 CardNumber = int.Parse(commissionGroup.CardNumber),
-                DataType = sa,
+                DataType = dataType,
                 LastName = name,
                 FirstName = firstName,
                 CustomerClubId = 0,
                 ClubId = _clubId,
-                Price = (sa == "3" ? resultPrice.FullFieldPrice : resultPrice.ReducedFieldPrice),
-                NewPriceValue = sa == "3" ? resultPrice.FullFieldPrice : resultPrice.ReducedFieldPrice,
+                Price = (dataType == "3" ? resultPrice.FullFieldPrice : resultPrice.ReducedFieldPrice),
+                NewPriceValue = dataType == "3" ? resultPrice.FullFieldPrice : resultPrice.ReducedFieldPrice,
                 Remarks = string.Empty,
                 MaxRounds = 5,
-                RestRounds = await GetRestRounds(int.Parse(commissionGroup.CardNumber), int.Parse(mandant.Acceptance)) - (sa == "9" ? HalfRoundReduction : FullRoundReduction),
+                RestRounds = await GetRestRounds(int.Parse(commissionGroup.CardNumber), int.Parse(mandant.Acceptance)) - (dataType == "9" ? HalfRoundReduction : FullRoundReduction),
                 Acceptance = int.Parse(mandant.Acceptance),
                 Created = DateTime.Now,
                 Discount = 0.0m,
@@ -628,7 +628,7 @@ public class DataService : IDataService
     /// any acceptance. Only types "3", "9" and "V" are returned, newest first, and any error yields
     /// an empty list.
     /// </summary>
-    public List<IData> GetListData(string trim, int mandant, int? cardNumberStart, int? cardNumberEnd, DateTime dateStart,
+    public List<IData> GetListData(string dataType, int mandant, int? cardNumberStart, int? cardNumberEnd, DateTime dateStart,
         DateTime dateEnd, int? clubId, int? i)
     {
         using (BrilaLiaContext context = new())
@@ -642,7 +642,7 @@ public class DataService : IDataService
             // DataTYpe != K
             if (mandant == 0)
             {
-                return FilterAllAcceptances(trim, cardNumberStart, cardNumberEnd, dateStart, dateEnd, clubId, context, lst);
+                return FilterAllAcceptances(dataType, cardNumberStart, cardNumberEnd, dateStart, dateEnd, clubId, context, lst);
             }
             try
             {
@@ -658,11 +658,11 @@ public class DataService : IDataService
                 }
 
                 // Es kann ein einzelner DataType abgefragt werden oder alle
-                if (!string.IsNullOrWhiteSpace(trim))
+                if (!string.IsNullOrWhiteSpace(dataType))
                 {
-                    // trim narrows the result to one data type after the query; blank keeps all
+                    // dataType narrows the result to one data type after the query; blank keeps all
                     // three types.
-                    records = records.Where(t => t.DataType == trim).ToList();
+                    records = records.Where(t => t.DataType == dataType).ToList();
                 }
                 lst.AddRange(records!);
                 return lst;
@@ -674,7 +674,7 @@ public class DataService : IDataService
         }
     }
 
-    private static List<IData> FilterAllAcceptances(string trim, int? cardNumberStart, int? cardNumberEnd,
+    private static List<IData> FilterAllAcceptances(string dataType, int? cardNumberStart, int? cardNumberEnd,
         DateTime dateStart, DateTime dateEnd, int? clubId, BrilaLiaContext context, List<IData> lst)
     {
         // nach Club Filtern
@@ -697,9 +697,9 @@ public class DataService : IDataService
                 .OrderByDescending(t => t.AccessDate).ToList();
         }
 
-        if (!string.IsNullOrWhiteSpace(trim))
+        if (!string.IsNullOrWhiteSpace(dataType))
         {
-            records = records.Where(t => t.DataType == trim).ToList();
+            records = records.Where(t => t.DataType == dataType).ToList();
         }
 
         lst.AddRange(records!);
