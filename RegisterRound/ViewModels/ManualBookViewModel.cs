@@ -109,9 +109,9 @@ public class ManualBookViewModel : ViewModelBase, IManualBookViewModel
     /// <summary>
     /// The view hands on the typed card number.
     /// </summary>
-    public void TextChangedExecute(string o)
+    public void TextChangedExecute(string cardNumber)
     {
-        CardNumber = o;
+        CardNumber = cardNumber;
     }
 
     /// <summary>
